@@ -1,0 +1,8 @@
+/// <summary>
+/// Event identifiers for navigation and lost connection.
+/// </summary>
+public enum Events
+{
+	NAVIGATION,
+	CONNECTION_LOST
+};

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives a command name with its parameters.
+/// </summary>
+public interface IResponseHandler
+{
+    void HandleResponse(string cmd, object parms);
+}

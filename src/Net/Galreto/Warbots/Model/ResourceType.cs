@@ -1,0 +1,13 @@
+using Net.Galreto.Warbots;
+
+namespace Net.Galreto.Warbots.Model
+{
+	/// <summary>
+	/// Only two resource kinds, with values zero and one.
+	/// </summary>
+	public enum ResourceType
+	{
+		ГАЗ,
+		РУДА
+	}
+}

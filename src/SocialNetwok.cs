@@ -1,0 +1,11 @@
+/// <summary>
+/// Поддерживаемые сети
+/// </summary>
+public enum SocialNetwok
+{
+    /// <summary>
+    /// Supported social networks.
+    /// </summary>
+    MyMir,
+    Odnoklassniki
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Bot movement state.
+/// </summary>
+public enum WarbotState
+{
+    Go,
+    Wait
+}

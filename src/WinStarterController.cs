@@ -1,0 +1,15 @@
+using UnityEngine;
+using WarBot.Warbots.Controller;
+
+/// <summary>
+/// Loads the scene named in NameScene as soon as this object starts.
+/// </summary>
+public class WinStarterController : MonoBehaviour
+{
+    public string NameScene;
+
+    void Start()
+    {
+		Application.LoadLevel(NameScene);
+    }
+}
