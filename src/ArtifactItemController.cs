@@ -1,5 +1,4 @@
 using UnityEngine;
-using Scripts.Utils;
 
 public class ArtifactItemController : MonoBehaviour {
 

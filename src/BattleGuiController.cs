@@ -1,8 +1,6 @@
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
-using Net.Galreto.Warbots.Server.ObjectRespond;
-using Net.Galreto.Warbots.Server.Player;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

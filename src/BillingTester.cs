@@ -1,6 +1,5 @@
 using UnityEngine;
 using Net.Galreto.Warbots.Server.Connection;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SmartFoxClientAPI.Data;
 using UnityEngine;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Server;
-using Net.Galreto.Warbots.Server.Command.Request;
 using Net.Galreto.Warbots.Model;
-using Kitty.Sfs.Mapping;
 
 /// <summary>
 /// Dialog listing a bonus box's items. It moves selected, double-clicked or all items into the

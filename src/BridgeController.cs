@@ -3,13 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Logger;
-using Net.Galreto.Warbots.Minigames;
-using Net.Galreto.Warbots.Minigames.Messages;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using System.Collections.Generic;
 using Random = UnityEngine.Random;
 

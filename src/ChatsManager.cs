@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Net.Galreto.War.Chat;
-using Net.Galreto.Warbots.Context;
 using UnityEngine;
-using Net.Galreto.Warbots.Generics;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Net.Galreto.Warbots;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
 

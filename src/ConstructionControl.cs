@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using CreateScene;
-using GalretoLib;
 using Net.Galreto.Warbots.GameObjectFactory;
 using Net.Galreto.Warbots.Information;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Mission;
-using Net.Galreto.Warbots.UI.HUD;
 using UnityEngine;
 
 /// <summary>

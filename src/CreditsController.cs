@@ -1,6 +1,4 @@
 using UnityEngine;
-using Net.Galreto.Warbots.Minigames;
-using Net.Galreto.Warbots.Minigames.Messages;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 

@@ -1,7 +1,6 @@
 using System;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
-using Net.Galreto.Warbots.ServiceClient;
 using UnityEngine;
 
 /// <summary>

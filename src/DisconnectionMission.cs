@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
@@ -25,7 +24,7 @@ public static class DisconnectionMission
         var connection = ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
         foreach (var item in mission)
         {
-            if (item.StatusMission == MissionStatus.NONE)
+            if (item.StatusMission == MissionViewInfo.missionCompletedEnum.ONLINE)
             {
                 // Missions with no type are skipped; only NONE-status missions of type TUTORIAL or
                 // NONE are cancelled.

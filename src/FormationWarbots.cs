@@ -1,4 +1,3 @@
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Server;
 using System;

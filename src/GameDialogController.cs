@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Net.Galreto.Warbots;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Server.Connection;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using Net.Galreto.Warbots;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Server.Connection;
 using UnityEngine;
 

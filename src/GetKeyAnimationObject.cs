@@ -11,7 +11,7 @@ public class GetKeyAnimationObject
     /// </summary>
     public static enumKeyAnimationObject Get(AborigineRace aborigineRace, AborigineKind aborigineKind)
     {
-        if (aborigineRace == AborigineRace.ШИС)
+        if (aborigineRace == AborigineRace.ШИСС)
         {
             if (aborigineKind == AborigineKind.SOLDIER)
                 return enumKeyAnimationObject.SHISS_SOLDIER;

@@ -1,6 +1,5 @@
 using Net.Galreto.Warbots.Logger;
 using UnityEngine;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Server;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using System;
-using JetBrains.Annotations;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;

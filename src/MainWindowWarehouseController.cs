@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using UnityEngine;
-using WarbotsWp.Localization;
 
 /// <summary>
 /// Switches between the warehouse and transit storage tabs, keeping exactly one content object

@@ -1,4 +1,3 @@
-using Net.Galreto.Warbots.Context;
 using UnityEngine;
 
 public class ManagerNiraVoice : MonoBehaviour

@@ -3,10 +3,8 @@ using System;
 using Net.Galreto.Warbots.Server;
 using System.Collections.Generic;
 using Net.Galreto.Warbots.Model;
-using Net.Galreto.Warbots.IO;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Mission;
-using WarBot.Warbots.Controller;
 
 /// <summary>
 /// Result screen for one mission. It builds the detail table, plays the star animations in order,

@@ -1,8 +1,6 @@
 using Net.Galreto.Warbots;
-using Net.Galreto.Warbots.IO;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Logger;
-using WarBot.Warbots.Controller;
 using UnityEngine;
 
 /// <summary>

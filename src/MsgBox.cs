@@ -2,8 +2,6 @@ using UnityEngine;
 
 	
 
-public enum MsgBoxType {INFO, WARN, ERROR};
-public enum MsgBoxButtons {OK, OK_CANCEL, YES_NO, CUSTOM, ACCEPT_CANCEL}; 
 
 public class MsgBoxValue {
 	public string Title;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Scripts.Utils;
 using UnityEngine;
 
 /// <summary>

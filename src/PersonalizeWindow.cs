@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using Net.Galreto.Warbots;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using UnityEngine;

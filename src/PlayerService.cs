@@ -4,7 +4,6 @@ using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Logger;
 using Sfs2X.Entities.Data;
-using ExitGames.Client.Photon;
 using UnityEngine;
 
 public class PlayerService : IResponseHandler {

@@ -2,8 +2,6 @@ using System;
 using CreateScene;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Mission;
-using Net.Galreto.Warbots.UI.HUD;
-using UI;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Net.Galreto.Warbots;
-using WarBot.Warbots.Controller;
 
 /// <summary>
 /// One result star: its bonus label, plus a scale animation for when it is earned.

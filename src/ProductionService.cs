@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Automatron;
-using ExitGames.Client.Photon;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;

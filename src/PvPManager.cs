@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.XPath;
-using System.Runtime.Remoting.Channels;
 using System.Security.Permissions;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using Net.Galreto.Warbots.GameObjectFactory;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Research;
-using Net.Galreto.Warbots.Robot;
 using UnityEngine;
 
 public class ResearchArmorController : MonoBehaviour

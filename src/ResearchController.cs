@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
-using Exceptions = Mdk.Sfs.Infrastructure.SmartFox.Exceptions;
-using Screens;
 
 public class ResearchController : MonoBehaviour
 {

@@ -87,7 +87,7 @@ public class ResearchService  : IResponseHandler
 
     // Responsefrom Server Handler
     #region IResponseHandler
-    void IResponseHandler.HandleResponse(String cmd, Object parms) {
+    void IResponseHandler.HandleResponse(String cmd, object parms) {
         // Direct cast, so a payload that is not an ISFSObject throws InvalidCastException instead
         // of reaching a handler.
         ISFSObject sfsObject = (ISFSObject)parms;

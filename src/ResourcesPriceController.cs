@@ -1,16 +1,10 @@
-using com.ootii.Messages;
 using Net.Galreto.Warbots.Events;
-using Net.Galreto.Warbots.Github_Plugin.MessageDispatcherEvents.ScriptEditorEvents;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.ModelExt;
-using Net.Galreto.Warbots.ScriptEditor;
-using Net.Galreto.Warbots.ScriptEditor.ActionsMenu;
-using Net.Galreto.Warbots.ScriptEditor.Shemas;
 using Net.Galreto.Warbots.Server.Connection;
 using UnityEngine;
 using Utils;
 using Net.Galreto.Warbots.GameObjectFactory;
-using Net.Galreto.Warbots.Github_Plugin.MessageDispatcherEvents;
 
 /*
  * Контроллер цен ресурсов

@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using Scripts.Utils;
 using Net.Galreto.Warbots.GameObjectFactory;
 using Net.Galreto.Warbots.Model;
 

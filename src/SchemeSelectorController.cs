@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.ootii.Messages;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Events;
 using Net.Galreto.Warbots.ModelExt;
@@ -9,11 +8,9 @@ using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
 using UnityEngine;
 
-using Net.Galreto.Warbots.Enums;
 using Net.Galreto.Warbots.GameObjectFactory;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
-using Net.Galreto.Warbots.Server.Battle;
 
 /*
  * Контроллер выбора схемы

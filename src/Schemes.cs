@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.ootii.Messages;
 using Net.Galreto.Warbots.Events;
 using Net.Galreto.Warbots.ModelExt;
 using Net.Galreto.Warbots.Server.Connection;

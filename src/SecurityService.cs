@@ -8,7 +8,6 @@ using Sfs2X.Util;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
-using Net.Galreto.Warbots.Util;
 
 public class SecurityService : IResponseHandler
 {

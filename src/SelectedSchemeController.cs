@@ -4,7 +4,6 @@ using Net.Galreto.Warbots.Model;
 using UnityEngine;
 
 using Net.Galreto.Warbots.Logger;
-using Net.Galreto.Warbots.ScriptEditor.Shemas;
 
 /*
  * Контроллер выбора схемы

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Server;
 

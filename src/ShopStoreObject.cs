@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Net.Galreto.Warbots.Server.Connection;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Server;
 
 /// <summary>

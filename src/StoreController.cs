@@ -1,15 +1,9 @@
 using System.Collections.Generic;
-using Com.Mod.Store;
-using SmartFoxClientAPI.Data;
 using UnityEngine;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Server;
-using Net.Galreto.Warbots.Server.Command.Request;
 using Net.Galreto.Warbots.Model;
-using Kitty.Sfs.Mapping;
-using Com.Mod.Resources;
-using P31RestKit;
 
 /// <summary>
 /// Shop screen controller: builds category tabs from server store products and fills the panel with

@@ -2,7 +2,6 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using Net.Galreto.Warbots;
-using TouchScript.Gestures;
 using UnityEngine;
 
 public class StoreProductXML : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CodeStage.AdvancedFPSCounter;
 using Net.Galreto.Warbots;
 
 /// <summary>

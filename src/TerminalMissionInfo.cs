@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
-using Net.Galreto.Warbots.Resources;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
 
@@ -62,7 +61,7 @@ public class TerminalMissionInfo : MonoBehaviour {
 
 	static int SortDelegate(MissionViewInfo a, MissionViewInfo b) {
 
-		if (a.StatusMission == MissionViewInfo.missionCompletedEnum.IN_PROGRESS && b.StatusMission != MissionViewInfo.missionCompletedEnum.IN_PROGRESS) {
+		if (a.StatusMission == MissionViewInfo.missionCompletedEnum.ONLINE && b.StatusMission != MissionViewInfo.missionCompletedEnum.ONLINE) {
 			return 0;
 		}
 
@@ -121,7 +120,7 @@ public class TerminalMissionInfo : MonoBehaviour {
 		missionController.MissionId = (long) missionViewInfo.MissionId;
 
 		// In-progress rows open the battle; completed and failed rows open results.
-		if (missionViewInfo.StatusMission == MissionViewInfo.missionCompletedEnum.IN_PROGRESS) {
+		if (missionViewInfo.StatusMission == MissionViewInfo.missionCompletedEnum.ONLINE) {
 			missionController.ButtonText.color = Color.white;
 			missionController.ButtonText.text = buttonOnLine;
 
@@ -210,7 +209,7 @@ public class TerminalMissionInfo : MonoBehaviour {
             foreach (var o in prefabMissionInfoControllers)
             {
                 var missionController = o.GetComponent<PrefabMissionInfoController>();
-                if (missionController.StatusMission == MissionViewInfo.missionCompletedEnum.IN_PROGRESS)
+                if (missionController.StatusMission == MissionViewInfo.missionCompletedEnum.ONLINE)
                 {
                     // Between refreshes, running timers tick up locally; each refresh overwrites
                     // Duration with the server value.

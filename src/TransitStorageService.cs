@@ -9,14 +9,9 @@ using Net.Galreto.Warbots.Model;
 using Sfs2X;
 using Sfs2X.Util;
 using Sfs2X.Core;
-using Sfs2X.Logging;
-using Sfs2X.Protocol;
 using Sfs2X.Requests;
 using Sfs2X.Entities;
-using Sfs2X.Exceptions;
 using Sfs2X.Entities.Data;
-using Net.Galreto.Warbots.Model.WTStats;
-using Net.Galreto.Warbots.Model.WTConfig;
 using Net.Galreto.Warbots.Logger;
 
 public class TransitStorageService : IResponseHandler 

@@ -10,7 +10,6 @@ using Net.Galreto.Warbots.Information;
 using Net.Galreto.Warbots.Mission;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.ModelExt;
-using Net.Galreto.Warbots.Prefs;
 using UnityEngine;
 
 #endregion

@@ -5,7 +5,6 @@ using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Server;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.GameObjectFactory;
 
 /// <summary>

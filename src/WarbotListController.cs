@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Net.Galreto.Warbots.Context;
+using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Model;
 

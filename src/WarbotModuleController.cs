@@ -1,7 +1,7 @@
 using Net.Galreto.Warbots.Model;
 using System;
 using System.Collections.Generic;
-using Net.Galreto.Warbots.Context;
+using Net.Galreto.Warbots;
 using UnityEngine;
 
 public class WarbotModuleController : MonoBehaviour {

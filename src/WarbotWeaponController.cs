@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Net.Galreto.Warbots.Context;
+using Net.Galreto.Warbots;
 using UnityEngine;
 
 public class WarbotWeaponController : MonoBehaviour {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Net.Galreto.Warbots;
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
@@ -396,7 +395,7 @@ public class WarehouseModuleController : MonoBehaviour
 		Modules.Hide();
 		Debug.Log ("HIde");
 		// показываем главную панель управления и переключаемся в главную
-		if (ManagementPanelController != null && ManagementPanelController.Step == Steps.NONE)
+		if (ManagementPanelController != null && ManagementPanelController.Step == Steps.None)
 		{
 			ManagementPanelController.ShowStepPanel();
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WarBot.Warbots.Controller;
 
 /// <summary>
 /// Loads the scene named in NameScene as soon as this object starts.

@@ -16,7 +16,8 @@ namespace AnimationManager
 		Hit = 6,
 		Hit2 =7,
 		Appear = 8,
-		Corpse = 9
+		Corpse = 9,
+		Arrive = 10
 			
 	}
 }

@@ -3,7 +3,6 @@ using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
-using UserInterface;
 using UnityEngine;
 using HalfMode;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.GameObjectFactory;
-using Net.Galreto.Warbots.AssetsLoader;
-using Net.Galreto.Warbots.Cache;
 using UnityEngine;
 
 namespace NewHangar

@@ -1,6 +1,5 @@
 using System;
 
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;

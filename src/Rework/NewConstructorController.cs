@@ -1,4 +1,3 @@
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 

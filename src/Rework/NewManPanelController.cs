@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Net.Galreto.Warbots.Context;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;

@@ -1,6 +1,5 @@
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
-using Net.Galreto.Warbots.Minigames;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Logger;
 using System;
@@ -23,7 +22,7 @@ namespace Net.Galreto.Warbots
 		
 		public static UnityEngine.GameObject ServiceGO = null;
 		public static SupportLanguage Language;
-		public static SupportLanguage StartLanguage = SupportLanguage.auto;
+		public static SupportLanguage StartLanguage = SupportLanguage.Auto;
 		public static bool IsHighTexture = true;
 		public static bool IsOptimization = true;
 		/// <summary>
@@ -32,7 +31,7 @@ namespace Net.Galreto.Warbots
 		/// </summary>
 		public static string GetLanguage()
 		{
-			if(StartLanguage == SupportLanguage.auto)
+			if(StartLanguage == SupportLanguage.Auto)
 			{
 				Log.Info("support lang = auto");
 				Log.Info("syslang = "+UnityEngine.Application.systemLanguage.ToString().ToLower());

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System;
-using P31.Rest.JSON;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;

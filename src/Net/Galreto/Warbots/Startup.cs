@@ -1,10 +1,7 @@
 using System;
 using Net.Galreto.Warbots;
-using Net.Galreto.Warbots.Factoring;
 using Net.Galreto.Warbots.Logger;
 using UnityEngine;
-using Net.Galreto.Warbots.Messaging;
-using CACommon.Rpc.Requests;
 
 namespace Net.Galreto.Warbots
 {
@@ -29,7 +26,7 @@ namespace Net.Galreto.Warbots
         public static float GDR = -1;
 
         public SupportLanguage StartingLanguage = SupportLanguage.Auto;
-        public TutorialSteps StepToTutorial = TutorialSteps.NONE;
+        public TutorialSteps StepToTutorial = TutorialSteps.TUTORIAL_OFF;
 
         public bool DownloadingFile = false;
 

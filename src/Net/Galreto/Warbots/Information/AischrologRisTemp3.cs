@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Net.Galreto.Warbots.Server.Handler.SystemHandler;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
 using System.Xml;

@@ -43,6 +43,7 @@ namespace Net.Galreto.Warbots.Model
 		DRAGONFLY,
 		DRAGONFLY_MID,
 		DRAGONFLY_BIG,
-		GORG
+		GORG,
+		Альпинист
 	}
 }

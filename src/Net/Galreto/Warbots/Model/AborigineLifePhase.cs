@@ -11,6 +11,7 @@ namespace Net.Galreto.Warbots.Model
 		РОДЫ,
 		АКТИВНАЯ,
 		АГОНИЯ,
-		ТРУП
+		ТРУП,
+		РОДЫ_ЗАВЕРШЕННЫЕ
 	}
 }

@@ -12,6 +12,7 @@ namespace Net.Galreto.Warbots.Model
 		ЛОНАГ,
 		НАСЕКОМОЕ,
 		ЖИВОТНЫЕ,
-		ГУМАНОИД
+		ГУМАНОИД,
+		Нахляд
 	}
 }

@@ -10,6 +10,7 @@ namespace Net.Galreto.Warbots.Model
 		СЮЖЕТНАЯ,
 		ФАРМИНГОВАЯ,
 		PVP,
-		TUTORIAL
+		TUTORIAL,
+		NONE
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SmartFoxClientAPI.Data;
 using Net.Galreto.Warbots.Serialization;
 using System;
 

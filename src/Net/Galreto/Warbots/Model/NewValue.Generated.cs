@@ -1,4 +1,3 @@
-using SmartFoxClientAPI.Data;
 using Net.Galreto.Warbots.Serialization;
 
 namespace Net.Galreto.Warbots.Model {

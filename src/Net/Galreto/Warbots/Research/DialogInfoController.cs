@@ -195,7 +195,7 @@ namespace Net.Galreto.Warbots.Research
 
             // The button exists for every state but NOT_AVAILABLE; InitControll later overwrites
             // this placeholder text.
-            if (gradeState != GradeState.NOT_AVAILABLE)
+            if (gradeState != GradeState.UNAVAILABLE)
             {
                 GameObject _11 = AddTableNewElement(ButtonResearchController.gameObject, 20);
                 CurentButtonResearchController = _11.GetComponent<ButtonResearchController>();
@@ -220,7 +220,7 @@ namespace Net.Galreto.Warbots.Research
             ResearchModuleInformation resInfo = GetResearchModuleInformation(module);
 
             // A weapon is either ready or unavailable; it never shows a research countdown.
-            this.gradeState = module.WeaponIsReady() ? GradeState.RESEARCHED : GradeState.NOT_AVAILABLE;
+            this.gradeState = module.WeaponIsReady() ? GradeState.RESEARCHED : GradeState.UNAVAILABLE;
             IsArmor = false;
             Clear();
             String text1 = module.ModuleId;
@@ -327,7 +327,7 @@ namespace Net.Galreto.Warbots.Research
             _10.GetComponent<TimeResearchController>().Init(GetFormatTimeToControll((long)infoGrade.grade.ResearchTime));
 
 
-            if (gradeState != GradeState.NOT_AVAILABLE)
+            if (gradeState != GradeState.UNAVAILABLE)
             {
                 GameObject _11 = AddTableNewElement(ButtonResearchController.gameObject, 30);
                 CurentButtonResearchController = _11.GetComponent<ButtonResearchController>();
@@ -346,7 +346,7 @@ namespace Net.Galreto.Warbots.Research
         /// </summary>
         private void InitControll()
         {
-            if (gradeState == GradeState.NOT_AVAILABLE)
+            if (gradeState == GradeState.UNAVAILABLE)
                 return;
 
             string ButtonText = string.Empty;

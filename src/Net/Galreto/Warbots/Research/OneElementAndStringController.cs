@@ -1,6 +1,4 @@
-using Net.Galreto.Warbots.UtilsForPrefab;
 using UnityEngine;
-using OxGUI.LegacyLayouts;
 
 namespace Net.Galreto.Warbots.Research
 {

@@ -1,7 +1,6 @@
 using System;
 using Net.Galreto.Warbots.GameObjectFactory;
 using Net.Galreto.Warbots.Model;
-using Net.Galreto.Warbots.Robot;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,6 +1,5 @@
 using System;
 using Net.Galreto.Warbots.GameObjectFactory;
-using Net.Galreto.Warbots.Industry;
 using UnityEngine;
 
 namespace Net.Galreto.Warbots.Research

@@ -1,4 +1,3 @@
-using Net.Galreto.Warbots.Common;
 using Net.Galreto.Warbots.Logger;
 
 namespace Net.Galreto.Warbots.Server.Connection

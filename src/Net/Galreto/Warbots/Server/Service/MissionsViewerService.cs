@@ -7,7 +7,6 @@ using Sfs2X.Requests;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
-using Net.Galreto.Warbots.Server.Messaging;
 
 namespace Net.Galreto.Warbots.Server.Service
 {
@@ -89,8 +88,8 @@ namespace Net.Galreto.Warbots.Server.Service
 				// MissionStarTime takes the DTO's left time, not a start time.
 				ret.Add(new MissionViewInfo {
 					StatusMission = closed ?
-						MissionViewInfo.missionCompletedEnum.Running :
-						MissionViewInfo.missionCompletedEnum.Available,
+						MissionViewInfo.missionCompletedEnum.NOT_COMPLETED :
+						MissionViewInfo.missionCompletedEnum.ONLINE,
 					LiveWarbotsCount = m.LiveWarbotsCount,
 					MissionType = m.MissionTypeKind,
 					MissionId = m.MissionId,
@@ -110,8 +109,8 @@ namespace Net.Galreto.Warbots.Server.Service
 				                       fmis.GetByteArray(i).Bytes);
 
                 MissionViewInfo.missionCompletedEnum status = m.Completed ? 
-					MissionViewInfo.missionCompletedEnum.Success :
-					MissionViewInfo.missionCompletedEnum.Failure;
+					MissionViewInfo.missionCompletedEnum.COMPLETED :
+					MissionViewInfo.missionCompletedEnum.FAIL;
 
 				ret.Add(new MissionViewInfo {
 					StatusMission = status,

@@ -5,7 +5,6 @@ using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Research;
 using Net.Galreto.Warbots.Server.Connection;
-using Net.Galreto.Warbots.Server.Messaging;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 
