@@ -17,7 +17,7 @@ public class ChatReadyChecker : MonoBehaviour
 
 	public void Check()
 	{
-		Connection.Connection connection = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
+		Net.Galreto.Warbots.Server.Connection.Connection connection = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
 		if (connection.IsConnected && connection.IsLogined)
 		{
 			CancelInvoke("Check");

@@ -5,6 +5,7 @@ using UnityEngine;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
+using Net.Galreto.Warbots;
 
 /// <summary>
 /// Keeps the game connection's chat listeners and a per-room message cache; rooms must be joined
@@ -38,7 +39,7 @@ public class ChatsManager : MonoBehaviour
         {
             _chatService.RemoveListener(OnMessagePosted, OnAdminMessagePosted, OnRoomJoin, OnJoinRoomError, OnInviteReceived);
         }
-        _connection = ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
+        _connection = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
         // If the connection is not both logged in and connected, nothing is rebuilt and mvChatRoom
         // keeps its old value, which may be null.
         if (_connection.IsLogined && _connection.IsConnected)

@@ -3,6 +3,7 @@ using UnityEngine;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Logger;
+using Net.Galreto.Warbots.Server.Service;
 
 /// <summary>
 /// One contact row. It shows highlight and online state and polls the contact's status every

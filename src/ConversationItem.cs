@@ -3,6 +3,7 @@ using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Logger;
 using Net.Galreto.Warbots.Server;
+using Net.Galreto.Warbots.Server.Service;
 /// <summary>
 /// Plain data: a title and an optional online status, where null means unknown.
 /// </summary>

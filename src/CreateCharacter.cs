@@ -4,7 +4,6 @@ using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using UnityEngine;
-using ConnectionManager = Net.Galreto.Warbots.Context.ConnectionManager;
 
 #endregion
 
@@ -205,7 +204,7 @@ public class CreateCharacter  : MonoBehaviour  {
         } else if (Input.text.Length > 12) {
             MsgBox.ShowWarn(null, Localization.Localize("personalization_message_long_name"), MsgBoxButtons.OK, null, MaskMode.FULL);
         } else {
-            SecurityService sec = ConnectionManager.GetConnection(Net.Galreto.Warbots.Server.ConnectionManager.ConnectionType.Game).SecurityService;
+            SecurityService sec = Context.ConnectionManager.GetConnection(Net.Galreto.Warbots.Server.ConnectionManager.ConnectionType.Game).SecurityService;
             // Gender goes to the server as 0 for male and 1 for female, the reverse of the 1 =
             // male flag inside the avatar string.
             sec.WakeUpUser(Input.text, (byte) (isMale ? 0 : 1), RndAvatar, OnWakeUpUserChanged, OnWakeUpUserChangeError);
@@ -230,7 +229,7 @@ public class CreateCharacter  : MonoBehaviour  {
 
         // Any tutorial step other than Start resets the tutorial and turns it on, so the scene
         // choice below sees IsActiveTutorial as true.
-        if (Net.Galreto.Warbots.Context.StepToTutorial != StepToTutorialEnum.Start)
+        if (Net.Galreto.Warbots.Context.StepToTutorial != TutorialSteps.TUTORIAL_OFF)
         {
             Net.Galreto.Warbots.Context.ServiceGO.GetComponent<TutorialController>().ResetTutorial();
             Net.Galreto.Warbots.Context.IsActiveTutorial = true;

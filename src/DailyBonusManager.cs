@@ -1,4 +1,5 @@
 using UnityEngine;
+using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
 
@@ -23,7 +24,7 @@ public class DailyBonusManager : MonoBehaviour
         // The server is asked only until a reply arrives; later calls keep the cached day.
         if (!IsFirst)
         {
-            Connection connection = ConnectionManager.GetConnection(
+            Connection connection = Context.ConnectionManager.GetConnection(
                 ConnectionManager.ConnectionType.Game);//get new connection
             connection.PlayerService.GetDayDailyBonus(OnDayDailyBonus);
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Net.Galreto.Warbots.Model;
+using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
 using UnityEngine;
@@ -14,14 +15,14 @@ public static class DisconnectionMission
     public static void CancelMission(System.Action action)
     {
         OnAction = action;
-        var connection = ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
+        var connection = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
         // Only the first 50 missions are checked, so older leftovers stay uncancelled.
         connection.MissionsViewerService.GetMissions(50, OnMissionStatus);
     }
 
     private static void OnMissionStatus(List<MissionViewInfo> mission, long ore, long gas, long nano)
     {
-        var connection = ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
+        var connection = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
         foreach (var item in mission)
         {
             if (item.StatusMission == MissionViewInfo.missionCompletedEnum.ONLINE)

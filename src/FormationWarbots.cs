@@ -1,5 +1,6 @@
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Server;
+using Net.Galreto.Warbots;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -55,7 +56,7 @@ public class FormationWarbots : MonoBehaviour
             // Pairs are flattened to "key#value#", e.g. (3,7),(4,2) becomes "3#7#4#2#".
             formationString += itens.Key + "#" + itens.Value + "#";
         }
-        Connection connection = ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);//get new connection
+        Connection connection = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);//get new connection
 
         connection.OtherService.DefineVariable("SAVE_WARBOT_FORMATION", formationString, null);
     }
@@ -72,7 +73,7 @@ public class FormationWarbots : MonoBehaviour
             Vector2 currentPossition = FormationWarbotsXML.GetCordinate(mvKey[count].Value);
             positions.Add(new KeyValuePair<float, float>(currentPossition.x, currentPossition.y));
         }
-        Connection connection = ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);//get new connection
+        Connection connection = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);//get new connection
         connection.MissionService.SetBotsShape(missionId, warbots, positions);
     }
 

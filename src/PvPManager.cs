@@ -209,7 +209,7 @@ public class PvPManager : MonoBehaviour
             }
             mStatePvPManager = StatePvPManager.FindAndAccept;
 
-            NewSoundManager.SoundsManager.Instance.AddSound(ServiceGO, "BUTTON_SOUND_ID_43", 0, 1f);
+            NewSoundManager.SoundsManager.Instance.AddSound(Net.Galreto.Warbots.Context.ServiceGO, "BUTTON_SOUND_ID_43", 0, 1f);
             // удаляем просмотр окна
             DeleteWindow();
             // Создаем новое

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
+using Net.Galreto.Warbots.Server.Service;
 using UnityEngine;
 
 public class RatingMainController : MonoBehaviour {

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
+using Net.Galreto.Warbots.Server;
+using Net.Galreto.Warbots.Server.Service;
 
 public class ResearchController : MonoBehaviour
 {

@@ -33,7 +33,7 @@ public class SchemeSelectorController : MonoBehaviour
 
 	private Action<WarehouseItem> _onSelect;
 
-	private Net.Galreto.Warbots.Server.Connection.ProductionService _production;
+	private ProductionService _production;
 
 	/// <summary>
 	/// Entry point. It binds the buttons, asks the server for scheme counts, and shows the screen

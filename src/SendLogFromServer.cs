@@ -1,6 +1,7 @@
 using UnityEngine;
 using Net.Galreto.Warbots.Server.Connection;
 using Net.Galreto.Warbots.Server;
+using Net.Galreto.Warbots.Server.Service;
 
 /// <summary>
 /// класс служит для отправки лог сообщений с клиента на сервер

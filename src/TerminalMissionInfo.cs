@@ -5,6 +5,7 @@ using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Server.Connection;
+using Net.Galreto.Warbots.Server.Service;
 
 using UnityEngine;
 

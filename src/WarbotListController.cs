@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.Server.Connection;
+using Net.Galreto.Warbots.Server;
 using Net.Galreto.Warbots.Model;
 
 public class WarbotListController : MonoBehaviour
@@ -39,7 +40,7 @@ public class WarbotListController : MonoBehaviour
 
 	void Start ()
 	{
-		_conn = ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
+		_conn = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
 		if(!_conn.IsLogined) {
 			throw new SystemException("not login");
 		}

@@ -765,7 +765,7 @@ public class WarehouseService : IResponseHandler
 	}
 
 
-	public void GetModulesCount (Action<ModulesCount> onModulesCountRceived, Action<string> onGetModulesCountError) {
+	public void GetModulesCount (Action<ModulesCount> onModulesCountRceived, Action<string> onGetModulesCountError = null) {
 		_onModulesCountReceived = onModulesCountRceived;
 		_onGetModulesCountError = onGetModulesCountError;
 		// Sent without a parameter object, unlike the other requests.

@@ -3,6 +3,7 @@ using NewSoundManager;
 using Net.Galreto.Warbots;
 using Net.Galreto.Warbots.GameObjectFactory;
 using Net.Galreto.Warbots.Model;
+using Net.Galreto.Warbots.Server.Service;
 using UnityEngine;
 
 namespace NewHangar

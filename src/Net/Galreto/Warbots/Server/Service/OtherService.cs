@@ -440,7 +440,7 @@ namespace Net.Galreto.Warbots.Server.Service
             _conn.SendEx(GetServerVersionReq);
         }
 
-        public void DefineVariable(string varName, string varValue, Action<string> action)
+        public void DefineVariable(string varName, string varValue, Action<string> action = null)
         {
             _actionVaribleDefined = action;
             SFSObject sfsObject = new SFSObject();
