@@ -294,9 +294,9 @@ public class AccountPrefs
     {
         SetAccount(account);
 
-        Logger.Log.Info("--- save account ---");
-        Logger.Log.Info("Login: '{0}', Nick: '{1}', Awaked: '{2}'", account.Login, account.NickName, account.Awaked);
-        Logger.Log.Info("--------------------");
+        Net.Galreto.Warbots.Logger.Log.Info("--- save account ---");
+        Net.Galreto.Warbots.Logger.Log.Info("Login: '{0}', Nick: '{1}', Awaked: '{2}'", account.Login, account.NickName, account.Awaked);
+        Net.Galreto.Warbots.Logger.Log.Info("--------------------");
 
         Save();
     }

@@ -192,7 +192,7 @@ public class BattleGuiController : MonoBehaviour {
 	}
 	void OnClickButtonTerminal(GameObject go)
 	{
-		Logger.Log.Debug("EXIT MissionDisconnectAction...");
+		Net.Galreto.Warbots.Logger.Log.Debug("EXIT MissionDisconnectAction...");
 		Connection connection = Context.ConnectionManager.GetConnection(ConnectionManager.ConnectionType.Game);
 		long missionId = connection.MissionService.GetMissionId();
 

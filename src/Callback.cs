@@ -21,7 +21,7 @@ public class Callback
     }
     public void reset()
     {
-        Debug2.LogDebug("reset callback id=" + id);
+        Net.Galreto.Warbots.Logger.Log.Debug("reset callback id=" + id);
         this.type = CallbackType.UNKNOWN;
         this.mailruEventId = UNSET_HTML_EVENT_ID;
         this.action = null;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CreateScene;
 using Net.Galreto.Warbots.GameObjectFactory;
 using Net.Galreto.Warbots.Information;
 using Net.Galreto.Warbots.Model;
@@ -138,7 +137,7 @@ public class ConstructionControl : BaseControl
         if (diffProperty.DirtyHealth)
         {
             _needHealth = diffProperty.Health;
-            Invoke("InvokeChangeHealth", CreateScene.CreateScene.TimeInterval - 0.2f);
+            Invoke("InvokeChangeHealth", CreateScene.TimeInterval - 0.2f);
         }
     }
 
@@ -216,7 +215,7 @@ public class ConstructionControl : BaseControl
                         rootTrans = CashTrans;
                     }
                     NewEffectManager.EffectManager.Instance.AddEffect(rootTrans.gameObject, effect.NameEffect,
-                                        delay: effect.DelayEffect);
+                                        timeToBegin: effect.DelayEffect);
                     NewSoundManager.SoundsManager.Instance.AddSound(rootTrans.gameObject, effect.NameSound,
                                         delay: effect.DelayEffect);
                 }
@@ -279,7 +278,7 @@ public class ConstructionControl : BaseControl
             var i = 0;
             foreach (var shoot in myShoots)
             {
-                var victim = CreateScene.CreateScene.Instance.CharactersManager.GetCharacter(shoot.TypeTarget, shoot.IdTarget).gameObject;
+                var victim = CreateScene.Instance.CharactersManager.GetCharacter(shoot.TypeTarget, shoot.IdTarget).gameObject;
                 if (victim == null || victim.transform == null)
                     continue;
                 Head.LookAt(victim.transform);

@@ -1,6 +1,7 @@
 #region
 
 using Net.Galreto.Warbots;
+using Net.Galreto.Warbots.Information;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server;
 using UnityEngine;

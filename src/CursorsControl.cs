@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Net.Galreto.Warbots.Mission.MissionDiff;
+using static Net.Galreto.Warbots.Mission.MissionDiff;
 using Net.Galreto.Warbots.Model;
 
 /// <summary>

@@ -101,7 +101,7 @@ public class HUDTextDrop : MonoBehaviour
     /// Add a new floating number to the queue.
     /// </summary>
 
-    public void Add (object obj, Color c, float stayDuration)
+    public void Add (object obj, Color c, float stayDuration = 0f)
     {
         if (!enabled) return;
 

@@ -46,12 +46,6 @@ public class HangarService : IResponseHandler
             WarbotRenamedResp, RenameWarbotErrorResp);
     }
 
-    /// <summary>
-    /// The last hangar.StaticProperties reply as it came. StaticPropertiesItem (not written yet)
-    /// is to be filled from it in GetStaticProperties.
-    /// </summary>
-    public static ISFSObject StaticProperties { get; private set; }
-
     public void Clear()
     {
         _pending.Clear();
@@ -110,7 +104,7 @@ public class HangarService : IResponseHandler
         switch (cmd)
         {
             case StaticPropertiesResp:
-                StaticProperties = p;
+                StaticPropertiesItem.Load(p);
                 Invoke(_pending.Pop(GetStaticPropertiesReq).Done as Action);
                 break;
             case HangarInfoResp:
@@ -145,7 +139,7 @@ public class HangarService : IResponseHandler
                 var onWarbot = _pending.Pop(GetWarbotReq).Done as Action<Warbot>;
                 if (onWarbot != null)
                 {
-                    onWarbot(WarbotTransformer.ToObject(p.GetByteArray("warbot").Bytes));
+                    onWarbot(Remember(WarbotTransformer.ToObject(p.GetByteArray("warbot").Bytes)));
                 }
                 break;
             case WarbotInfoResp:
@@ -206,9 +200,16 @@ public class HangarService : IResponseHandler
         var list = new List<Warbot>();
         for (int i = 0; i < array.Count; i++)
         {
-            list.Add(WarbotTransformer.ToObject(array.GetByteArray(i).Bytes));
+            list.Add(Remember(WarbotTransformer.ToObject(array.GetByteArray(i).Bytes)));
         }
         return list;
+    }
+
+    // Each robot received is kept for StaticPropertiesItem.GetTexLevelWarbot.
+    private static Warbot Remember(Warbot warbot)
+    {
+        StaticPropertiesItem.RememberWarbot(warbot);
+        return warbot;
     }
 
     private static List<WarbotInfo> WarbotInfos(ISFSArray array)

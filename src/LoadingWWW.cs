@@ -149,7 +149,7 @@ public class LoadingWWW : MonoBehaviour
         Context.IsLoadingFile = true;
         if (PlayerContext.Account == null && !Application.loadedLevelName.Equals("Enter")) {
             Application.LoadLevel("Enter");
-            Logger.Log.Debug("Loading 'Enter' level");
+            Net.Galreto.Warbots.Logger.Log.Debug("Loading 'Enter' level");
         }
     }
 

@@ -27,7 +27,7 @@ public class MainPanelObject : MonoBehaviour
     /// Silently does nothing outside a screen with stats and a message panel; the callback replaces
     /// any previous one.
     /// </summary>
-    public void SendMessageNira(string msg, int time, System.Action<MessagesInGame.MessageNira.StateMessageNira> action)
+    public void SendMessageNira(string msg, int time, System.Action<MessagesInGame.MessageNira.StateMessageNira> action = null)
     {
         if (MainPlayerStatsController != null && MainPlayerStatsController.MessageNira != null)
         {

@@ -286,7 +286,7 @@ public class MarkersControl : MonoBehaviour
     /// <summary>
     /// Enemy markers start hidden; CheckMyBotInArea reveals them once they are near own robots.
     /// </summary>
-    public void AddWarbotPoint(float radius, Transform target,int id, bool my)
+    public void AddWarbotPoint(float radius, Transform target,int id, bool my = false)
     {
         GameObject myPoint = (GameObject)GameObject.Instantiate(PrefabWarbot);
         myPoint.transform.parent = this.transform;

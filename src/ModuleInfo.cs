@@ -75,7 +75,7 @@ public class ModuleInfo : MonoBehaviour
     /// Throws when Model is unassigned, before any widget is touched. A null module still resets
     /// the title, image, tier and frame state before returning.
     /// </summary>
-    public void Init(WarehouseItem module, bool showTitle)
+    public void Init(WarehouseItem module, bool showTitle = false)
     {
         if (Model == null)
         {

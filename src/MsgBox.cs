@@ -177,7 +177,7 @@ public class MsgBox : MonoBehaviour {
 
 	// Short
 
-	public static void ShowInfo(string message, MsgBoxButtons buttons, System.Action<bool> onSubmit) {
+	public static void ShowInfo(string message, MsgBoxButtons buttons = MsgBoxButtons.OK, System.Action<bool> onSubmit = null) {
 		Show(new MsgBoxValue() {
 			Message = message,
 			OnSubmit = onSubmit,
@@ -185,7 +185,7 @@ public class MsgBox : MonoBehaviour {
 		});
 	}
 	
-	public static void ShowError(string message, MsgBoxButtons buttons, System.Action<bool> onSubmit) {
+	public static void ShowError(string message, MsgBoxButtons buttons = MsgBoxButtons.OK, System.Action<bool> onSubmit = null) {
 		Show(new MsgBoxValue() {
 			Type = MsgBoxType.ERROR,
 			Message = message,

@@ -1,5 +1,4 @@
 using System;
-using CreateScene;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Mission;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Net.Galreto.Warbots;
+using Net.Galreto.Warbots.Information;
 using UnityEngine;
 
 public class PreloadingController : MonoBehaviour {

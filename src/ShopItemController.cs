@@ -168,7 +168,7 @@ public class ShopItemController : MonoBehaviour {
             foreach (StoreImpact impact in storeProduct.Impacts)
             {
                 string impactName = "IMPACT_NONAME";
-                Net.Galreto.Warbots.Model.ImpactDescription desc = Net.Galreto.Warbots.Model.Impacts.GetImpactDescriptionById(impact.ImpactId);
+                ImpactDescription desc = Impacts.GetImpactDescriptionById(impact.ImpactId);
                 if (desc != null)
                 {
                     impactName = desc.Name;

@@ -492,7 +492,7 @@ public class TutorialController : MonoBehaviour
             if (!mRedirecting)
             {
                 mRedirecting = true;
-                StartCoroutine(Redirect(step, Application.loadedLevelName));
+                StartCoroutine(Redirect(Application.loadedLevelName));
             }
             return;
         }
@@ -526,16 +526,17 @@ public class TutorialController : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the step's scene a frame later, unless a screen has changed the scene meanwhile (as
-    /// the terminal does right after it sets PREPARATION_MISSION_1).
+    /// Opens the current step's scene a frame later, unless a screen has changed the scene
+    /// meanwhile (as the terminal does right after it sets PREPARATION_MISSION_1).
     /// </summary>
-    private IEnumerator Redirect(eTutorial step, string fromLevel)
+    private IEnumerator Redirect(string fromLevel)
     {
         yield return null;
         mRedirecting = false;
-        if (Context.CurrentTutorial == step && Application.loadedLevelName == fromLevel)
+        string level = GetLevelName(Context.CurrentTutorial);
+        if (Application.loadedLevelName == fromLevel && level != fromLevel && MissionNumber(Context.CurrentTutorial) == 0)
         {
-            Application.LoadLevel(GetLevelName(step));
+            Application.LoadLevel(level);
         }
     }
 

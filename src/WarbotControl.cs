@@ -1070,7 +1070,7 @@ public class WarbotControl : BaseControl
     /// <param name="model"></param>
     /// <param name="weapon"></param>
     /// <param name="target"></param>
-    public static void AddShoot(string model, float speed, float timeToBegin, Transform weapon, GameObject target)
+    public static void AddShoot(string model, float speed, float timeToBegin, Transform weapon, GameObject target = null)
     {
         EffectsOnWeaponXml effectList = EffectsOnWeapon.GetEffectsByIdModule(model);
         if (effectList != null)

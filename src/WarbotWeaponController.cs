@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Net.Galreto.Warbots;
+using Net.Galreto.Warbots.Model;
 using UnityEngine;
 
 public class WarbotWeaponController : MonoBehaviour {

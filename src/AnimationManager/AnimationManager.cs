@@ -51,7 +51,7 @@ namespace AnimationManager
 			}
 		}
 
-		public void AddAnimation(string model, Animation anim, string clip, string prevClip, float speed, float timeToBegin, GameObject target)
+		public void AddAnimation(string model, Animation anim, string clip, string prevClip, float speed = 1f, float timeToBegin = 0f, GameObject target = null)
 		{
 			// An empty clip name or the literal "none" queues nothing.
 			if (string.IsNullOrEmpty(clip) || clip == "none") {

@@ -35,7 +35,7 @@ namespace NewHangar
         }
 
         // methods
-        public void Init(List<Warbot> warbots, UITable container, Action<HangarSlot> onWarbotSlotSelected, Action<HangarSlot> onWarbotSlotClicked)
+        public void Init(List<Warbot> warbots, UITable container, Action<HangarSlot> onWarbotSlotSelected, Action<HangarSlot> onWarbotSlotClicked = null)
         {
             if (mvHangarSlots == null)
                 mvHangarSlots = new List<GameObject>();

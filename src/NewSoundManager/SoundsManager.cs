@@ -43,26 +43,26 @@ namespace NewSoundManager {
         /// <summary>
         /// Создание SoundObject по gameobject
         /// </summary>
-        /// <param name="go">gameObject</param>
-        /// <param name="Id">id звука</param>
-        /// <param name="timeToBegin">время до начала звука</param>
+        /// <param name="gameObject">gameObject</param>
+        /// <param name="clipName">id звука</param>
+        /// <param name="delay">время до начала звука</param>
         /// <param name="pitch">громкость</param>
         /// <returns></returns>
-        public SoundObject AddSound(GameObject go, string Id, float timeToBegin, float pitch)
+        public SoundObject AddSound(GameObject gameObject, string clipName, float delay = 0f, float pitch = 1f)
         {
-            if (!string.IsNullOrEmpty(Id))
+            if (!string.IsNullOrEmpty(clipName))
             {
-                if (SoundManagerXML.ExistSoundMusic(Id))
+                if (SoundManagerXML.ExistSoundMusic(clipName))
                 {
-                    SoundObject soundObject = go.AddComponent<SoundObject>();
-                    soundObject.mAudioSource = go.AddComponent<AudioSource>();
+                    SoundObject soundObject = gameObject.AddComponent<SoundObject>();
+                    soundObject.mAudioSource = gameObject.AddComponent<AudioSource>();
                     soundObject.mAudioSource.rolloffMode = AudioRolloffMode.Linear;
                     soundObject.mAudioSource.maxDistance = 200f;
                     soundObject.mAudioSource.minDistance = 3f;
-                    soundObject.mGameObject = go;
-                    soundObject.Init(Id);
+                    soundObject.mGameObject = gameObject;
+                    soundObject.Init(clipName);
                     // This overrides the start delay read from XML in Init.
-                    soundObject.mTimeToBegin = timeToBegin;
+                    soundObject.mTimeToBegin = delay;
                     // This sets pitch, i.e. playback speed, not loudness.
                     soundObject.mAudioSource.pitch = pitch;
                     soundObject.SetMaxVolume(AccountPrefs.GetSoundVolume());

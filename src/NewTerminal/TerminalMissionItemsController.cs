@@ -177,7 +177,7 @@ namespace NewTerminal {
 
                 if (mi.Rate == 0) {
                     white.Add(mi);
-                } else if (mi.Kind != null && mi.Kind == MissionKind.ТУТОРИАЛ) {
+                } else if (mi.Kind != null && mi.Kind == MissionTypeKind.TUTORIAL) {
                     green.Add(mi);
                 } else {
                     // Each objective adds the mission again. A mission with a scripted objective

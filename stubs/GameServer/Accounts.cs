@@ -10,7 +10,7 @@ namespace GameServerStandIn
 {
     // The data file (seed.json beside the server). Unknown keys are ignored, so later issues add
     // properties here and keys there.
-    public class Seed
+    public partial class Seed
     {
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions
         {
@@ -57,7 +57,7 @@ namespace GameServerStandIn
         public long NanoBots { get; set; }
     }
 
-    public class Account
+    public partial class Account
     {
         public WarbotAccountDTO Info;
         public long MaxNanoBots;
@@ -81,7 +81,7 @@ namespace GameServerStandIn
     }
 
     // Callers hold the server's lock.
-    public class AccountStore
+    public partial class AccountStore
     {
         private readonly List<Account> accounts = new List<Account>();
         private readonly Seed seed;

@@ -24,7 +24,7 @@ namespace GameServerStandIn
 
         private Dictionary<string, Handler> Handlers()
         {
-            return new Dictionary<string, Handler>
+            return new Dictionary<string, Handler>(BootHandlers())
             {
                 { "security.CreateAccount", Any(CreateAccount) },
                 { "security.Register", Player(Register) },
@@ -33,6 +33,7 @@ namespace GameServerStandIn
                 { "other.DefineVariable", Player(DefineVariable) },
                 { "player.GetInfo", Player(GetInfo) },
                 { "player.GetDailyBonusInfo", Player(GetDailyBonusInfo) },
+                { "hangar.GetStaticProperties", Player(GetStaticProperties) },
                 // The keep-alive of Connection.SendImAliveRequest: no reply.
                 { "other.ImAlive", Any((s, p) => { }) },
             };

@@ -268,7 +268,7 @@ namespace UnityEngine
                         {
                             SetValue(c, pair.Key, pair.Value);
                         }
-                        Fill(c, 1);
+                        Fill(c, 1, s.Values.ConvertAll(v => v.Key));
                     }
                     catch (Exception e)
                     {
@@ -314,6 +314,10 @@ namespace UnityEngine
 
         static object Convert(string text, Type type)
         {
+            if (text == "null" && !type.IsValueType)
+            {
+                return null;
+            }
             if (type == typeof(string))
             {
                 return text;
@@ -331,7 +335,8 @@ namespace UnityEngine
 
         // Serialized fields of type GameObject or a concrete component type that are still null get a child
         // object named after the field (carrying that component), a few levels deep. Arrays and lists stay empty.
-        static void Fill(Component c, int depth)
+        // Fields given a value in Scenes.txt (`null` included) get no placeholder.
+        static void Fill(Component c, int depth, ICollection<string> given = null)
         {
             if (depth > 3 || !(c is MonoBehaviour))
             {
@@ -344,7 +349,7 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))
                         || f.IsDefined(typeof(HideInInspector), true) || (ft != typeof(GameObject) && ft != typeof(Transform) && !Engine.CanAutoAdd(ft))
-                        || (Object)(f.GetValue(c) as Object) != null)
+                        || (Object)(f.GetValue(c) as Object) != null || (given != null && given.Contains(f.Name)))
                     {
                         continue;
                     }

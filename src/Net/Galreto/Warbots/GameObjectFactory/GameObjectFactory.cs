@@ -1513,7 +1513,7 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             // The behaviour component is chosen by race and kind, defaulting to CommonAborigine.
             // The next line requires that whichever component is added derives from
             // BaseAborigineAnimation.
-            if (BahaviourFact.BahaviourMap.TryGetValue(GetKeyAnimationObject.Get(abo_iRace, abo_iKind), out behaviourType))
+            if (BehaviourFact.BahaviourMap.TryGetValue(GetKeyAnimationObject.Get(abo_iRace, abo_iKind), out behaviourType))
             {
                 abo.AddComponent(behaviourType);
             }
