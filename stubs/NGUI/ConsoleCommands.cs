@@ -95,8 +95,8 @@ static class ConsoleCommands
 
     /// <summary>
     /// Prints what every active object shows, depth first in hierarchy order, one line per enabled
-    /// component: label and input text, sprite name, texture name, slider value, checkbox state, HUD
-    /// texts and bars. Empty labels and sprites show nothing.
+    /// component: label and input text, sprite name, texture name, slider value, checkbox state, buttons
+    /// that take a click, HUD texts and bars. Empty labels and sprites show nothing.
     /// </summary>
     static void PrintScreen(string rest)
     {
@@ -141,6 +141,8 @@ static class ConsoleCommands
             return "slider " + slider.sliderValue.ToString("0.###", CultureInfo.InvariantCulture);
         if (b is UICheckbox checkbox)
             return "checkbox " + (checkbox.isChecked ? "on" : "off");
+        if (b is UIEventListener listener)
+            return listener.onClick != null ? "button" : null;
         if (b is HUDText hud)
         {
             var parts = new List<string>();

@@ -133,7 +133,21 @@ namespace UnityEngine
             Component c = Find(type);
             if (c == null && isPlaceholder && Engine.CanAutoAdd(type))
             {
-                c = AddComponent(type);
+                // As on a prefab: the added component's own fields get placeholders before it wakes.
+                Engine.Suspended++;
+                try
+                {
+                    c = AddComponent(type);
+                    Scenes.Fill(c, 1);
+                }
+                finally
+                {
+                    Engine.Suspended--;
+                }
+                if (Engine.Suspended == 0)
+                {
+                    Engine.ActivateTree(this);
+                }
             }
             return c;
         }

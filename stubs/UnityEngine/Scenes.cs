@@ -336,7 +336,7 @@ namespace UnityEngine
         // Serialized fields of type GameObject or a concrete component type that are still null get a child
         // object named after the field (carrying that component), a few levels deep. Arrays and lists stay empty.
         // Fields given a value in Scenes.txt (`null` included) get no placeholder.
-        static void Fill(Component c, int depth, ICollection<string> given = null)
+        internal static void Fill(Component c, int depth, ICollection<string> given = null)
         {
             if (depth > 3 || !(c is MonoBehaviour))
             {

@@ -33,7 +33,8 @@ namespace UnityEngine
         {
             mainThread = Environment.CurrentManagedThreadId;
             Console.OutputEncoding = new UTF8Encoding(false);
-            Scenes.ReadTable(Path.Combine(AppContext.BaseDirectory, "Scenes.txt"));
+            // WARBOTS_SCENES names another table (tests use it to point _Start at their own server port).
+            Scenes.ReadTable(Environment.GetEnvironmentVariable("WARBOTS_SCENES") ?? Path.Combine(AppContext.BaseDirectory, "Scenes.txt"));
             var reader = new Thread(ReadInput) { IsBackground = true, Name = "console input" };
             reader.Start();
             Scenes.LoadFirst(args.Length > 0 ? args[0] : null);
@@ -140,7 +141,9 @@ namespace UnityEngine
                 {
                     if (Scenes.LoadedSince.Contains(waitLevel))
                     {
+                        // One more frame, so that the level's scripts have started before the next command.
                         waitLevel = null;
+                        return;
                     }
                     else if (now > waitLevelDeadline)
                     {

@@ -7,6 +7,9 @@ namespace Warbots.Tests
     // from standard output. Each run gets its own user data folder unless one is handed in.
     internal static class Player
     {
+        // The port of the server stand-in that _Start connects to; 0 keeps the table's own.
+        public static int ServerPort;
+
         public static string NewHome()
         {
             return Directory.CreateTempSubdirectory("warbots-").FullName;
@@ -37,6 +40,13 @@ namespace Warbots.Tests
                 psi.ArgumentList.Add(level);
             }
             psi.Environment["XDG_DATA_HOME"] = home ?? NewHome();
+            if (ServerPort != 0)
+            {
+                string scenes = System.IO.Path.Combine(NewHome(), "Scenes.txt");
+                File.WriteAllText(scenes, File.ReadAllText(System.IO.Path.Combine(dir, "Scenes.txt"))
+                    .Replace("Startup(", "Startup(Port=" + ServerPort + ", "));
+                psi.Environment["WARBOTS_SCENES"] = scenes;
+            }
             var output = new StringBuilder();
             using var process = new Process { StartInfo = psi };
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };

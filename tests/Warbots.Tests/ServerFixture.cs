@@ -3,21 +3,21 @@ using Xunit;
 
 namespace Warbots.Tests
 {
-    // The game server stand-in on the port that _Start's Startup uses, shared by the job tests,
-    // which run one at a time.
+    // The game server stand-in on a free port, shared by the job tests, which run one at a time;
+    // the program started by Player.Run is pointed at it through its own copy of Scenes.txt.
     public sealed class ServerFixture : IDisposable
     {
-        public const int Port = 9933;
-
         public readonly GameServer Server = new GameServer();
 
         public ServerFixture()
         {
-            Server.Start(Port);
+            Server.Start(0);
+            Player.ServerPort = Server.Port;
         }
 
         public void Dispose()
         {
+            Player.ServerPort = 0;
             Server.Stop();
         }
     }
