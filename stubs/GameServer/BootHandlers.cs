@@ -71,7 +71,6 @@ namespace GameServerStandIn
                 { "billing.GetPremiumChipsProducts", Player(GetPremiumChipsProducts) },
                 { "security.UserWakeUp", Player(UserWakeUp) },
                 { "security.GetMyAccountInfo", Player(GetMyAccountInfo) },
-                { "pvp.getPvPState", Player(GetPvPState) },
                 // SendLogFromServer / OtherService.SendLog: logged, no reply.
                 { "other.Log", Any((s, p) => Log(s + " client log: " + p.GetUtfString("message"))) },
             };
@@ -208,14 +207,6 @@ namespace GameServerStandIn
             ISFSObject reply = new SFSObject();
             reply.PutByteArray("info", Bytes(WarbotAccountDTOTransformer.ToArray(s.Account.Info)));
             s.Reply("security.MyAccountInfo", reply);
-        }
-
-        // {} -> {states: array of PvPState bytes}: the PvP groups the account is in; the stand-in holds none yet.
-        private void GetPvPState(Session s, ISFSObject p)
-        {
-            ISFSObject reply = new SFSObject();
-            reply.PutSFSArray("states", new SFSArray());
-            s.Reply("pvp.pvpState", reply);
         }
     }
 }

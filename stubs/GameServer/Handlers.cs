@@ -2,6 +2,7 @@
 // computed from the request and the session's account; names and keys are those src/ waits for.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Net.Galreto.Warbots.Model;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
@@ -24,7 +25,7 @@ namespace GameServerStandIn
 
         private Dictionary<string, Handler> Handlers()
         {
-            return new Dictionary<string, Handler>(BootHandlers())
+            return new Dictionary<string, Handler>(BootHandlers().Concat(HangarHandlers()).Concat(RatingHandlers()).Concat(SettingsHandlers()))
             {
                 { "security.CreateAccount", Any(CreateAccount) },
                 { "security.Register", Player(Register) },

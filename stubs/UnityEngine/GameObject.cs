@@ -192,7 +192,14 @@ namespace UnityEngine
             return (T)GetComponentInChildren(typeof(T));
         }
 
+        // On a placeholder, a search that finds nothing adds the component to the object itself, as GetComponent does.
         public Component GetComponentInChildren(Type type)
+        {
+            Component c = SearchInChildren(type);
+            return c == null && isPlaceholder && activeInHierarchy ? GetComponent(type) : c;
+        }
+
+        Component SearchInChildren(Type type)
         {
             if (!activeInHierarchy)
             {
@@ -205,7 +212,7 @@ namespace UnityEngine
             }
             foreach (Transform child in trans.children.ToArray())
             {
-                c = child.go.GetComponentInChildren(type);
+                c = child.go.SearchInChildren(type);
                 if (c != null)
                 {
                     return c;
@@ -238,6 +245,10 @@ namespace UnityEngine
         {
             var list = new List<Component>();
             Collect(type, includeInactive, list);
+            if (list.Count == 0 && isPlaceholder && (includeInactive || activeInHierarchy) && GetComponent(type) is Component added)
+            {
+                list.Add(added);
+            }
             return list.ToArray();
         }
 

@@ -266,9 +266,19 @@ namespace UnityEngine
                         Component c = go.AddComponent(type);
                         foreach (var pair in s.Values)
                         {
-                            SetValue(c, pair.Key, pair.Value);
+                            if (pair.Key.IndexOf('.') < 0)
+                            {
+                                SetValue(c, pair.Key, pair.Value);
+                            }
                         }
                         Fill(c, 1, s.Values.ConvertAll(v => v.Key));
+                        foreach (var pair in s.Values)
+                        {
+                            if (pair.Key.IndexOf('.') >= 0)
+                            {
+                                SetPath(c, pair.Key, pair.Value);
+                            }
+                        }
                     }
                     catch (Exception e)
                     {
@@ -289,6 +299,28 @@ namespace UnityEngine
             {
                 Engine.ForEachBehaviour(mb => Engine.Send(mb, "OnLevelWasLoaded", level.Index));
             }
+        }
+
+        // `Field.Component.Field=Value`: an inspector value inside a placeholder. Each step is a field of the
+        // object reached so far, or a component of that object (a placeholder adds it).
+        static void SetPath(Component root, string path, string text)
+        {
+            string[] steps = path.Split('.');
+            object target = root;
+            for (int i = 0; i < steps.Length - 1 && target != null; i++)
+            {
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+                FieldInfo f = target.GetType().GetField(steps[i], flags);
+                GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+                Type type = f == null ? FindType(steps[i]) : null;
+                target = f != null ? f.GetValue(target) : type != null && go != null ? go.GetComponent(type) : null;
+            }
+            if (target == null)
+            {
+                Debug.LogWarning("Scenes.txt: " + root.GetType().FullName + " has no '" + path + "'.");
+                return;
+            }
+            SetValue(target, steps[steps.Length - 1], text);
         }
 
         static void SetValue(object target, string name, string text)
@@ -338,7 +370,7 @@ namespace UnityEngine
         // Fields given a value in Scenes.txt (`null` included) get no placeholder.
         internal static void Fill(Component c, int depth, ICollection<string> given = null)
         {
-            if (depth > 3 || !(c is MonoBehaviour))
+            if (depth > 5 || !(c is MonoBehaviour))
             {
                 return;
             }

@@ -15,7 +15,7 @@ namespace Warbots.Tests
             return Directory.CreateTempSubdirectory("warbots-").FullName;
         }
 
-        public static string Run(string script, string home = null, string level = null, int seconds = 120)
+        public static string Run(string script, string home = null, string level = null, int seconds = 120, string startup = null)
         {
             string bin = AppContext.BaseDirectory.TrimEnd('/');
             string framework = System.IO.Path.GetFileName(bin);
@@ -40,13 +40,11 @@ namespace Warbots.Tests
                 psi.ArgumentList.Add(level);
             }
             psi.Environment["XDG_DATA_HOME"] = home ?? NewHome();
-            if (ServerPort != 0)
-            {
-                string scenes = System.IO.Path.Combine(NewHome(), "Scenes.txt");
-                File.WriteAllText(scenes, File.ReadAllText(System.IO.Path.Combine(dir, "Scenes.txt"))
-                    .Replace("Startup(", "Startup(Port=" + ServerPort + ", "));
-                psi.Environment["WARBOTS_SCENES"] = scenes;
-            }
+            // The scene table's own copy, with _Start's Startup pointed at the test's server and given the startup values.
+            string scenes = System.IO.Path.Combine(NewHome(), "Scenes.txt");
+            File.WriteAllText(scenes, File.ReadAllText(System.IO.Path.Combine(dir, "Scenes.txt"))
+                .Replace("Startup(", "Startup(" + (ServerPort != 0 ? "Port=" + ServerPort + ", " : "") + (startup != null ? startup + ", " : "")));
+            psi.Environment["WARBOTS_SCENES"] = scenes;
             var output = new StringBuilder();
             using var process = new Process { StartInfo = psi };
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };

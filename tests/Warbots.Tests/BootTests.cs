@@ -1,0 +1,120 @@
+using Net.Galreto.Warbots.Model;
+using Net.Galreto.Warbots.Server.Connection;
+using Xunit;
+
+namespace Warbots.Tests
+{
+    // The program from its start, as a player would run it, against the server stand-in.
+    [Collection("Server")]
+    public class BootTests
+    {
+        private const string NewCharacter = "wait CreateCharacter\ntype Input {0}\nclick CreateButton\nwait Bridge\nwait 2\n";
+
+        private readonly ServerFixture fixture;
+
+        public BootTests(ServerFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        private static string Name()
+        {
+            return "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        [Fact]
+        public void ANewPlayerCreatesACharacterAndReachesTheBridge()
+        {
+            string name = Name();
+            string log = Player.Run("wait CreateCharacter\nclick CreateButton\nwait 1\nscreen\nclick PositiveBtn\n"
+                + string.Format(NewCharacter, name) + "screen\nquit\n");
+            Assert.Contains("MsgBox/Message: label \"Enter a name\"", log);
+            Assert.Contains("MainPlayerStatsController/Nick: label \"" + name + "\"", log);
+            Assert.Contains("MessageLabel: label \"[ffffff]01.01.2014\\n[ffd202]Welcome", log);
+            Assert.Contains("BridgeController/RegistrationButton: button", log);
+        }
+
+        [Fact]
+        public void AReturningPlayerGoesStraightToTheBridge()
+        {
+            string home = Player.NewHome();
+            string name = Name();
+            Player.Run(string.Format(NewCharacter, name) + "quit\n", home);
+            string log = Player.Run("wait Bridge\nwait 2\nscreen\nquit\n", home);
+            Assert.DoesNotContain("Loaded level 'CreateCharacter'", log);
+            Assert.Contains("MainPlayerStatsController/Nick: label \"" + name + "\"", log);
+        }
+
+        [Fact]
+        public void RegistrationChecksTheEmailAndPasswords()
+        {
+            string log = Player.Run(string.Format(NewCharacter, Name())
+                + "click RegistrationButton\nwait 1\ntype EmailInput bad\nclick RegistarationButton\nscreen\n"
+                + "type EmailInput reg@mail.test\ntype PasswordInput short\ntype RepeatPasswordInput short\nclick RegistarationButton\nscreen\n"
+                + "type PasswordInput longenough1\ntype RepeatPasswordInput longenough2\nclick RegistarationButton\nscreen\n"
+                + "type EmailInput " + Name() + "@mail.test\ntype RepeatPasswordInput longenough1\nclick RegistarationButton\nwait 2\nscreen\nquit\n");
+            string error = "RegistrationTabController/ErrorLabel: label ";
+            Assert.Contains(error + "\"The e-mail is not valid\"", log);
+            Assert.Contains(error + "\"The password must have at least 8 characters\"", log);
+            Assert.Contains(error + "\"The passwords do not match\"", log);
+            Assert.Matches("informationLabel: label \".*Your e-mail : \\[66c8be\\]P[0-9a-f]{8}@mail.test\"", log);
+        }
+
+        [Fact]
+        public void ARegisteredPlayerLogsInWithEmailOnTheLoginTab()
+        {
+            // The account, its character and its e-mail, made through the project's own services.
+            string name = Name();
+            string email = name + "@mail.test";
+            string hash = WARTools.GetHASH64FromEMailAndPassword(email, "longenough1");
+            var conn = new Connection(new SmartFoxConnectionSettings { Host = "127.0.0.1", Port = fixture.Server.Port });
+            int steps = 0;
+            conn.SecurityService.CreateNewEmptyAccount(a => conn.SecurityService.Login(new AuthData { Login = a.Login, PasswordHash = a.PasswordHash }, () =>
+                conn.SecurityService.WakeUpUser(name, 0, "", () =>
+                    conn.SecurityService.Register(email, hash, () => steps++, e => Assert.Fail(e)), e => Assert.Fail(e)), e => Assert.Fail(e)), e => Assert.Fail(e));
+            DateTime until = DateTime.UtcNow.AddSeconds(10);
+            while (steps == 0 && DateTime.UtcNow < until)
+            {
+                conn.ProcessEvents();
+                Thread.Sleep(5);
+            }
+            conn.Disconnect();
+            Assert.Equal(1, steps);
+
+            string log = Player.Run(string.Format(NewCharacter, Name()) + "click RegistrationButton\nwait 1\nclick EnterToAccountButton\nwait Enter\n"
+                + "type EmailInput " + email + "\ntype PasswordInput wrongpass1\nclick EnterButton\nwait 3\nscreen\nclick PositiveBtn\nwait 1\n"
+                + "type EmailInput " + email + "\ntype PasswordInput longenough1\nclick EnterButton\nwait 3\nwait Bridge\nscreen\nquit\n");
+            Assert.Contains("MsgBox/Message: label \"Could not log in: wrong e-mail or password.\"", log);
+            Assert.Contains("MainPlayerStatsController/Nick: label \"" + name + "\"", log);
+        }
+
+        [Fact]
+        public void WithTheTutorialOnTheIntroMovieLeadsToTheBridge()
+        {
+            string log = Player.Run("wait CreateCharacter\ntype Input " + Name() + "\nclick CreateButton\nwait Movie\nscreen\nwait Bridge\nquit\n",
+                startup: "StepToTutorial=TUTORIAL_ON");
+            Assert.Contains("Loaded level 'Movie'", log);
+            Assert.Matches("MovieController/.*label \".+\"", log);
+            Assert.True(log.IndexOf("Loaded level 'Bridge'") > log.IndexOf("Loaded level 'Movie'"));
+        }
+
+        [Fact]
+        public void WithNoServerThePlayerSeesTheConnectionError()
+        {
+            int port = Player.ServerPort;
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            Player.ServerPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            try
+            {
+                string log = Player.Run("wait Enter\nwait 3\nscreen\nquit\n");
+                Assert.Contains("MsgBox/Message: label \"No connection to the game server.\"", log);
+            }
+            finally
+            {
+                Player.ServerPort = port;
+            }
+        }
+    }
+}
