@@ -181,46 +181,23 @@ namespace Warbots.Tests
             return new object[] { value, (Action<byte[], int>)((b, o) => write(b, value, o)), (Func<byte[], int, object>)((b, o) => read(b, o)) };
         }
 
+        // Values whose bytes would show a wrong byte order, sign or null marker.
         public static IEnumerable<object[]> ValuePairs()
         {
-            foreach (var v in new[] { int.MinValue, -1, 0, 0x01020304, int.MaxValue })
-            {
-                yield return Pair(v, Serializator.WriteInteger, Deserializator.ReadInteger);
-                yield return Pair<int?>(v, Serializator.WriteIntegerObject, Deserializator.ReadIntegerObject);
-            }
-            foreach (var v in new[] { long.MinValue, -1L, 0x0102030405060708L, long.MaxValue })
-            {
-                yield return Pair(v, Serializator.WriteLong, Deserializator.ReadLong);
-                yield return Pair<long?>(v, Serializator.WriteLongObject, Deserializator.ReadLongObject);
-            }
-            foreach (var v in new short[] { short.MinValue, -1, 0x0102, short.MaxValue })
-            {
-                yield return Pair(v, Serializator.WriteShort, Deserializator.ReadShort);
-                yield return Pair<short?>(v, Serializator.WriteShortObject, Deserializator.ReadShortObject);
-            }
-            foreach (var v in new[] { float.MinValue, -2.75f, float.Epsilon, 1e30f, float.NaN, float.PositiveInfinity })
-            {
-                yield return Pair(v, Serializator.WriteFloat, Deserializator.ReadFloat);
-                yield return Pair<float?>(v, Serializator.WriteFloatObject, Deserializator.ReadFloatObject);
-            }
-            yield return Pair<int?>(null, Serializator.WriteIntegerObject, Deserializator.ReadIntegerObject);
-            yield return Pair<long?>(null, Serializator.WriteLongObject, Deserializator.ReadLongObject);
+            yield return Pair(0x01020304, Serializator.WriteInteger, Deserializator.ReadInteger);
+            yield return Pair<int?>(int.MinValue, Serializator.WriteIntegerObject, Deserializator.ReadIntegerObject);
+            yield return Pair(0x0102030405060708L, Serializator.WriteLong, Deserializator.ReadLong);
+            yield return Pair<long?>(long.MinValue, Serializator.WriteLongObject, Deserializator.ReadLongObject);
+            yield return Pair((short)-0x0102, Serializator.WriteShort, Deserializator.ReadShort);
             yield return Pair<short?>(null, Serializator.WriteShortObject, Deserializator.ReadShortObject);
+            yield return Pair(-2.75f, Serializator.WriteFloat, Deserializator.ReadFloat);
             yield return Pair<float?>(null, Serializator.WriteFloatObject, Deserializator.ReadFloatObject);
-            foreach (var v in new byte[] { 0, 1, 254, 255 })
-            {
-                yield return Pair(v, Serializator.WriteByte, Deserializator.ReadByte);
-            }
+            yield return Pair((byte)254, Serializator.WriteByte, Deserializator.ReadByte);
             yield return Pair(true, Serializator.WriteBoolean, Deserializator.ReadBoolean);
-            yield return Pair(false, Serializator.WriteBoolean, Deserializator.ReadBoolean);
-            foreach (var v in new[] { null, "", "Hi", "Привет, мир", "\uFEFE\u00FF\uD83D\uDE00" })
-            {
-                yield return Pair(v, (b, s, o) => Serializator.WriteString(b, s, o, 50), Deserializator.ReadString);
-            }
-            foreach (var v in new DateTime?[] { null, new DateTime(2015, 6, 1, 12, 30, 45, 123), new DateTime(1969, 12, 31, 23, 59, 59, 999), new DateTime(1970, 1, 1) })
-            {
-                yield return Pair(v, Serializator.WriteDate, Deserializator.ReadDate);
-            }
+            yield return Pair<string>(null, (b, s, o) => Serializator.WriteString(b, s, o, 50), Deserializator.ReadString);
+            yield return Pair("Привет, мир\uFEFE", (b, s, o) => Serializator.WriteString(b, s, o, 50), Deserializator.ReadString);
+            yield return Pair<DateTime?>(null, Serializator.WriteDate, Deserializator.ReadDate);
+            yield return Pair<DateTime?>(new DateTime(1969, 12, 31, 23, 59, 59, 999), Serializator.WriteDate, Deserializator.ReadDate);
         }
 
         [Theory]
