@@ -79,14 +79,36 @@ namespace UnityEngine
         }
 
         // "Root/Child/Leaf".
+        // Root/Child/Leaf; a name that several siblings share gets its place among them, e.g. Item(Clone)[2].
         public static string PathOf(GameObject go)
         {
-            var sb = new StringBuilder(go.name);
-            for (Transform t = go.transform.parentT; t != null; t = t.parentT)
+            var sb = new StringBuilder();
+            for (Transform t = go.transform; t != null; t = t.parentT)
             {
-                sb.Insert(0, t.gameObject.name + "/");
+                sb.Insert(0, (t.parentT != null ? "/" : "") + NameInPath(t));
             }
             return sb.ToString();
+        }
+
+        static string NameInPath(Transform t)
+        {
+            if (t.parentT == null)
+            {
+                return t.gameObject.name;
+            }
+            int place = 0, same = 0;
+            foreach (Transform sibling in t.parentT.children)
+            {
+                if (sibling.gameObject.name == t.gameObject.name && !sibling.gameObject.destroyed)
+                {
+                    same++;
+                    if (sibling == t)
+                    {
+                        place = same;
+                    }
+                }
+            }
+            return same > 1 ? t.gameObject.name + "[" + place + "]" : t.gameObject.name;
         }
 
         // One line to standard output, whole and flushed (safe from any thread).
