@@ -193,8 +193,8 @@ public class CreateScene : MonoBehaviour, IMissionEventListener, IMissionDiffLis
 
     public void OnMissionFinished()
     {
+        // The listeners go in OnDestroy: the service is still calling them here.
         IsStartGame = false;
-        RemoveListeners();
         if (BotCamera != null) BotCamera.EndMission();
         _mission.ClearMissionId();
         MissionResults.ShowMissionResult(_missionId);
@@ -237,6 +237,11 @@ public class CreateScene : MonoBehaviour, IMissionEventListener, IMissionDiffLis
 
     public void OnMissionState(MissionState state)
     {
+        // The state's decoders give null for an empty array.
+        state.WarBots = state.WarBots ?? new List<WarbotStartState>();
+        state.Aborigines = state.Aborigines ?? new List<AborigineStartState>();
+        state.Rigs = state.Rigs ?? new List<RigStartState>();
+        state.Impacts = state.Impacts ?? new List<ImpactProperty>();
         Log.Debug("mission state: tick {0}, {1} bots, {2} abos", state.Tick, state.WarBots.Count, state.Aborigines.Count);
         _startTick = state.Tick;
         _missionTime = state.MissionTime;
@@ -252,7 +257,15 @@ public class CreateScene : MonoBehaviour, IMissionEventListener, IMissionDiffLis
         }
         foreach (AborigineStartState a in state.Aborigines)
         {
-            if (!CharactersManager.Exist(DynamicObjectType.ABORIGINE, a.Id)) CharactersManager.AddAborigine(a);
+            // A native whose model cannot be built is left out; the rest of the state still comes up.
+            try
+            {
+                if (!CharactersManager.Exist(DynamicObjectType.ABORIGINE, a.Id)) CharactersManager.AddAborigine(a);
+            }
+            catch (Exception e)
+            {
+                Log.Error("native {0} ({1}) not built: {2}", a.Id, a.TypeId, e.Message);
+            }
         }
         foreach (RigStartState r in state.Rigs)
         {
@@ -534,7 +547,15 @@ public class CreateScene : MonoBehaviour, IMissionEventListener, IMissionDiffLis
         {
             foreach (KeyValuePair<int, BaseControl> pair in CharactersManager.GetCharactersByType(DynamicObjectType.WARBOT))
             {
-                ((WarbotControl)pair.Value).AddShoots(byBots);
+                // A model without its weapon joints shows no shot; the rest of the tick still applies.
+                try
+                {
+                    ((WarbotControl)pair.Value).AddShoots(byBots);
+                }
+                catch (Exception e)
+                {
+                    Log.Error("robot {0} shots not shown: {1}", pair.Key, e.Message);
+                }
             }
         }
         List<Shoots> byBuildings = shoots.FindAll(s => s.TypeShooter == DynamicObjectType.BUILDING);

@@ -21,6 +21,9 @@ public class PlayMarketData : MonoBehaviour
 
     public PremiumProduct saveBuyProduction = null;
 
+    // Why the platform store gave no products (billing not supported, inventory failed); null once it has.
+    public string BillingError;
+
     // Use this for initialization
     void Start()
     {
@@ -53,6 +56,7 @@ public class PlayMarketData : MonoBehaviour
         }
         , (error) =>
             {
+                BillingError = error;
                 Debug.LogError("can NOT payment : " + error);
             });
     }
@@ -60,6 +64,7 @@ public class PlayMarketData : MonoBehaviour
     private void GetProducteListError(string obj)
     {
         LoadingComplete = false;
+        BillingError = obj;
         Debug.LogError("Error := " + obj);
     }
 
@@ -77,6 +82,7 @@ public class PlayMarketData : MonoBehaviour
         }
 
         LoadingComplete = true;
+        BillingError = null;
 
         mvPremiumProducts = premiumProducts;
         GetProduction();

@@ -137,6 +137,7 @@ public class PreloadingController : MonoBehaviour {
                 value = "*";
             }
             Context.ServiceGO.GetComponent<ChatsManager>().CurrentRoomSelect = value;
+            Context.ServiceGO.GetComponent<ChatsManager>().Reconection();
             connection.TerminalService.GetCompletedMissions(OnCompletedMissions);
         }
     }

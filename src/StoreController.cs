@@ -167,8 +167,10 @@ public class StoreController : MonoBehaviour
 
 		mvListPrtoducte = new List<GameObject>();
 
+		ShopLabel.gameObject.SetActive(false);
 		if (state == "CASH")
 		{
+            AddAdItemsToShop();
             // Store products may not have arrived yet. The flag makes GetProducteList fill the tab
             // once they do.
             if (OnlineStoreProducts.Count > 0)
@@ -178,6 +180,8 @@ public class StoreController : MonoBehaviour
             else
             {
                 IsClickStoreTab = true;
+                ShopLabel.text = Localization.Localize("BILLING_NOT_AVAILABLE");
+                ShopLabel.gameObject.SetActive(Context.ServiceGO.GetComponent<PlayMarketData>().BillingError != null);
             }
 		}
 		else

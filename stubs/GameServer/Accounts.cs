@@ -94,7 +94,7 @@ namespace GameServerStandIn
         // login and passwordHash null: a generated login and a random hash. Null when the login is taken.
         public Account Create(string login, string passwordHash)
         {
-            long id = accounts.Count + 1;
+            long id = accounts.Count == 0 ? 1 : accounts[accounts.Count - 1].Id + 1;
             login = string.IsNullOrEmpty(login) ? "player" + id : login;
             if (Find(login) != null)
                 return null;

@@ -25,7 +25,7 @@ namespace GameServerStandIn
 
         private Dictionary<string, Handler> Handlers()
         {
-            return new Dictionary<string, Handler>(BootHandlers().Concat(HangarHandlers()).Concat(RatingHandlers()).Concat(SettingsHandlers()))
+            return new Dictionary<string, Handler>(BootHandlers().Concat(HangarHandlers()).Concat(RatingHandlers()).Concat(SettingsHandlers()).Concat(ProductionResearchHandlers()).Concat(MissionHandlers()))
             {
                 { "security.CreateAccount", Any(CreateAccount) },
                 { "security.Register", Player(Register) },

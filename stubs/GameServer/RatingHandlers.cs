@@ -38,7 +38,7 @@ namespace GameServerStandIn
 
     public partial class AccountStore
     {
-        private void AddRatedPlayers()
+        public void AddRatedPlayers()
         {
             foreach (RatedPlayerSeed r in seed.RatedPlayers)
             {

@@ -53,7 +53,10 @@ static class ConsoleCommands
         GameObject go = found[found.Count - 1];
         UnityPlayer.Print("click " + UnityPlayer.PathOf(go));
         UICamera.current = Object.FindObjectOfType(typeof(UICamera)) as UICamera;
-        UICamera.lastTouchPosition = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+        // The touch lands on the object's centre as the UI camera sees it (the screen's centre without one).
+        Camera[] cameras = UICamera.current != null ? UICamera.current.GetComponents<Camera>() : new Camera[0];
+        UICamera.lastTouchPosition = cameras.Length > 0 ? (Vector2)cameras[0].WorldToScreenPoint(go.transform.position)
+            : new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         if (go) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         if (go) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);

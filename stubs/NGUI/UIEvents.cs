@@ -1,5 +1,5 @@
 // Stand-in for NGUI 2.x input: UICamera (event state), UIEventListener, UIButton, UICheckbox, UIInput,
-// UISlider, UIScrollBar. Events arrive as messages (OnPress, OnClick, ...) sent by the player's console.
+// UISlider, UIScrollBar, UIButtonMessage. Events arrive as messages (OnPress, OnClick, ...) sent by the player's console.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -21,6 +21,23 @@ public class UICamera : MonoBehaviour
     {
         hit = new RaycastHit();
         return false;
+    }
+}
+
+/// <summary>
+/// A button made in the editor that calls a method of a target object on click, handing it the button.
+/// </summary>
+public class UIButtonMessage : MonoBehaviour
+{
+    public GameObject target;
+    public string functionName;
+
+    void OnClick()
+    {
+        if (target != null && !string.IsNullOrEmpty(functionName))
+        {
+            target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+        }
     }
 }
 

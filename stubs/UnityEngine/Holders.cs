@@ -484,10 +484,33 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
+        // The ray against the collider's bounds (slabs); a flat side (size 0) is hit where the ray crosses it.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            Bounds b = bounds;
+            float near = 0f, far = distance;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+                if (Mathf.Abs(d) < 1e-6f)
+                {
+                    if (o < lo || o > hi)
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+                if (near > far)
+                {
+                    return false;
+                }
+            }
+            hitInfo = new RaycastHit { point = ray.GetPoint(near), distance = near, collider = this };
+            return true;
         }
     }
 
@@ -753,9 +776,11 @@ namespace UnityEngine
             get { return playStart >= 0f && clip != null && (loop || Time.time - playStart < clip.length); }
         }
 
+        // No sound is made: what would be heard is logged.
         public void Play()
         {
             playStart = Time.time;
+            Debug.Log("Audio: play '" + (clip != null ? clip.name : "(no clip)") + "' on " + gameObject.name);
         }
 
         public void Stop()

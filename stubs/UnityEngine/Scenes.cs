@@ -266,7 +266,7 @@ namespace UnityEngine
                         Component c = go.AddComponent(type);
                         foreach (var pair in s.Values)
                         {
-                            if (pair.Key.IndexOf('.') < 0)
+                            if (pair.Key.IndexOf('.') < 0 && !pair.Value.StartsWith("@"))
                             {
                                 SetValue(c, pair.Key, pair.Value);
                             }
@@ -274,9 +274,16 @@ namespace UnityEngine
                         Fill(c, 1, s.Values.ConvertAll(v => v.Key));
                         foreach (var pair in s.Values)
                         {
-                            if (pair.Key.IndexOf('.') >= 0)
+                            if (pair.Key.IndexOf('.') >= 0 && !pair.Value.StartsWith("@"))
                             {
                                 SetPath(c, pair.Key, pair.Value);
+                            }
+                        }
+                        foreach (var pair in s.Values)
+                        {
+                            if (pair.Value.StartsWith("@"))
+                            {
+                                SetReference(c, pair.Key, pair.Value.Substring(1));
                             }
                         }
                     }
@@ -306,21 +313,68 @@ namespace UnityEngine
         static void SetPath(Component root, string path, string text)
         {
             string[] steps = path.Split('.');
-            object target = root;
-            for (int i = 0; i < steps.Length - 1 && target != null; i++)
-            {
-                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
-                FieldInfo f = target.GetType().GetField(steps[i], flags);
-                GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-                Type type = f == null ? FindType(steps[i]) : null;
-                target = f != null ? f.GetValue(target) : type != null && go != null ? go.GetComponent(type) : null;
-            }
+            object target = Walk(root, steps, steps.Length - 1);
             if (target == null)
             {
                 Debug.LogWarning("Scenes.txt: " + root.GetType().FullName + " has no '" + path + "'.");
                 return;
             }
+            // `Field.Path=null`: the field was left unassigned in the editor, so the placeholder it got goes.
+            FieldInfo f = text == "null" ? target.GetType().GetField(steps[steps.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy) : null;
+            GameObject old = f != null ? f.GetValue(target) as GameObject ?? (f.GetValue(target) as Component)?.gameObject : null;
             SetValue(target, steps[steps.Length - 1], text);
+            if ((Object)old != null && old.isPlaceholder && old.name == f.Name)
+            {
+                Object.DestroyImmediate(old);
+            }
+        }
+
+        static object Walk(object target, string[] steps, int count)
+        {
+            for (int i = 0; i < count && target != null; i++)
+            {
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+                FieldInfo f = target.GetType().GetField(steps[i], flags);
+                GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+                Type type = f == null ? FindType(steps[i]) : null;
+                // Else a property, e.g. `Prefab.gameObject.isPlaceholder=false` for a prefab with just its own components.
+                PropertyInfo p = f == null && type == null ? target.GetType().GetProperty(steps[i], BindingFlags.Instance | BindingFlags.Public) : null;
+                target = f != null ? f.GetValue(target) : type != null && go != null ? go.GetComponent(type) : p?.GetValue(target);
+            }
+            return target;
+        }
+
+        // `Field.Path=@Other.Path`: a reference made in the editor, to the object or component that the other path
+        // reaches from the level's script (an empty path: the script itself). The placeholder the field held goes.
+        static void SetReference(Component root, string path, string source)
+        {
+            string[] steps = path.Split('.');
+            object target = Walk(root, steps, steps.Length - 1);
+            object value = source.Length == 0 ? root : Walk(root, source.Split('.'), source.Split('.').Length);
+            FieldInfo f = target?.GetType().GetField(steps[steps.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+            if (f == null || value == null)
+            {
+                Debug.LogWarning("Scenes.txt: " + root.GetType().FullName + " has no '" + path + "' or '" + source + "'.");
+                return;
+            }
+            GameObject go = value as GameObject ?? (value as Component)?.gameObject;
+            // A list field (`List=@A, List=@B`) gets the references added in order, as the editor's list.
+            if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                Type et = f.FieldType.GetGenericArguments()[0];
+                var list = (System.Collections.IList)(f.GetValue(target) ?? Activator.CreateInstance(f.FieldType));
+                list.Add(et == typeof(GameObject) ? go : et.IsInstanceOfType(value) ? value : go.GetComponent(et));
+                f.SetValue(target, list);
+                return;
+            }
+            value = f.FieldType == typeof(GameObject) ? go : f.FieldType == typeof(Transform) ? go.transform
+                : f.FieldType.IsInstanceOfType(value) ? value : go.GetComponent(f.FieldType);
+            GameObject old = f.GetValue(target) as GameObject ?? (f.GetValue(target) as Component)?.gameObject;
+            f.SetValue(target, value);
+            if ((Object)old != null && old.isPlaceholder && old != go && old.name == f.Name)
+            {
+                Object.DestroyImmediate(old);
+            }
         }
 
         static void SetValue(object target, string name, string text)
@@ -329,6 +383,26 @@ namespace UnityEngine
             {
                 const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
                 FieldInfo f = t.GetField(name, flags);
+                // `Field=N` on an array of objects or components: N placeholders named Field0.., as an editor-made list.
+                if (f != null && f.FieldType.IsArray && target is Component owner && int.TryParse(text, out int n)
+                    && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
+                {
+                    Type et = f.FieldType.GetElementType();
+                    Array items = Array.CreateInstance(et, n);
+                    for (int k = 0; k < n; k++)
+                    {
+                        var child = new GameObject(f.Name + k) { isPlaceholder = true };
+                        child.transform.Attach(owner.transform);
+                        object item = et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et);
+                        if (item is MonoBehaviour added)
+                        {
+                            Fill(added, 2);
+                        }
+                        items.SetValue(item, k);
+                    }
+                    f.SetValue(target, items);
+                    return;
+                }
                 if (f != null)
                 {
                     f.SetValue(target, Convert(text, f.FieldType));
@@ -353,6 +427,12 @@ namespace UnityEngine
             if (type == typeof(string))
             {
                 return text;
+            }
+            // A position as "x y z", e.g. `Panel.TopLeft.Transform.localPosition="0 0 0"`.
+            if (type == typeof(Vector3))
+            {
+                string[] xyz = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                return new Vector3(float.Parse(xyz[0], CultureInfo.InvariantCulture), float.Parse(xyz[1], CultureInfo.InvariantCulture), float.Parse(xyz[2], CultureInfo.InvariantCulture));
             }
             if (type.IsEnum)
             {
@@ -379,6 +459,13 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     Type ft = f.FieldType;
+                    // The engine's serializer never leaves a serialized array or list null.
+                    if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && !f.IsInitOnly && !f.IsNotSerialized
+                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(c) == null && (given == null || !given.Contains(f.Name)))
+                    {
+                        f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                        continue;
+                    }
                     if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))
                         || f.IsDefined(typeof(HideInInspector), true) || (ft != typeof(GameObject) && ft != typeof(Transform) && !Engine.CanAutoAdd(ft))
                         || (Object)(f.GetValue(c) as Object) != null || (given != null && given.Contains(f.Name)))

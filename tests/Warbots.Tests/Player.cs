@@ -15,7 +15,7 @@ namespace Warbots.Tests
             return Directory.CreateTempSubdirectory("warbots-").FullName;
         }
 
-        public static string Run(string script, string home = null, string level = null, int seconds = 120, string startup = null)
+        public static string Run(string script, string home = null, string level = null, int seconds = 120, string startup = null, Action<string> onLine = null)
         {
             string bin = AppContext.BaseDirectory.TrimEnd('/');
             string framework = System.IO.Path.GetFileName(bin);
@@ -47,7 +47,8 @@ namespace Warbots.Tests
             psi.Environment["WARBOTS_SCENES"] = scenes;
             var output = new StringBuilder();
             using var process = new Process { StartInfo = psi };
-            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+            // onLine sees each line of standard output as it comes (a test may act on the server meanwhile).
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) { lock (output) output.AppendLine(e.Data); onLine?.Invoke(e.Data); } };
             process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
             process.Start();
             process.BeginOutputReadLine();

@@ -169,6 +169,7 @@ namespace Net.Galreto.Warbots{
 						helpButton.GetComponent<PrefabButtonPanels>().OnClick=OnClickHelpButton;
 						SettingButton.GetComponent<PrefabButtonPanels>().OnClick = OnClickSettingButton;
 						PlayerSetting.GetComponent<PrefabButtonPanels>().OnClick = OnClickPlayerSetting;
+						ChatButton.GetComponent<PrefabButtonPanels>().OnClick = go => Context.ServiceGO.GetComponent<MainPanelObject>().ActiveChat(!isShowChat);
 						
 						
 						

@@ -590,6 +590,7 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             if (root == null)
             {
                 Log.Debug("BOT = NULL id=" + GetModelIdByModuleId(warbot.ChasisModuleInstance.ModuleId));
+                return null;
             }
 
             var rootTrans = root.transform;

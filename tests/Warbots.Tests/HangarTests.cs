@@ -1,0 +1,128 @@
+using Xunit;
+
+namespace Warbots.Tests
+{
+    // The hangar, constructor and warehouse from the Bridge header, as a player would use them, against the
+    // server stand-in (a new account: its own robot 40 HP down with a gun at D, "Scout" with a gun at K,
+    // warehouse modules and transit items, stubs/GameServer/seed.json "hangar"). The nick sorts before
+    // "Scout", so A0 is the account's own robot and A1 is Scout.
+    [Collection("Server")]
+    public class HangarTests
+    {
+        private const string Hangar = "HangarNewController/";
+        private const string Dialog = Hangar + "ConfirmNewWarbot/";
+        private const string Store = Hangar + "WarehouseHangarNewController/";
+
+        private static string Run(string first, string script, out string nick)
+        {
+            nick = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            return Player.Run("wait CreateCharacter\ntype Input " + nick + "\nclick CreateButton\nwait Bridge\nwait 2\n"
+                + "click " + first + "Button\nwait " + first + "\nwait 2\n" + script + "quit\n");
+        }
+
+        private static string[] Screens(string log)
+        {
+            return log.Split("> screen\n");
+        }
+
+        [Fact]
+        public void RobotsAreListedCreatedAndRenamedAndAnEmptyNameIsRefused()
+        {
+            string log = Run("Hangar", "screen\nclick " + Hangar + "WarbotListController/Container/E #0\nwait 0.5\n"
+                + "type " + Dialog + "Input\nclick " + Dialog + "Accept\nwait 1\nscreen\n"
+                + "type " + Dialog + "Input Rover\nclick " + Dialog + "Accept\nwait 2\nscreen\n"
+                + "click " + Hangar + "RenameButton\ntype " + Dialog + "Input Rex\nclick " + Dialog + "Accept\nwait 1\nscreen\n"
+                + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\nscreen\n", out string nick);
+            string[] s = Screens(log);
+            const string list = Hangar + "WarbotListController/Container/";
+            Assert.Contains(list + "A0/Name: label \"" + nick + "-1\"", s[1]);
+            Assert.Contains(list + "A1/Name: label \"Scout\"", s[1]);
+            Assert.Contains(Dialog + "Title: label \"Create a new robot\"", s[2]);
+            Assert.DoesNotContain("Container/A2/", s[2]);
+            Assert.Contains(Hangar + "WarbotInfoController/Title: label \"Rover\"", s[3]);
+            Assert.Contains(Hangar + "WarbotInfoController/Title: label \"Rex\"", s[4]);
+            Assert.Contains(list + "0B1/Name: label \"Rex\"", s[5]);
+            Assert.DoesNotContain("Rover", s[5]);
+        }
+
+        [Fact]
+        public void AWarehouseGunIsInstalledAndUninstalled()
+        {
+            const string slot = "click WeaponTab/RightUp/PrefabModuleInfo(Clone)\nwait 2\n";
+            const string item = "click " + Store + "Modules/Container/ModuleInfoPrefab(Clone)";
+            string log = Run("Hangar", "click " + Hangar + "WarbotListController/Container/A1\nwait 1\n"
+                + "click WarbotInfoController/ConstructorButton\nwait 2\nclick WeaponTabButton\nwait 1\n" + slot + "screen\n"
+                + item + "[2]\nwait 0.5\nclick " + Store + "InstallBtn\nwait 2\n" + slot + "screen\n"
+                + item + "[1]\nwait 0.5\nclick " + Store + "InstallBtn\nwait 2\n" + slot
+                + "click Items/Container/WAREHOUSE_CANNONS\nwait 1\nscreen\n", out _);
+            string[] s = Screens(log);
+            const string gun = "WeaponTab/RightUp/PrefabModuleInfo(Clone)/Image: sprite \"gun_t1_gun\"";
+            const string cannon = "Modules/Container/ModuleInfoPrefab(Clone)[2]/Title: label \"Cannon\\n\"";
+            Assert.Contains(cannon, s[1]);
+            Assert.Contains(gun, s[2]);
+            Assert.DoesNotContain("Cannon", s[2]);
+            Assert.DoesNotContain(gun, s[3]);
+            Assert.Contains(cannon, s[3]);
+        }
+
+        [Fact]
+        public void ARepairShowsItsCostAndRestoresTheRobot()
+        {
+            const string robot = "click " + Hangar + "WarbotListController/Container/A0\nwait 1\n";
+            string log = Run("Hangar", robot + "screen\nclick WarbotInfoController/RepairButton\nwait 2\nscreen\n"
+                + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\n" + robot + "screen\n", out _);
+            string[] s = Screens(log);
+            Assert.Contains(Hangar + "WarbotInfoController/RepairButton/Label: label \"Repair : 40\"", s[1]);
+            Assert.Contains("NanoController/NanoCounter: label \"300 / ", s[1]);
+            Assert.Contains("NanoController/NanoCounter: label \"260 / ", s[2]);
+            Assert.DoesNotContain("RepairButton/Label", s[3]);
+        }
+
+        [Fact]
+        public void TheConstructorFitsAPartAndShowsTheStatsDiff()
+        {
+            string log = Run("Hangar", "click HangarController/Container/A1\nwait 1\nclick HangarController/PutWarbotIntoGarage\n"
+                + "wait Constructor\nwait 2\nclick ManPanel/BodyButton\nwait 1.5\n"
+                + "click WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)\nwait 1\nscreen\n"
+                + "click WarehouseModule/InstallBtn\nwait 2\nscreen\n", out _);
+            string[] s = Screens(log);
+            const string specs = "ConstructorController/Specs/Specs/Container/";
+            Assert.Contains("WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)/Title: label \"Medium body\\n\"", s[1]);
+            Assert.Contains(specs + "1HP/ValueLabel: label \"460\"", s[1]);
+            Assert.Contains(specs + "1HP/DiffLabel: label \"[00FF00]+320\"", s[1]);
+            Assert.Contains(specs + "1HP/ValueLabel: label \"630\"", s[2]);
+            Assert.Contains(specs + "4WEIGHT/ValueLabel: label \"225\"", s[2]);
+        }
+
+        [Fact]
+        public void TheWarehouseRecyclesForTheResourcesShown()
+        {
+            string log = Run("Warehouse", "click ContentItems/WEAPONS\nwait 0.5\nclick ContentItems/WEAPONS_CANNONS\nwait 1\n"
+                + "click Modules/Container/ModuleInfoPrefab(Clone)\nwait 0.5\nclick Warehouse/RecycleBtn\nwait 1\nscreen\n"
+                + "click MsgBox/PositiveBtn\nwait 1.5\nscreen\n", out _);
+            string[] s = Screens(log);
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)/Title: label \"Cannon\\n\"", s[1]);
+            Assert.Contains("MsgBox/Message: label \"Recycle the module for 42 ore and 28 gas?\"", s[1]);
+            Assert.Contains("MainPlayerStatsController/Ore: label \"1000\"", s[1]);
+            Assert.Contains("MainPlayerStatsController/Ore: label \"1042\"", s[2]);
+            Assert.Contains("MainPlayerStatsController/Gas: label \"1028\"", s[2]);
+            Assert.Contains("Warehouse/CapacityLabel: label \"Free space: 31 of 40\"", s[2]);
+            Assert.DoesNotContain("Cannon", s[2]);
+        }
+
+        [Fact]
+        public void TransitStorageItemsMoveToTheWarehouse()
+        {
+            string log = Run("Warehouse", "click TransitStorageTab\nwait 3\nscreen\nclick TransitStorage/AllInWarehouse\nwait 3\nscreen\n"
+                + "click WarehouseTab\nwait 1.5\nclick ContentItems/WEAPONS\nwait 0.5\nclick ContentItems/WEAPONS_ENGINEERING\nwait 1\nscreen\n", out _);
+            string[] s = Screens(log);
+            const string repair = "/Title: label \"Repair tool\\n\"";
+            Assert.Contains("TransitStorage/WbPanel/Prefab(Clone)[2]" + repair, s[1]);
+            Assert.Contains("TransitStorage/WbPanel/Prefab(Clone)[1]/CountNumber: label \"5\"", s[1]);
+            Assert.DoesNotContain(repair, s[2]);
+            Assert.DoesNotContain("CountNumber", s[2]);
+            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 29 of 40\"", s[2]);
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]" + repair, s[3]);
+        }
+    }
+}

@@ -1,0 +1,98 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Warbots.Tests
+{
+    // The mission cycle from the program's start: Terminal, preparation, battle, result.
+    [Collection("Server")]
+    public class MissionTests
+    {
+        // A new player on Terminal with the farm mission selected.
+        private const string ToTerminal = "wait CreateCharacter\ntype Input {0}\nclick CreateButton\nwait Bridge\nwait 2\n"
+            + "click TerminalButton\nwait Terminal\nwait 2\nclick _0_A_  000\nwait 1\n";
+
+        // Both robots and one energy cartridge picked, the mission started.
+        private const string ToBattle = "click AcceptSelectedMissionBtn\nwait MissionPreparation\nwait 2\nclick 0[1]\nwait 1\n"
+            + "click prefab(Clone)[1]\nclick prefab(Clone)[2]\nclick InWarehouseButton\nwait 1\n"
+            + "click PreparationMissionController/0[2]\nwait 1\nclick PrefabPreparationMissionImpact(Clone)[2]/ButtonPlus\nclick SelectButton\nwait 1\n"
+            + "click StartMissionButton\nwait Battle\n";
+
+        private readonly ServerFixture fixture;
+
+        public MissionTests(ServerFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        private static string Start(string more, string nick = null)
+        {
+            return string.Format(ToTerminal, nick ?? "P" + Guid.NewGuid().ToString("N").Substring(0, 8)) + more;
+        }
+
+        [Fact]
+        public void TerminalListsTheMissionsAndShowsTheSelectedOnesDetails()
+        {
+            string log = Player.Run(Start("screen\nquit\n"));
+            Assert.Contains("_0_A_  000/Farm: label \"[ffffff]Beetles in the desert[-]\"", log);
+            Assert.Contains("_3_D_  000/Story: label \"[ff0000]Ice and beetles[-]\"", log);
+            Assert.Contains("MissionDetail/Title: label \"BEETLES IN THE DESERT\"", log);
+            Assert.Contains("MissionDetail/MissionDescription: label \"Beetles stop the mining near the old tower. Clear the area.\\n\\n\\nDestroy 3 beetles\"", log);
+        }
+
+        [Fact]
+        public void TwoRobotsAndABoosterGoToBattleWhereTheirHealthChangesOverTheTicks()
+        {
+            string log = Player.Run(Start(ToBattle + "wait 2\nscreen\nwait 5\nscreen\nquit\n"));
+            Assert.Contains("Loaded level 'Battle'", log);
+            Assert.Contains("WBHUDText(Clone)/HudGo/Name: label \"Scout\"", log);
+            List<string> health = Regex.Matches(log, @"HudGo: (?:hud ""[^""]*"", )*bars health (\d+)/460\r?\nWBHUDText\(Clone\)/HudGo/Name: label ""Scout""")
+                .Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(2, health.Count);
+            Assert.Equal("460", health[0]);
+            Assert.True(int.Parse(health[1]) < 460, "Scout's health after the natives closed in: " + health[1]);
+        }
+
+        [Fact]
+        public void TheMissionEndsAndItsResultIsCreditedToTheHeader()
+        {
+            string log = Player.Run(Start(ToBattle + "wait MissionResult\nwait 3\nscreen\nclick ButtonClose\nwait 3\nscreen\nquit\n"), seconds: 150);
+            Match ore = Regex.Match(log, @"MissionResultController/MissionOre: label ""(\d+)""");
+            Assert.True(ore.Success, "the result screen's ore");
+            Assert.Contains("MissionResultController/MissionResultTitle: label \"[00ffee]Mission completed[-]\"", log);
+            Assert.Contains("MissionResultController/MissionEnemy: label \"3/3\"", log);
+            Assert.Matches(@"maxstar := [1-3]", log);
+            // 3 natives at 10 ore each and the mission's 150 ore, credited to the account and shown in the header.
+            Assert.Equal("180", ore.Groups[1].Value);
+            Assert.Contains("MainPlayerStatsController/Ore: label \"1180\"", log);
+        }
+
+        [Fact]
+        public void AVisitPointTappedOnTheBigMapIsAcceptedAndTheRobotsReachIt()
+        {
+            string log = Player.Run(Start(ToBattle + "wait 2\nclick MiniMap\nwait 1\nclick MiniMapBig\nwait 1\nclick PreVisitPoint\nwait 1\nscreen\nwait 10\nscreen\nquit\n"));
+            string[] screens = log.Split("> screen");
+            Assert.Contains("SET PREVISITPOINT ACTIVE", screens[0]);
+            Assert.Contains("MarkersControl/PrefabVisitpoint(Clone): button", screens[1]);
+            Assert.Contains("BattleGuiController/LabelTime", screens[2]);
+            Assert.DoesNotContain("PrefabVisitpoint(Clone)", screens[2]);
+        }
+
+        [Fact]
+        public void AnEnergyCartridgeUsedOnARobotRestoresItsHealth()
+        {
+            string nick = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string log = Player.Run(Start(ToBattle + "wait 3\nclick ImpactControl/2\nwait 1\nclick GroupContainer/" + nick + "-1\nwait 2\nscreen\nquit\n", nick));
+            Assert.Matches(@"HudGo: hud ""\+40"", (?:hud ""[^""]*"", )*bars health \d+/460\r?\nWBHUDText\(Clone\)/HudGo/Name: label """ + nick + @"-1""", log);
+            Assert.Contains("CreateScene/ImpactControl/2/ReloadLabel: label", log);
+        }
+
+        [Fact]
+        public void LeavingABattleThroughTheExitMenuReturnsToTerminalWhereMyMissionsListIt()
+        {
+            string log = Player.Run(Start(ToBattle + "wait 3\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TerminalButton\nwait Terminal\nwait 2\nscreen\nquit\n"));
+            string terminal = log.Substring(log.LastIndexOf("Loaded level 'Terminal'"));
+            Assert.Contains("PrefabMissionInfoController(Clone)/CountNameMission: label \"Beetles in the desert\"", terminal);
+            Assert.Contains("PrefabMissionInfoController(Clone)/ButtonText: label \"In progress\"", terminal);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using GameServerStandIn;
+using Xunit;
+
+namespace Warbots.Tests
+{
+    // Settings, header extras and background jobs, run from the start against the server stand-in.
+    [Collection("Server")]
+    public class SettingsOverlaysTests
+    {
+        // A first start: a new account, its character (names are unique on a server), then the Bridge with the header.
+        private static string ToBridge(string name)
+        {
+            return "wait CreateCharacter\ntype Input " + name + "\nclick CreateButton\nwait Bridge\nwait 2\n";
+        }
+
+        private static string[] Screens(string output)
+        {
+            return output.Split("> screen");
+        }
+
+        [Fact]
+        public void APromoCodeShowsItsErrorOrCreditsItsGoods()
+        {
+            string output = Player.Run(ToBridge("Promo") + "click SettingButton\nwait 1\nclick PromoCode\n"
+                + "type Input1 wb\ntype Input2 nope\ntype Input3 1\nclick ActivateButton\nwait 2\nscreen\nclick PositiveBtn\n"
+                + "type Input1 wb\ntype Input2 gift\ntype Input3 2014\nclick ActivateButton\nwait 2\nscreen\nquit\n");
+            string[] screens = Screens(output);
+            Assert.Equal(3, screens.Length);
+            Assert.Contains("MsgBox/Message: label \"There is no such code\"", screens[1]);
+            Assert.Contains("MainPlayerStatsController/Gold: label \"50\"", screens[1]);
+            Assert.Contains("MsgBox/Message: label \"The code is activated\"", screens[2]);
+            Assert.Contains("MainPlayerStatsController/Gold: label \"75\"", screens[2]);
+            // A device the production server does not mark privileged gets no developer backdoor.
+            Assert.DoesNotContain("BackDoorButton", output);
+        }
+
+        [Fact]
+        public void TheMusicFollowsTheLevel()
+        {
+            string output = Player.Run(ToBridge("Music") + "click HangarButton\nwait Hangar\nwait 1\nquit\n");
+            int menu = output.IndexOf("Audio: play 'menu'");
+            int hangar = output.IndexOf("Loaded level 'Hangar'");
+            Assert.True(menu >= 0 && menu < hangar, output);
+            Assert.True(output.IndexOf("Audio: play 'base'", hangar) > hangar, output);
+        }
+
+        [Fact]
+        public void TheBackdoorShowsOnAPrivilegedDeviceAndItsButtonsWork()
+        {
+            string home = Player.NewHome();
+            string data = Path.Combine(home, "unity-player", "Warbots");
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "device-id"), "dev-device");
+            string seed = Path.Combine(home, "seed.json");
+            File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))
+                .Replace("\"privilegedDevices\": []", "\"privilegedDevices\": [\"dev-device\"]"));
+            string output = WithOwnServer(new GameServer(seed), server => Player.Run(ToBridge("Dev")
+                + "screen\nclick BackDoorButton\nwait 1\nclick AddResourcesButton\nwait 2\nscreen\nquit\n", home));
+            string[] screens = Screens(output);
+            Assert.Contains("MainPlayerStatsController/BackDoorButton", screens[1]);
+            Assert.DoesNotContain("AddResourcesButton/Background", screens[1]);
+            Assert.Contains("AddResourcesButton/Background", screens[2]);
+            Assert.Contains("MainPlayerStatsController/Gold: label \"150\"", screens[2]);
+        }
+
+        [Fact]
+        public void StoppingTheServerOnALevelShowsTheLossAndRetries()
+        {
+            int stops = 0;
+            string output = WithOwnServer(new GameServer(), server => Player.Run(ToBridge("Lost")
+                + "screen\nwait MsgBox\nscreen\nclick PositiveBtn\nwait 3\nscreen\nclick PositiveBtn\nwait 3\nscreen\nquit\n",
+                onLine: line => { if (line == "> screen" && Interlocked.Increment(ref stops) == 1) Task.Run(server.Stop); }));
+            string[] screens = Screens(output);
+            Assert.Equal(5, screens.Length);
+            Assert.Contains("Connection Lost!", screens[1]);
+            Assert.Contains("MsgBox/Message: label \"The connection to the game server was lost.\"", screens[2]);
+            for (int i = 3; i < 5; i++)
+            {
+                Assert.Contains("Loaded level 'Enter'", screens[i - 1]);
+                Assert.Contains("login error: Connection refused", screens[i - 1]);
+                Assert.Contains("MsgBox/Message: label \"No connection to the game server.\"", screens[i]);
+            }
+        }
+
+        // The program is pointed at a server of the test's own, which the test may stop.
+        private static string WithOwnServer(GameServer server, Func<GameServer, string> run)
+        {
+            int shared = Player.ServerPort;
+            server.Start(0);
+            Player.ServerPort = server.Port;
+            try
+            {
+                return run(server);
+            }
+            finally
+            {
+                Player.ServerPort = shared;
+                server.Stop();
+            }
+        }
+    }
+}

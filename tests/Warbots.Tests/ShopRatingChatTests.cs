@@ -1,0 +1,89 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Warbots.Tests
+{
+    // Shop, Rating (leaderboard and arena) and Chat, run from the start as a player would.
+    [Collection("Server")]
+    public class ShopRatingChatTests
+    {
+        private const string NewCharacter = "wait CreateCharacter\ntype Input {0}\nclick CreateButton\nwait Bridge\nwait 1\n";
+
+        // Robot and duel chosen, search started.
+        private const string Search = "click ArenaButton\nwait Rating\nwait 2\nclick BaseToWarbotsButton/0\nwait 1\nclick DialogWarBotNew/WbPanel/prefab(Clone)[1]\n"
+            + "click InWarehouseButton\nclick WbPanel/PrefabTypeGame(Clone)[1]\nclick AcceptButton\n";
+
+        private static string Start()
+        {
+            return string.Format(NewCharacter, "P" + Guid.NewGuid().ToString("N").Substring(0, 8));
+        }
+
+        private static string[] RunTogether(string first, string second)
+        {
+            Task<string> a = Task.Run(() => Player.Run(first));
+            Task<string> b = Task.Run(() => Player.Run(second));
+            return new[] { a.Result, b.Result };
+        }
+
+        [Fact]
+        public void BuyingForChipsChangesTheHeaderAndTooDearShowsTheChipsMessage()
+        {
+            string log = Player.Run(Start() + "click ShopButton\nwait Shop\nwait 1\nclick ContentItems/Resources\nwait 1\nclick ButtonBuy\nwait 1\n"
+                + "click PositiveBtn\nwait 2\nscreen\nclick ContentItems/Expansion\nwait 1\nclick ButtonBuy\nwait 1\nclick PositiveBtn\nwait 2\nscreen\nquit\n");
+            Assert.Contains("MainPlayerStatsController/Gold: label \"40\"", log);
+            Assert.Contains("MainPlayerStatsController/Ore: label \"1500\"", log);
+            Assert.Contains("GameMessageResourcesController/Label: label \"Not enough chips\"", log);
+        }
+
+        [Fact]
+        public void TheCashTabShowsThatBillingIsUnavailable()
+        {
+            string log = Player.Run(Start() + "click ShopButton\nwait Shop\nwait 2\nscreen\nquit\n");
+            Assert.Contains("Error: can NOT payment : Billing is not supported on this device", log);
+            Assert.Contains("StoreController/ShopLabel: label \"Purchases are not available on this device\"", log);
+            Assert.Contains("/ButtonLabel: label \"Watch an ad\"", log);
+            Assert.DoesNotContain("ProcessGooglePurchase", log);
+        }
+
+        [Fact]
+        public void RatingListsPlayersAroundThePlayerAndWhoIsOnline()
+        {
+            string log = Player.Run(Start() + "click ArenaButton\nwait Rating\nwait 6\nclick PlayersRatingButton\nwait 1\nscreen\nquit\n");
+            Assert.Contains("UiTable/  001/NamePlayer: label", log);
+            Assert.Matches("UiTable/  007/NamePlayer: label \"P[0-9a-f]{8}\"", log);
+            Assert.Matches(new Regex("StateOnlineRating: label \"\\[4dab9b\\]Online: \\[ffffff\\][1-9][0-9]*, \\[4dab9b\\]PvP: \\[ffffff\\]0\""), log);
+        }
+
+        [Fact]
+        public void TwoPlayersSearchingTheArenaAreInvitedAndAcceptingStartsTheBattle()
+        {
+            string script = Search + "wait 8\nscreen\nclick Accept\nwait 3\nquit\n";
+            foreach (string log in RunTogether(Start() + script, Start() + script))
+            {
+                Assert.Contains("/text: label \"Invite to PvP\"", log);
+                Assert.Contains("'Battle'", log.Substring(log.IndexOf("> click Accept\n")));
+            }
+        }
+
+        [Fact]
+        public void ASingleArenaSearchCanBeAborted()
+        {
+            string log = Player.Run(Start() + Search + "wait 3\nscreen\nclick ArenaController/CancelButton\nwait 2\nscreen\nquit\n");
+            int cancel = log.IndexOf("click RatingMainController/ArenaController/CancelButton");
+            Assert.Contains("/time: label \"Searching for an opponent", log.Substring(0, cancel));
+            Assert.Contains("ArenaController/AcceptButton: button", log.Substring(cancel));
+            Assert.DoesNotContain("Invite to PvP", log);
+        }
+
+        [Fact]
+        public void AChatMessageShowsInTheOtherProgramAndAnEmptyOneIsNotSent()
+        {
+            string text = "hello " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string[] logs = RunTogether(
+                Start() + "click ChatButton\nwait 3\nclick SendButton\ntype InputMessage " + text + "\nclick SendButton\nwait 2\nquit\n",
+                Start() + "click ChatButton\nwait 10\nscreen\nquit\n");
+            Assert.Single(Regex.Matches(logs[0], "Send Message := "));
+            Assert.Matches("ChatMessagePrefab\\(Clone\\)[^ ]*/Label: label .*\\[ffffff\\]" + text + "\"", logs[1]);
+        }
+    }
+}
