@@ -98,6 +98,9 @@ namespace GameServerStandIn
         public Robot Robot;
         public NativeSeed Native;
         public Fighter Target;
+        // A robot's account and side; robots of another pass are its enemies.
+        public Account Owner;
+        public string Pass;
 
         public bool Dead
         {
@@ -165,6 +168,12 @@ namespace GameServerStandIn
         public List<(string impactId, byte botId)> Energy = new List<(string, byte)>();
         public List<(string impactId, float x, float y, int radius)> Napalms = new List<(string, float, float, int)>();
         public bool MarkersChanged = true;
+
+        // The robots on the map: the owner's, and in an arena battle those of the other members too.
+        public virtual IEnumerable<Fighter> AllBots
+        {
+            get { return Bots; }
+        }
 
         public float Size
         {
@@ -246,7 +255,7 @@ namespace GameServerStandIn
         }
 
         // Completed when every native is gone; points by kills, stars by the share of the points reached.
-        public MissionResult MakeResult(long now)
+        public virtual MissionResult MakeResult(long now)
         {
             bool completed = Natives.All(n => n.Dead);
             long maxPoints = Natives.Count * Rules.PointsPerKill;
@@ -471,10 +480,14 @@ namespace GameServerStandIn
             b.Timer = new Timer(_ => { lock (gate) TickBattle(b); }, null, 1000, 1000);
         }
 
-        private Battle NewBattle(Account a, MissionTypeSeed t, NewMissionDTO m)
+        // b: an arena member's battle, its id given (PvpBattle.cs).
+        private Battle NewBattle(Account a, MissionTypeSeed t, NewMissionDTO m, Battle b = null)
         {
             BattleSeed rules = seed.Battle;
-            var b = new Battle { Id = Interlocked.Increment(ref nextMissionId), Owner = a, Type = t, Rules = rules };
+            b = b ?? new Battle { Id = Interlocked.Increment(ref nextMissionId) };
+            b.Owner = a;
+            b.Type = t;
+            b.Rules = rules;
             foreach (GlobalBotInfo g in m.BotsToPlay)
             {
                 Robot robot = FindRobot(a, g.BotName);
@@ -495,7 +508,9 @@ namespace GameServerStandIn
                     Range = info.MaxAttackDistance,
                     Speed = Math.Max(1, info.RoadSpeed * rules.SpeedPerRoadSpeed),
                     Weapon = letter,
-                    Robot = robot
+                    Robot = robot,
+                    Owner = a,
+                    Pass = "p" + a.Id
                 });
             }
             foreach (NativeSeed n in t.Natives)
@@ -610,7 +625,7 @@ namespace GameServerStandIn
             o.PutSFSArray("resourcePoints", new SFSArray());
             o.PutSFSArray("rigs", new SFSArray());
             ISFSArray bots = new SFSArray();
-            foreach (Fighter f in b.Bots.Where(f => !f.Dead))
+            foreach (Fighter f in b.AllBots.Where(f => !f.Dead))
             {
                 ISFSObject w = new SFSObject();
                 w.PutByte("id", f.Id);
@@ -620,9 +635,9 @@ namespace GameServerStandIn
                 w.PutFloat("ga", f.Angle);
                 w.PutInt("hp", f.Hp);
                 w.PutInt("mhp", f.MaxHp);
-                w.PutLong("aid", b.Owner.Id);
+                w.PutLong("aid", f.Owner.Id);
                 w.PutByteArray("struct", Bytes(WarbotTransformer.ToArray(f.Robot.Warbot)));
-                w.PutUtfString("pass", "p" + b.Owner.Id);
+                w.PutUtfString("pass", f.Pass);
                 bots.AddSFSObject(w);
             }
             o.PutSFSArray("bots", bots);
@@ -703,7 +718,7 @@ namespace GameServerStandIn
             d.PutInt("t", b.Tick);
             d.PutLong("mid", b.Id);
             var bots = new List<(byte, byte, float?, int?)>();
-            foreach (Fighter f in b.Bots.Where(f => !f.Dead || b.DiedBots.Contains(f.Id)))
+            foreach (Fighter f in b.AllBots.Where(f => !f.Dead || b.DiedBots.Contains(f.Id)))
                 bots.AddRange(new (byte, byte, float?, int?)[] { (f.Id, 1, f.X, null), (f.Id, 2, f.Y, null), (f.Id, 3, f.Angle, null), (f.Id, 4, f.Angle, null), (f.Id, 5, null, f.Hp) });
             d.PutByteArray("b", Records(bots));
             var abos = new List<(byte, byte, float?, int?)>();
@@ -721,7 +736,7 @@ namespace GameServerStandIn
             {
                 s[2 + k * 6] = (byte)DynamicObjectType.WARBOT;
                 s[3 + k * 6] = shots[k].shooter.Id;
-                s[4 + k * 6] = (byte)DynamicObjectType.ABORIGINE;
+                s[4 + k * 6] = (byte)(shots[k].target.Robot != null ? DynamicObjectType.WARBOT : DynamicObjectType.ABORIGINE);
                 s[5 + k * 6] = shots[k].target.Id;
                 s[6 + k * 6] = (byte)shots[k].shooter.Weapon;
                 s[7 + k * 6] = (byte)WeaponDamageKind.КИНЕТИЧЕСКИЙ;
@@ -798,7 +813,7 @@ namespace GameServerStandIn
             b.Timer.Dispose();
             Account a = b.Owner;
             b.Result = b.MakeResult(DateTimeExt.ToUnixTime(DateTime.UtcNow));
-            MissionAccountResult r = b.Result.AccountResults.First();
+            MissionAccountResult r = b.Result.AccountResults.First(x => x.AccountId == a.Id);
             a.Info.GoldCount += r.BonusGold;
             a.Info.SilverCount += r.BonusSilver + r.MinedSilver;
             a.Info.GasCount += r.BonusGas + r.MinedGas;

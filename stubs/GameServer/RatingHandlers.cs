@@ -227,7 +227,8 @@ namespace GameServerStandIn
             return pvpGroups.Find(g => g.Id == p.GetLong("groupId") && g.Members.Contains(s));
         }
 
-        // {groupId} -> accepted; when every member has accepted, battleStarted {missionId, missionType} to each.
+        // {groupId} -> accepted; when every member has accepted, the battle starts (PvpBattle.cs) and battleStarted
+        // {missionId, missionType} goes to each.
         private void AcceptBattle(Session s, ISFSObject p)
         {
             PvPGroup group = GroupOf(s, p);
@@ -241,8 +242,9 @@ namespace GameServerStandIn
             if (group.Accepted.Count < group.Members.Count)
                 return;
             pvpGroups.Remove(group);
-            var type = new MissionTypeDTO { Id = "PVP_" + group.Mode, Kind = MissionTypeKind.PVP, MaxMissionDuration = 600, Rate = 1 };
             long missionId = 100000 + group.Id;
+            StartArena(missionId, group.Mode, group.Members, pvpSearches);
+            var type = MissionTypeDto(PvPType(group.Mode));
             foreach (Session m in group.Members)
             {
                 pvpSearches.Remove(m);

@@ -1,5 +1,5 @@
 // Stand-in for the device's touch screen and display, as NGUI sees them: the player's console commands
-// `click NAME`, `type NAME TEXT` and `screen`.
+// `click NAME`, `type NAME TEXT`, `slide NAME VALUE` and `screen` (the speaker too: what plays, and how loud).
 //
 // NAME picks an active object (activeInHierarchy) whose name is NAME or whose path ends with
 // "/NAME" (e.g. "OkButton" or "Dialog/OkButton"). Where several match, the most recently created one
@@ -16,6 +16,7 @@ static class ConsoleCommands
     {
         UnityPlayer.Commands["click"] = Click;
         UnityPlayer.Commands["type"] = TypeText;
+        UnityPlayer.Commands["slide"] = Slide;
         UnityPlayer.Commands["screen"] = PrintScreen;
     }
 #pragma warning restore CA2255
@@ -97,9 +98,31 @@ static class ConsoleCommands
     }
 
     /// <summary>
+    /// Drags the object's UISlider (the newest match that has one) to VALUE, 0 to 1.
+    /// </summary>
+    static void Slide(string rest)
+    {
+        string[] words = rest.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+        float value = 0f;
+        List<GameObject> found = words.Length == 2 ? Matches(words[0]) : new List<GameObject>();
+        UISlider slider = null;
+        for (int i = found.Count - 1; i >= 0 && slider == null; --i)
+        {
+            UISlider[] sliders = found[i].GetComponents<UISlider>();
+            if (sliders.Length > 0) slider = sliders[0];
+        }
+        if (slider == null || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+        {
+            UnityPlayer.Print("slide: give the NAME of an active slider and a VALUE from 0 to 1");
+            return;
+        }
+        slider.sliderValue = value;
+    }
+
+    /// <summary>
     /// Prints what every active object shows, depth first in hierarchy order, one line per enabled
     /// component: label and input text, sprite name, texture name, slider value, checkbox state, buttons
-    /// that take a click, HUD texts and bars. Empty labels and sprites show nothing.
+    /// that take a click, HUD texts and bars, audio playing and its volume. Empty labels and sprites show nothing.
     /// </summary>
     static void PrintScreen(string rest)
     {
@@ -144,6 +167,8 @@ static class ConsoleCommands
             return "slider " + slider.sliderValue.ToString("0.###", CultureInfo.InvariantCulture);
         if (b is UICheckbox checkbox)
             return "checkbox " + (checkbox.isChecked ? "on" : "off");
+        if (b is AudioSource audio)
+            return audio.isPlaying ? "audio " + Quote(audio.clip.name) + " volume " + audio.volume.ToString("0.###", CultureInfo.InvariantCulture) : null;
         if (b is UIEventListener listener)
             return listener.onClick != null ? "button" : null;
         if (b is HUDText hud)

@@ -78,7 +78,8 @@ namespace UnityEngine
         }
     }
 
-    // No Java runtime here: calls do nothing; results are empty (a bridge object, an empty array, or the default).
+    // No Java runtime here: calls are logged and do nothing; results are empty (a bridge object named after the call,
+    // an empty array, or the default).
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args)
@@ -101,10 +102,20 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Empty<ReturnType>(); }
-        public void CallStatic(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Empty<ReturnType>(); }
+        public void Call(string methodName, params object[] args) { Logged(methodName, args); }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Result<ReturnType>(methodName); }
+        public void CallStatic(string methodName, params object[] args) { Logged(methodName, args); }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Result<ReturnType>(methodName); }
+
+        void Logged(string methodName, object[] args)
+        {
+            Debug.Log("Java: " + className + "." + methodName + "(" + string.Join(", ", args ?? new object[0]) + ")");
+        }
+
+        ReturnType Result<ReturnType>(string methodName)
+        {
+            return typeof(ReturnType) == typeof(AndroidJavaObject) ? (ReturnType)(object)new AndroidJavaObject(className + "." + methodName + "()") : Empty<ReturnType>();
+        }
         public FieldType Get<FieldType>(string fieldName) { return Empty<FieldType>(); }
         public FieldType GetStatic<FieldType>(string fieldName) { return Empty<FieldType>(); }
         public void Set<FieldType>(string fieldName, FieldType val) { }

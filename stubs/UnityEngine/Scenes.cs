@@ -352,12 +352,20 @@ namespace UnityEngine
             object target = Walk(root, steps, steps.Length - 1);
             object value = source.Length == 0 ? root : Walk(root, source.Split('.'), source.Split('.').Length);
             FieldInfo f = target?.GetType().GetField(steps[steps.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
-            if (f == null || value == null)
+            // Else a writable property, e.g. `Button.Transform.parent=@Window` for an object placed inside another.
+            PropertyInfo p = f == null ? target?.GetType().GetProperty(steps[steps.Length - 1], BindingFlags.Instance | BindingFlags.Public) : null;
+            if ((f == null && (p == null || !p.CanWrite)) || value == null)
             {
                 Debug.LogWarning("Scenes.txt: " + root.GetType().FullName + " has no '" + path + "' or '" + source + "'.");
                 return;
             }
             GameObject go = value as GameObject ?? (value as Component)?.gameObject;
+            if (p != null)
+            {
+                p.SetValue(target, p.PropertyType == typeof(GameObject) ? go : p.PropertyType == typeof(Transform) ? go.transform
+                    : p.PropertyType.IsInstanceOfType(value) ? value : go.GetComponent(p.PropertyType));
+                return;
+            }
             // A list field (`List=@A, List=@B`) gets the references added in order, as the editor's list.
             if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
             {

@@ -82,6 +82,57 @@ namespace Warbots.Tests
             }
         }
 
+        [Fact]
+        public void SoundAndChatSettingsShowAloneAndAreSavedAndApplied()
+        {
+            string home = Player.NewHome();
+            string output = Player.Run(ToBridge("Sound") + "click SettingButton\nwait 1\nclick SettingSound\nwait 1\nscreen\n"
+                + "slide MusicVolume 0.5\nslide SoundVolume 0.25\nclick SettingSoundPanelController/AcceptBtn\nclick SettingChat\nwait 1\n"
+                + "click StatusBarChatRoomSelector\nwait 1\nclick StatusBarChatRoomSelector/Panel/Item #0\nclick CanInviteUserGroupSelector\nwait 1\n"
+                + "click CanInviteUserGroupSelector/Panel/Item #0\nclick SettingChatPanelController/AcceptBtn\nwait 1\nscreen\n"
+                + "click AllSettingWindow/CloseBtn\nwait 1\nclick SettingButton\nwait 1\nclick SettingChat\nwait 1\nscreen\nquit\n", home);
+            string[] screens = Screens(output);
+            // Only the chosen panel shows; the main window comes back when it closes.
+            Assert.Contains("SettingSoundPanelController/MusicVolume: slider 0.108", screens[1]);
+            Assert.DoesNotContain("AllSettingWindow/SettingChat: button", screens[1]);
+            Assert.DoesNotContain("PromoCodeController", screens[1]);
+            Assert.Contains("AudioSource: audio \"menu\" volume 0.5", screens[2]);
+            Assert.Contains("SettingsPanelController/AllSettingWindow/SettingChat: button", screens[2]);
+            Assert.DoesNotContain("SettingChatPanelController", screens[2]);
+            Assert.Contains("other.VariableDefined", output);
+            Assert.Contains("StatusBarChatRoomSelector/Label: label \"Common room\"", screens[3]);
+            Assert.Contains("CanInviteUserGroupSelector/Label: label \"FRIENDS\"", screens[3]);
+            // The next start reads the volumes back from the saved prefs.
+            output = Player.Run("wait Bridge\nwait 2\nclick SettingButton\nwait 1\nclick SettingSound\nwait 1\nscreen\nquit\n", home);
+            Assert.Contains("AudioSource: audio \"menu\" volume 0.5", output);
+            Assert.Contains("SettingSoundPanelController/SoundVolume: slider 0.25", output);
+        }
+
+        [Fact]
+        public void NiraSpeaksTheGiftWindowShowsItsDaysAndTheStatisticsAreLogged()
+        {
+            string output = Player.Run(ToBridge("Nira") + "click MessageNira\nwait 2\nscreen\nquit\n");
+            Assert.Contains("Audio: play 'no_new_msg_base' on Service", output);
+            Assert.Contains("MainPlayerStatsController/MessageNira/Label: label \"No new messages.\"", output);
+            Assert.Contains("GiftPrefabController(Clone)[1]/Image: sprite \"resourses_gas_00\"", output);
+            Assert.Contains("GiftPrefabController(Clone)[1]/Count: label \"300\"", output);
+            Assert.Contains("GiftPrefabController(Clone)[7]/Image: sprite \"resourses_premium_00\"", output);
+            Assert.Contains("Java: com.prime31.FlurryPlugin.instance().onStartSession(YOUR_FLURRY_API_KEY, False, False)", output);
+            Assert.Contains("Java: com.prime31.FlurryPlugin.instance().logTimedEvent(RoomBridge)", output);
+            Assert.Contains("AppsFlyer.trackAppLaunch", output);
+        }
+
+        [Fact]
+        public void ProducingMoreThanTheOreAllowsOpensTheResourcesMessage()
+        {
+            string output = Player.Run(ToBridge("Ore") + "click ProductionButton\nwait Production\nwait 1\nclick SelectedSchemeController\nwait 1\n"
+                + "click WEAPONS\nwait 1\nclick WEAPONS_MACHINE_GUNS\nwait 1\nclick _A_0\nclick SelectBtn\nwait 1\n"
+                + string.Concat(Enumerable.Repeat("click Plus\n", 12)) + "click ProduceBtn\nwait 1\nscreen\nquit\n");
+            Assert.Contains("Loaded level 'GameMessageResources' (additive)", output);
+            Assert.Contains("GameMessageResourcesController/Texture: texture \"ore\"", output);
+            Assert.Contains("GameMessageResourcesController/Label: label \"Not enough ore\"", output);
+        }
+
         // The program is pointed at a server of the test's own, which the test may stop.
         private static string WithOwnServer(GameServer server, Func<GameServer, string> run)
         {

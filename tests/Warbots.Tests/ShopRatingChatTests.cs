@@ -13,9 +13,9 @@ namespace Warbots.Tests
         private const string Search = "click ArenaButton\nwait Rating\nwait 2\nclick BaseToWarbotsButton/0\nwait 1\nclick DialogWarBotNew/WbPanel/prefab(Clone)[1]\n"
             + "click InWarehouseButton\nclick WbPanel/PrefabTypeGame(Clone)[1]\nclick AcceptButton\n";
 
-        private static string Start()
+        private static string Start(string nick = null)
         {
-            return string.Format(NewCharacter, "P" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            return string.Format(NewCharacter, nick ?? "P" + Guid.NewGuid().ToString("N").Substring(0, 8));
         }
 
         private static string[] RunTogether(string first, string second)
@@ -42,6 +42,7 @@ namespace Warbots.Tests
             Assert.Contains("Error: can NOT payment : Billing is not supported on this device", log);
             Assert.Contains("StoreController/ShopLabel: label \"Purchases are not available on this device\"", log);
             Assert.Contains("/ButtonLabel: label \"Watch an ad\"", log);
+            Assert.Contains("PrefabShopItem(Clone)[2]/Label: label \"Offers\"", log);
             Assert.DoesNotContain("ProcessGooglePurchase", log);
         }
 
@@ -55,13 +56,17 @@ namespace Warbots.Tests
         }
 
         [Fact]
-        public void TwoPlayersSearchingTheArenaAreInvitedAndAcceptingStartsTheBattle()
+        public void TwoPlayersSearchingTheArenaAreInvitedAndAcceptingStartsTheBattleForBoth()
         {
-            string script = Search + "wait 8\nscreen\nclick Accept\nwait 3\nquit\n";
-            foreach (string log in RunTogether(Start() + script, Start() + script))
+            string[] nicks = { "A" + Guid.NewGuid().ToString("N").Substring(0, 8), "B" + Guid.NewGuid().ToString("N").Substring(0, 8) };
+            string script = Search + "wait 8\nscreen\nclick Accept\nwait Battle\nwait 3\nscreen\nquit\n";
+            foreach (string log in RunTogether(Start(nicks[0]) + script, Start(nicks[1]) + script))
             {
                 Assert.Contains("/text: label \"Invite to PvP\"", log);
-                Assert.Contains("'Battle'", log.Substring(log.IndexOf("> click Accept\n")));
+                string battle = log.Substring(log.LastIndexOf("> screen"));
+                // The HUDs of both players' robots.
+                foreach (string nick in nicks)
+                    Assert.Matches("HudGo: bars health \\d+/460\r?\nWBHUDText\\(Clone\\)/HudGo/Name: label \"" + nick + "-1\"", battle);
             }
         }
 
