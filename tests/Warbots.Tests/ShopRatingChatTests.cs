@@ -29,7 +29,7 @@ namespace Warbots.Tests
         public void BuyingForChipsChangesTheHeaderAndTooDearShowsTheChipsMessage()
         {
             string log = Player.Run(Start() + "click ShopButton\nwait Shop\nwait 1\nclick ContentItems/Resources\nwait 1\nclick ButtonBuy\nwait 1\n"
-                + "click PositiveBtn\nwait 2\nscreen\nclick ContentItems/Expansion\nwait 1\nclick ButtonBuy\nwait 1\nclick PositiveBtn\nwait 2\nscreen\nquit\n");
+                + "click PositiveBtn\nwait 2\nscreen\nclick ContentItems/Expansion\nwait 1\nclick PrefabShopItem(Clone)[1]/ButtonBuy\nwait 1\nclick PositiveBtn\nwait 2\nscreen\nquit\n");
             Assert.Contains("MainPlayerStatsController/Gold: label \"40\"", log);
             Assert.Contains("MainPlayerStatsController/Ore: label \"1500\"", log);
             Assert.Contains("GameMessageResourcesController/Label: label \"Not enough chips\"", log);
