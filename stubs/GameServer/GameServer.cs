@@ -64,12 +64,16 @@ namespace GameServerStandIn
 
         private static readonly object logLock = new object();
 
+        // Sees each log line too (the tests run the server in-process, so they cannot read its standard output).
+        public static event Action<string> Logged;
+
         public static void Log(string line)
         {
             lock (logLock)
             {
                 Console.Out.WriteLine("[GameServer] " + line);
                 Console.Out.Flush();
+                Logged?.Invoke(line);
             }
         }
 

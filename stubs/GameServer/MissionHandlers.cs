@@ -37,6 +37,8 @@ namespace GameServerStandIn
         public int MinWarbots { get; set; } = 1;
         public int MaxWarbots { get; set; } = 5;
         public List<NativeSeed> Natives { get; set; } = new List<NativeSeed>();
+        // An EntityWindow id (Resources/Game/Information/EntityWindow.xml) shown when the battle is first watched.
+        public string StartWindow { get; set; }
     }
 
     public class ObjectiveSeed
@@ -157,6 +159,7 @@ namespace GameServerStandIn
         public long DamageToNatives;
         public int EvacuateAt = -1;
         public bool Evacuated;
+        public bool StartWindowShown;
         public byte Awacs;
         public GameServer.Session Watcher;
         public Timer Timer;
@@ -186,13 +189,16 @@ namespace GameServerStandIn
         }
 
         // One second: boosters cool down, robots go to their visit point, natives close in, everyone in range shoots
-        // the nearest enemy. True when the mission ends (one side gone, evacuated, or time up).
+        // the nearest enemy. True when the mission ends (one side gone, evacuated, or time up). Evacuated robots have
+        // left the map: they neither move nor shoot nor are shot.
         public bool Step()
         {
             Tick++;
             foreach (BattleImpact i in Impacts)
                 i.CooldownLeft = Math.Max(0, i.CooldownLeft - 1);
-            List<Fighter> bots = Bots.Where(b => !b.Dead).ToList();
+            if (EvacuateAt >= 0 && Tick >= EvacuateAt)
+                Evacuated = true;
+            List<Fighter> bots = Evacuated ? new List<Fighter>() : Bots.Where(b => !b.Dead).ToList();
             if (VisitPoints.Count > 0)
             {
                 FloatCoord p = VisitPoints[0];
@@ -211,7 +217,7 @@ namespace GameServerStandIn
                 if (near != null && near.Distance(n.X, n.Y) > n.Range * 0.8f)
                     n.MoveToward(near.X, near.Y, n.Speed);
             }
-            var shooters = bots.Select(b => (b, Natives)).Concat(Natives.Where(n => !n.Dead).Select(n => (n, Bots))).ToList();
+            var shooters = bots.Select(b => (b, Natives)).Concat(Natives.Where(n => !n.Dead).Select(n => (n, bots))).ToList();
             foreach (var (shooter, enemies) in shooters)
             {
                 Fighter target = Nearest(shooter, enemies.Where(e => !e.Dead));
@@ -221,8 +227,6 @@ namespace GameServerStandIn
             }
             foreach (var (shooter, target) in Shots)
                 Hit(target, shooter.Damage, shooter.Robot != null);
-            if (EvacuateAt >= 0 && Tick >= EvacuateAt)
-                Evacuated = true;
             return Evacuated || Bots.All(b => b.Dead) || Natives.All(n => n.Dead) || Tick >= Type.MaxMissionDuration;
         }
 
@@ -347,7 +351,7 @@ namespace GameServerStandIn
                 { "mission.SelectedAborigene", Player((s, p) => { }) },
                 { "mission.SelectedConstruction", Player((s, p) => { }) },
                 { "mission.ClientActionFinished", Player((s, p) => { }) },
-                { "mission.WindowClosed", Player((s, p) => { }) },
+                { "mission.WindowClosed", Player((s, p) => Log(s + " window " + p.GetUtfString("windowId") + " closed: " + p.GetUtfString("resultId"))) },
                 { "mission.SetBotsShape", Player((s, p) => s.Reply("mission.BotsShapeDone", null)) },
                 { "mission.Evacuation", Player(Evacuation) },
                 { "mission.CancelEvacuation", Player((s, p) => InBattle(s, p, b => b.EvacuateAt = -1)) },
@@ -581,8 +585,8 @@ namespace GameServerStandIn
                 Log(s + " no running mission " + p.GetLong("missionId"));
         }
 
-        // {missionId} -> MissionState, then a diff each tick; a finished mission -> MissionFinished, an unknown one ->
-        // ErrorMissionEnter.
+        // {missionId} -> MissionState (the first time with the mission type's start window), then a diff each tick; a
+        // finished mission -> MissionFinished, an unknown one -> ErrorMissionEnter.
         private void WantToSeeMission(Session s, ISFSObject p)
         {
             Battle b = FindBattle(s, p.GetLong("missionId"));
@@ -601,6 +605,14 @@ namespace GameServerStandIn
             b.Watcher = s;
             b.MarkersChanged = true;
             s.Reply("mission.MissionState", State(b));
+            if (b.Type.StartWindow != null && !b.StartWindowShown)
+            {
+                b.StartWindowShown = true;
+                ISFSObject window = new SFSObject();
+                window.PutUtfString("windowId", b.Type.StartWindow);
+                window.PutLong("missionId", b.Id);
+                s.Reply("mission.ShowWindow", window);
+            }
         }
 
         private ISFSObject State(Battle b)
@@ -777,6 +789,16 @@ namespace GameServerStandIn
                 d.PutSFSArray("impacts", applied);
             }
             d.PutByteArray("va" + b.Owner.Id, new Sfs2X.Util.ByteArray(b.Natives.Where(f => !f.Dead).Select(f => f.Id).ToArray()));
+            // While an evacuation waits, "wfe" names its account (the client keeps its teleport message open); when it
+            // is done, "tb" takes the living robots off the map.
+            if (b.EvacuateAt >= 0 && !b.Evacuated)
+            {
+                ISFSArray waiting = new SFSArray();
+                waiting.AddLong(b.Owner.Id);
+                d.PutSFSArray("wfe", waiting);
+            }
+            if (b.Evacuated)
+                d.PutByteArray("tb", new Sfs2X.Util.ByteArray(b.Bots.Where(f => !f.Dead).Select(f => f.Id).ToArray()));
             if (b.DiedBots.Count > 0)
                 d.PutByteArray("db", new Sfs2X.Util.ByteArray(b.DiedBots.ToArray()));
             if (b.DiedNatives.Count > 0)

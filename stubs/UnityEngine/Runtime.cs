@@ -363,7 +363,23 @@ namespace UnityEngine
                         asset = Texture2D.FromFile(file);
                         break;
                     case ".prefab":
-                        asset = new GameObject(name, true) { isPlaceholder = true };
+                        // A prefab's plainest form: the paths of the children it has, one a line (an empty file has none).
+                        var prefab = new GameObject(name, true) { isPlaceholder = true };
+                        foreach (string line in File.ReadAllLines(file))
+                        {
+                            Transform parent = prefab.transform;
+                            foreach (string part in line.Trim().Split('/', StringSplitOptions.RemoveEmptyEntries))
+                            {
+                                Transform child = parent.Find(part);
+                                if (child == null)
+                                {
+                                    child = new GameObject(part, true) { isPlaceholder = true }.transform;
+                                    child.Attach(parent);
+                                }
+                                parent = child;
+                            }
+                        }
+                        asset = prefab;
                         break;
                     case ".wav":
                     case ".ogg":

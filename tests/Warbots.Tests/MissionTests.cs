@@ -1,4 +1,6 @@
+using System.Collections.Concurrent;
 using System.Text.RegularExpressions;
+using GameServerStandIn;
 using Xunit;
 
 namespace Warbots.Tests
@@ -93,6 +95,50 @@ namespace Warbots.Tests
             string terminal = log.Substring(log.LastIndexOf("Loaded level 'Terminal'"));
             Assert.Contains("PrefabMissionInfoController(Clone)/CountNameMission: label \"Beetles in the desert\"", terminal);
             Assert.Contains("PrefabMissionInfoController(Clone)/ButtonText: label \"In progress\"", terminal);
+        }
+
+        [Fact]
+        public void EvacuationKeepsItsMessageOpenUntilTheRobotsLeaveAndTheMissionEnds()
+        {
+            string log = Player.Run(Start(ToBattle + "wait 2\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TeleportButton\nwait 1.5\nscreen\nwait MissionResult\nwait 1\nscreen\nquit\n"));
+            string[] screens = log.Split("> screen");
+            // A diff has come since the message opened (one a second): its "wfe" kept it open.
+            Assert.Contains("GameMessageForTeleportation/TextMessage: label \"[ffffff]Teleportation in progress\"", screens[1]);
+            Assert.Contains("TELEPORT botid=1-", screens[1]);
+            Assert.Contains("TELEPORT botid=2-", screens[1]);
+            Assert.Contains("MissionResultController/MissionEnemy: label \"0/3\"", screens[2]);
+        }
+
+        [Fact]
+        public void TheStoryMissionOpensWithAGameDialogWhoseButtonClosesIt()
+        {
+            var lines = new ConcurrentQueue<string>();
+            Action<string> sink = lines.Enqueue;
+            GameServer.Logged += sink;
+            string log;
+            try
+            {
+                log = Player.Run(Start(ToBattle + "wait 2\nscreen\nclick Right_Bottom_Button/Button\nwait 1\nscreen\nquit\n").Replace("_0_A_  000", "_3_D_  000"));
+            }
+            finally
+            {
+                GameServer.Logged -= sink;
+            }
+            string[] screens = log.Split("> screen");
+            Assert.Contains("PrefabDialogText(Clone)/Label: label \"Beetles have come out on the ice by the station. Destroy them before they reach the rigs.\"", screens[1]);
+            Assert.Contains("Right_Bottom_Button/Label: label \"Understood\"", screens[1]);
+            Assert.DoesNotContain("GameDialogController", screens[2]);
+            Assert.Contains(lines, line => line.EndsWith("window Story_arctic_1_start closed: ok"));
+        }
+
+        [Fact]
+        public void AnIdlePlayerInBattleIsAskedIfStillThereAndThenSentToTheBridge()
+        {
+            // ActiveManager's fixed limit: 25 idle checks 5 s apart from the login (about 125 s); the watch mission outlasts it.
+            string log = Player.Run(Start(ToBattle + "wait 100\nwait GameMessage\nscreen\nwait Bridge\nquit\n").Replace("_0_A_  000", "_0_A_  001"), seconds: 170);
+            string afk = log.Substring(log.IndexOf("Set player AFK"));
+            Assert.Contains("GameMessageController/TextMessage: label \"[66c8be]Are you still there?\"", afk);
+            Assert.Contains("Loaded level 'Bridge'", afk);
         }
     }
 }

@@ -45,6 +45,24 @@ namespace Warbots.Tests
         }
 
         [Fact]
+        public void TheClientsLogReachesTheServer()
+        {
+            // The hangar's robot models have no textures in the plain data, which the client reports to the server.
+            var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            Action<string> sink = lines.Enqueue;
+            GameServer.Logged += sink;
+            try
+            {
+                Player.Run(ToBridge("Logger") + "click HangarButton\nwait Hangar\nwait 1\nquit\n");
+            }
+            finally
+            {
+                GameServer.Logged -= sink;
+            }
+            Assert.Contains(lines, line => line.Contains("client log: Player := Logger, message := Client don't have warbot texture"));
+        }
+
+        [Fact]
         public void TheBackdoorShowsOnAPrivilegedDeviceAndItsButtonsWork()
         {
             string home = Player.NewHome();
