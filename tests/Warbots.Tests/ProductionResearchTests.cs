@@ -65,6 +65,7 @@ namespace Warbots.Tests
                 + "click Plus\nclick Plus\nclick ProduceBtn\nwait 1\nscreen\n");
             Assert.Contains("Price/OrePrice: label \"[FF0000]1.2K[-]\"", log);
             Assert.Contains("GameMessageResourcesController/Label: label \"Not enough ore\"", log);
+            Assert.Contains("GameMessageResourcesController/Texture: texture \"ore\"", log);
             Assert.Contains("MainPlayerStatsController/Ore: label \"1000\"", log);
         }
 

@@ -140,17 +140,6 @@ namespace Warbots.Tests
             Assert.Contains("AppsFlyer.trackAppLaunch", output);
         }
 
-        [Fact]
-        public void ProducingMoreThanTheOreAllowsOpensTheResourcesMessage()
-        {
-            string output = Player.Run(ToBridge("Ore") + "click ProductionButton\nwait Production\nwait 1\nclick SelectedSchemeController\nwait 1\n"
-                + "click WEAPONS\nwait 1\nclick WEAPONS_MACHINE_GUNS\nwait 1\nclick _A_0\nclick SelectBtn\nwait 1\n"
-                + string.Concat(Enumerable.Repeat("click Plus\n", 12)) + "click ProduceBtn\nwait 1\nscreen\nquit\n");
-            Assert.Contains("Loaded level 'GameMessageResources' (additive)", output);
-            Assert.Contains("GameMessageResourcesController/Texture: texture \"ore\"", output);
-            Assert.Contains("GameMessageResourcesController/Label: label \"Not enough ore\"", output);
-        }
-
         // The program is pointed at a server of the test's own, which the test may stop.
         private static string WithOwnServer(GameServer server, Func<GameServer, string> run)
         {
