@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Net.Galreto.Warbots.Model;
 using Net.Galreto.Warbots.Server.Connection;
 using Xunit;
@@ -58,6 +59,33 @@ namespace Warbots.Tests
             Assert.Contains(error + "\"The password must have at least 8 characters\"", log);
             Assert.Contains(error + "\"The passwords do not match\"", log);
             Assert.Matches("informationLabel: label \".*Your e-mail : \\[66c8be\\]P[0-9a-f]{8}@mail.test\"", log);
+        }
+
+        // The avatar's sprite names on each screen of the log, one string a screen.
+        private static List<string> Avatars(string log)
+        {
+            return log.Split("> screen\n").Skip(1)
+                .Select(s => string.Join(" ", Regex.Matches(s.Split("\n> ")[0], "PrefabAvatarController/\\w+: sprite \"([^\"]+)\"").Select(m => m.Groups[1].Value)))
+                .ToList();
+        }
+
+        [Fact]
+        public void PartButtonsCycleTheAvatarAndTheChosenOneIsShownOnTheBridge()
+        {
+            string home = Player.NewHome();
+            string log = Player.Run("wait CreateCharacter\nclick buttonHair\nclick buttonHair\nclick buttonFace\nscreen\nclick FameleButton\nclick buttonHair\nscreen\n"
+                + "click GenerationButton\nscreen\nclick GenerationButton\nscreen\nclick GenerationButton\nscreen\n"
+                + "type Input " + Name() + "\nclick CreateButton\nwait Bridge\nquit\n", home);
+            Assert.DoesNotContain("Exception", log);
+            List<string> shown = Avatars(log);
+            Assert.Contains("labelHair: label \"hair 2\"", log);
+            Assert.Equal("avatar_background_1 male_1_base_1 male_1_shoulder_1 male_1_face_2 male_1_device_1 male_1_hair_2", shown[0]);
+            Assert.Contains("labelHair: label \"hair 3\"", log);
+            Assert.Equal("avatar_background_1 female_1_base_1 female_1_shoulder_1 female_1_face_2 female_1_device_1 female_1_hair_3", shown[1]);
+            Assert.True(shown.Skip(2).Distinct().Count() > 1, string.Join("\n", shown));
+
+            string next = Player.Run("wait Bridge\nwait 2\nscreen\nquit\n", home);
+            Assert.Equal(shown[4], Avatars(next)[0]);
         }
 
         [Fact]
