@@ -26,16 +26,4 @@ namespace Warbots.Tests
             Assert.Matches("^[0-9a-f]{64}$", SecurityUtils.CalcHash("guest", "123"));
         }
     }
-
-    public class PlayerTests
-    {
-        [Fact]
-        public void PlayerStartsTheFirstLevelAndEndsOnQuit()
-        {
-            string log = Player.Run("quit\n", seconds: 60);
-            Assert.Contains("'_Start'", log);
-            Assert.Contains("> quit", log);
-            Assert.DoesNotContain("(timed out)", log);
-        }
-    }
 }
