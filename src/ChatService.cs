@@ -11,7 +11,8 @@ namespace Net.Galreto.War.Chat
     /// <summary>
     /// Chat on SmartFox rooms. The server joins the user to its chat rooms after login; a room is
     /// a ChatRoom named as the SmartFox room, and a message's RoomId is that name. Public messages
-    /// carry {ts: long ms since 1970 UTC, alliance, admin: bool} in their data, each optional.
+    /// carry {ts: long ms since 1970 UTC, nick: the sender's nick, alliance, admin: bool} in their
+    /// data, each optional.
     /// </summary>
     public class ChatService
     {
@@ -138,9 +139,10 @@ namespace Net.Galreto.War.Chat
                 return;
             }
             string alliance = data.ContainsKey("alliance") ? data.GetUtfString("alliance") : null;
+            string author = data.ContainsKey("nick") ? data.GetUtfString("nick") : sender.Name;
             var message = time.HasValue
-                ? new ChatMessage(roomName, sender.Name, alliance, text, time.Value)
-                : new ChatMessage(roomName, sender.Name, alliance, text, (long?)null);
+                ? new ChatMessage(roomName, author, alliance, text, time.Value)
+                : new ChatMessage(roomName, author, alliance, text, (long?)null);
             foreach (var posted in _onPosted.ToArray())
             {
                 posted(message);

@@ -48,10 +48,9 @@ public class ChatsManager : MonoBehaviour
             _chatService.AddJoinRoomListener(OnRoomJoin, OnJoinRoomError);
             _chatService.AddMessagePostedListener(OnMessagePosted, OnAdminMessagePosted);
             _chatService.OnInviteReceived = OnInviteReceived;
-            // Prefix only; OnRoomJoin replaces it with the full name of the first joined room
-            // whose name contains it.
-            CurrentRoom = "language_room_";
-            CurrentRoomSelect = CurrentRoom;
+            // The room chosen in settings, "*" or the prefix "language_room_"; OnRoomJoin replaces
+            // it with the full name of the first joined room whose name contains it.
+            CurrentRoom = CurrentRoomSelect;
             // A reconnect discards every cached room and message.
             mvChatRoom = new Dictionary<string, ChatRoom>();
         }

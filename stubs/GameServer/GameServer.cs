@@ -261,6 +261,8 @@ namespace GameServerStandIn
             ISFSObject prm = frame.GetSFSObject("prm") ?? new SFSObject();
             if (!prm.ContainsKey("ts"))
                 prm.PutLong("ts", DateTimeExt.ToUnixTime(DateTime.UtcNow));
+            if (s.Account != null)
+                prm.PutUtfString("nick", s.Account.Info.NickName);
             msg.PutSFSObject("prm", prm);
             foreach (Session member in room.Members)
                 member.Send(msg);

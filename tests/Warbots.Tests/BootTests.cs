@@ -8,7 +8,8 @@ namespace Warbots.Tests
     [Collection("Server")]
     public class BootTests
     {
-        private const string NewCharacter = "wait CreateCharacter\ntype Input {0}\nclick CreateButton\nwait Bridge\nwait 2\n";
+        // The first day's gift window hides the Bridge until it is closed.
+        private const string NewCharacter = "wait CreateCharacter\ntype Input {0}\nclick CreateButton\nwait Bridge\nwait 2\nclick ExitButton\nwait 1\n";
 
         private readonly ServerFixture fixture;
 
@@ -31,7 +32,7 @@ namespace Warbots.Tests
             Assert.Contains("MsgBox/Message: label \"Enter a name\"", log);
             Assert.Contains("MainPlayerStatsController/Nick: label \"" + name + "\"", log);
             Assert.Contains("MessageLabel: label \"[ffffff]01.01.2014\\n[ffd202]Welcome", log);
-            Assert.Contains("BridgeController/RegistrationButton: button", log);
+            Assert.Contains("BridgeController/RegistrationWindow/RegistrationButton: button", log);
         }
 
         [Fact]
@@ -40,9 +41,12 @@ namespace Warbots.Tests
             string home = Player.NewHome();
             string name = Name();
             Player.Run(string.Format(NewCharacter, name) + "quit\n", home);
-            string log = Player.Run("wait Bridge\nwait 2\nscreen\nquit\n", home);
+            string log = Player.Run("wait Bridge\nwait 2\nscreen\nclick HangarButton\nwait Hangar\nwait 2\nclick helpButton\nwait 1\nscreen\nquit\n", home);
             Assert.DoesNotContain("Loaded level 'CreateCharacter'", log);
             Assert.Contains("MainPlayerStatsController/Nick: label \"" + name + "\"", log);
+            // No gift on the second visit of the day, so no empty gift window.
+            Assert.DoesNotContain("GiftWindowController/ExitButton", log);
+            Assert.Contains("HelpBox/Message: label \"The hangar: your warbots, their weapons and modules; repair them here.\"", log);
         }
 
         [Fact]
@@ -58,6 +62,7 @@ namespace Warbots.Tests
             Assert.Contains(error + "\"The password must have at least 8 characters\"", log);
             Assert.Contains(error + "\"The passwords do not match\"", log);
             Assert.Matches("informationLabel: label \".*Your e-mail : \\[66c8be\\]P[0-9a-f]{8}@mail.test\"", log);
+            Assert.DoesNotContain("RegistrationButton: button", log.Substring(log.LastIndexOf("> screen")));
         }
 
         [Fact]

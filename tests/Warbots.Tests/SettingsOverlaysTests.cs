@@ -118,7 +118,7 @@ namespace Warbots.Tests
             Assert.Contains("SettingsPanelController/AllSettingWindow/SettingChat: button", screens[2]);
             Assert.DoesNotContain("SettingChatPanelController", screens[2]);
             Assert.Contains("other.VariableDefined", output);
-            Assert.Contains("StatusBarChatRoomSelector/Label: label \"Common room\"", screens[3]);
+            Assert.Contains("StatusBarChatRoomSelector/Label: label \"Language room\"", screens[3]);
             Assert.Contains("CanInviteUserGroupSelector/Label: label \"FRIENDS\"", screens[3]);
             // The next start reads the volumes back from the saved prefs.
             output = Player.Run("wait Bridge\nwait 2\nclick SettingButton\nwait 1\nclick SettingSound\nwait 1\nscreen\nquit\n", home);

@@ -84,11 +84,21 @@ namespace Warbots.Tests
         public void AChatMessageShowsInTheOtherProgramAndAnEmptyOneIsNotSent()
         {
             string text = "hello " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            string[] logs = RunTogether(
-                Start() + "click ChatButton\nwait 3\nclick SendButton\ntype InputMessage " + text + "\nclick SendButton\nwait 2\nquit\n",
-                Start() + "click ChatButton\nwait 10\nscreen\nquit\n");
-            Assert.Single(Regex.Matches(logs[0], "Send Message := "));
-            Assert.Matches("ChatMessagePrefab\\(Clone\\)[^ ]*/Label: label .*\\[ffffff\\]" + text + "\"", logs[1]);
+            string nick = "C" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            // The sender chose the language room in the settings before a restart.
+            string home = Player.NewHome();
+            Player.Run(Start(nick) + "click SettingButton\nwait 1\nclick SettingChat\nwait 1\nclick StatusBarChatRoomSelector\nwait 1\n"
+                + "click StatusBarChatRoomSelector/Panel/Item #0\nclick SettingChatPanelController/AcceptBtn\nwait 1\nquit\n", home);
+            Task<string> sender = Task.Run(() => Player.Run("wait Bridge\nwait 6\nclick ChatButton\nwait 3\nclick SendButton\ntype InputMessage " + text
+                + "\nclick SendButton\nwait 2\nquit\n", home));
+            string receiver = Player.Run(Start() + "click ChatButton\nwait 3\nclick PrefabButton(Clone)[2]\nwait 12\nscreen\nclick ChatButton\nwait 1\nscreen\nquit\n");
+            Assert.Single(Regex.Matches(sender.Result, "Send Message := "));
+            Assert.Contains("roomId := language_room_en", sender.Result);
+            string[] screens = receiver.Split("> screen");
+            Assert.Matches("ChatMessagePrefab\\(Clone\\)[^ ]*/Label: label .*\\[66c8be\\]" + nick + ":\\[-\\] \\[ffffff\\]" + text + "\"", screens[1]);
+            // The location is hidden while the chat is open.
+            Assert.DoesNotContain("BridgeController/", screens[1]);
+            Assert.Contains("BridgeController/UserInfo", screens[2]);
         }
     }
 }
