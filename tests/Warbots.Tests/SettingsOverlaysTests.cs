@@ -73,12 +73,17 @@ namespace Warbots.Tests
             File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))
                 .Replace("\"privilegedDevices\": []", "\"privilegedDevices\": [\"dev-device\"]"));
             string output = WithOwnServer(new GameServer(seed), server => Player.Run(ToBridge("Dev")
-                + "screen\nclick BackDoorButton\nwait 1\nclick AddResourcesButton\nwait 2\nscreen\nquit\n", home));
+                + "screen\nclick BackDoorButton\nwait 1\nclick AddResourcesButton\nwait 2\nscreen\nclick SelectServerButton\nwait ServerSelection\nwait 1\nscreen\n"
+                + "type ServerAddress 127.0.0.1\nclick OkBtn\nwait Bridge\nwait 2\nscreen\nquit\n", home));
             string[] screens = Screens(output);
             Assert.Contains("MainPlayerStatsController/BackDoorButton", screens[1]);
             Assert.DoesNotContain("AddResourcesButton/Background", screens[1]);
             Assert.Contains("AddResourcesButton/Background", screens[2]);
             Assert.Contains("MainPlayerStatsController/Gold: label \"150\"", screens[2]);
+            // SelectServer opens the server picker, and the typed address signs in again with the same account.
+            Assert.Contains("ServerSelectionController/OkBtn: button", screens[3]);
+            Assert.Contains("Server URL := 127.0.0.1", screens[3]);
+            Assert.Contains("MainPlayerStatsController/Gold: label \"150\"", screens[4]);
         }
 
         [Fact]

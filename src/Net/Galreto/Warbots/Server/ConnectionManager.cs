@@ -10,6 +10,7 @@ namespace Net.Galreto.Warbots.Server
         private bool isDeleteConnection;
         private bool isReconnectionNewServer;
         private bool ShowDialogError;
+        private string Error;
 
         public enum ConnectionType
         {
@@ -71,6 +72,7 @@ namespace Net.Galreto.Warbots.Server
             // Kept until the next FixedUpdate, where DeleteConnection passes it to the disconnect
             // flow; a later loss event before then overwrites it.
             ShowDialogError = showDialogError;
+            Error = error;
         }
 
         private void DeleteConnection()
@@ -79,7 +81,7 @@ namespace Net.Galreto.Warbots.Server
             isDeleteConnection = false;
 
             //Dispose the disconnection properly
-            Context.DisconnectionManager.Disconnect(ShowDialogError);
+            Context.DisconnectionManager.Disconnect(ShowDialogError, Error);
         }
 
         private void ReconnectionEvents()
