@@ -62,6 +62,8 @@ namespace GameServerStandIn
         public WarbotAccountDTO Info;
         public long MaxNanoBots;
         public Dictionary<string, string> Variables;
+        // When the nanobots last grew (or were full).
+        public DateTime NanoBotsGrownAt = DateTime.UtcNow;
         public DateTime? LastBonusDay;
         public int BonusDay;
 
@@ -78,6 +80,23 @@ namespace GameServerStandIn
             Info.OreCount += r.Ore;
             Info.NanoBotUnitsCount = Math.Min(MaxNanoBots, Info.NanoBotUnitsCount + r.NanoBots);
         }
+
+        // Whole nanobots grown at perSecond since they last grew, up to the maximum; the part of a nanobot is kept.
+        public void GrowNanoBots(double perSecond)
+        {
+            DateTime now = DateTime.UtcNow;
+            if (Info.NanoBotUnitsCount >= MaxNanoBots || perSecond <= 0)
+            {
+                NanoBotsGrownAt = now;
+                return;
+            }
+            long grown = (long)((now - NanoBotsGrownAt).TotalSeconds * perSecond);
+            if (grown > 0)
+            {
+                Info.NanoBotUnitsCount = Math.Min(MaxNanoBots, Info.NanoBotUnitsCount + grown);
+                NanoBotsGrownAt = NanoBotsGrownAt.AddSeconds(grown / perSecond);
+            }
+        }
     }
 
     // Callers hold the server's lock.
@@ -85,6 +104,8 @@ namespace GameServerStandIn
     {
         private readonly List<Account> accounts = new List<Account>();
         private readonly Seed seed;
+        // The newest id handed out; removed accounts' ids are not given again.
+        private long lastId;
 
         public AccountStore(Seed seed)
         {
@@ -94,10 +115,10 @@ namespace GameServerStandIn
         // login and passwordHash null: a generated login and a random hash. Null when the login is taken.
         public Account Create(string login, string passwordHash)
         {
-            long id = accounts.Count == 0 ? 1 : accounts[accounts.Count - 1].Id + 1;
-            login = string.IsNullOrEmpty(login) ? "player" + id : login;
+            login = string.IsNullOrEmpty(login) ? "player" + (lastId + 1) : login;
             if (Find(login) != null)
                 return null;
+            long id = ++lastId;
             WarbotAccountDTO info = seed.NewAccountInfo();
             info.Id = id;
             info.Login = login;

@@ -288,6 +288,8 @@ namespace GameServerStandIn
             if (error == null)
             {
                 s.Replied.Clear();
+                // The account's nanobots have grown since its last request.
+                s.Account?.GrowNanoBots(seed.StaticProperties.NanobotsGenerateSpeed);
                 try
                 {
                     handler.Run(s, p);

@@ -41,12 +41,14 @@ namespace Warbots.Tests
             string home = Player.NewHome();
             string name = Name();
             Player.Run(string.Format(NewCharacter, name) + "quit\n", home);
-            string log = Player.Run("wait Bridge\nwait 2\nscreen\nclick HangarButton\nwait Hangar\nwait 2\nclick helpButton\nwait 1\nscreen\nquit\n", home);
+            string log = Player.Run("wait Bridge\nwait 10\nscreen\nclick HangarButton\nwait Hangar\nwait 2\nclick helpButton\nwait 1\nscreen\nquit\n", home);
             Assert.DoesNotContain("Loaded level 'CreateCharacter'", log);
             Assert.Contains("MainPlayerStatsController/Nick: label \"" + name + "\"", log);
             // No gift on the second visit of the day, so no empty gift window.
             Assert.DoesNotContain("GiftWindowController/ExitButton", log);
             Assert.Contains("HelpBox/Message: label \"The hangar: your warbots, their weapons and modules; repair them here.\"", log);
+            // The server has grown the nanobots (0.1 a second) since the account was made.
+            Assert.Matches("NanoCounter: label \"3(0[1-9]|[1-9][0-9]) / 770\"", log.Substring(log.LastIndexOf("> screen")));
         }
 
         [Fact]

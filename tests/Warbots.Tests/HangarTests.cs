@@ -25,6 +25,11 @@ namespace Warbots.Tests
             return log.Split("> screen\n");
         }
 
+        private static int Nano(string screen)
+        {
+            return int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "NanoController/NanoCounter: label \"(\\d+) / ").Groups[1].Value);
+        }
+
         [Fact]
         public void RobotsAreListedCreatedAndRenamedAndAnEmptyNameIsRefused()
         {
@@ -73,8 +78,10 @@ namespace Warbots.Tests
                 + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\n" + robot + "screen\n", out _);
             string[] s = Screens(log);
             Assert.Contains(Hangar + "WarbotInfoController/RepairButton/Label: label \"Repair : 40\"", s[1]);
-            Assert.Contains("NanoController/NanoCounter: label \"300 / ", s[1]);
-            Assert.Contains("NanoController/NanoCounter: label \"260 / ", s[2]);
+            // 40 nanobots go to the repair, while the server grows them at 0.1 a second.
+            int[] nano = { Nano(s[1]), Nano(s[2]) };
+            Assert.InRange(nano[0], 300, 301);
+            Assert.InRange(nano[0] - nano[1], 39, 40);
             Assert.DoesNotContain("RepairButton/Label", s[3]);
         }
 

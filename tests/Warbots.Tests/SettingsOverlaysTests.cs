@@ -72,9 +72,21 @@ namespace Warbots.Tests
             string seed = Path.Combine(home, "seed.json");
             File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))
                 .Replace("\"privilegedDevices\": []", "\"privilegedDevices\": [\"dev-device\"]"));
-            string output = WithOwnServer(new GameServer(seed), server => Player.Run(ToBridge("Dev")
-                + "screen\nclick BackDoorButton\nwait 1\nclick AddResourcesButton\nwait 2\nscreen\nclick SelectServerButton\nwait ServerSelection\nwait 1\nscreen\n"
-                + "type ServerAddress 127.0.0.1\nclick OkBtn\nwait Bridge\nwait 2\nscreen\nquit\n", home));
+            var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            Action<string> sink = lines.Enqueue;
+            GameServer.Logged += sink;
+            string output;
+            try
+            {
+                output = WithOwnServer(new GameServer(seed), server => Player.Run(ToBridge("Dev")
+                    + "screen\nclick BackDoorButton\nwait 1\nclick AddResourcesButton\nwait 2\nscreen\nclick SelectServerButton\nwait ServerSelection\nwait 1\nscreen\n"
+                    + "type ServerAddress 127.0.0.1\nclick OkBtn\nwait Bridge\nwait 2\nscreen\nclick BackDoorButton\nwait 1\nclick NewGameButton\nwait Enter\nwait 3\n"
+                    + "click PositiveBtn\nclick LoginTab/CancelButton\nwait CreateCharacter\nquit\n", home));
+            }
+            finally
+            {
+                GameServer.Logged -= sink;
+            }
             string[] screens = Screens(output);
             Assert.Contains("MainPlayerStatsController/BackDoorButton", screens[1]);
             Assert.DoesNotContain("AddResourcesButton/Background", screens[1]);
@@ -84,6 +96,13 @@ namespace Warbots.Tests
             Assert.Contains("ServerSelectionController/OkBtn: button", screens[3]);
             Assert.Contains("Server URL := 127.0.0.1", screens[3]);
             Assert.Contains("MainPlayerStatsController/Gold: label \"150\"", screens[4]);
+            // After the backdoor's new game the new account gets a login of its own, not the removed one's.
+            string log = string.Join("\n", lines);
+            string removed = System.Text.RegularExpressions.Regex.Match(log, "account (player\\d+) removed").Groups[1].Value;
+            string created = System.Text.RegularExpressions.Regex.Match(log.Substring(log.IndexOf("removed")), "(player\\d+) login in WarBots").Groups[1].Value;
+            Assert.Contains("Loaded level 'CreateCharacter'", output.Substring(output.LastIndexOf("NewGameButton")));
+            Assert.NotEqual("", created);
+            Assert.NotEqual(removed, created);
         }
 
         [Fact]
