@@ -1,5 +1,6 @@
 // Stand-in for the game server: the robots, warehouse and transit storage of an account and the handlers of
-// hangar.*, maintenance.*, warehouse.*, ts.* and store.BuyProduct "bot_expand" (notes/wire-new-services.md).
+// hangar.*, maintenance.*, warehouse.*, ts.* and store.BuyProduct "bot_expand" (the forms the client's services send and
+// read: src/HangarService.cs, src/MaintenanceService.cs, src/WarehouseService.cs, src/TransitStorageService.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;

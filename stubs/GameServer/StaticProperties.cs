@@ -95,7 +95,7 @@ namespace GameServerStandIn
 
     public partial class GameServer
     {
-        // {} -> {modules, impacts, powerUps, premiums, dailyBonus, nanobotsGenerateSpeed} (notes/wire-new-services.md).
+        // {} -> {modules, impacts, powerUps, premiums, dailyBonus, nanobotsGenerateSpeed} (as src/StaticPropertiesItem.cs reads it).
         private void GetStaticProperties(Session s, ISFSObject p)
         {
             StaticPropertiesSeed data = seed.StaticProperties;
