@@ -391,7 +391,7 @@ namespace GameServerStandIn
         // ---- terminal.
 
         // {showFarmMissions, showPvpMissions, showStoryMissions} -> {missionTypes: array of MissionTypeDTO bytes}:
-        // the kinds asked for, minus completed story missions.
+        // the kinds asked for, minus completed story missions (the tutorial's are started by the tutorial alone).
         private void GetAvailableMissionTypes(Session s, ISFSObject p)
         {
             var completed = new HashSet<string>(s.Account.FinishedMissions.Where(m => m.Completed).Select(m => m.MissionTypeId));
@@ -400,6 +400,7 @@ namespace GameServerStandIn
             {
                 bool shown = t.Kind == MissionTypeKind.ФАРМИНГОВАЯ ? p.GetBool("showFarmMissions")
                     : t.Kind == MissionTypeKind.PVP ? p.GetBool("showPvpMissions")
+                    : t.Kind == MissionTypeKind.TUTORIAL ? false
                     : p.GetBool("showStoryMissions") && !completed.Contains(t.Id);
                 if (shown)
                     types.AddByteArray(Bytes(MissionTypeDTOTransformer.ToArray(MissionTypeDto(t))));

@@ -413,7 +413,7 @@ namespace UnityEngine
             switch (co.waitFor)
             {
                 case WaitForSeconds _:
-                    return Time.time >= co.resumeTime;
+                    return Time.frameCount >= co.resumeFrame && Time.time >= co.resumeTime;
                 case AsyncOperation op:
                     return op.isDone;
                 case WWW www:
