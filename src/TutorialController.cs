@@ -196,7 +196,8 @@ public class TutorialController : MonoBehaviour
     private static readonly eTutorial[] Hints =
     {
         eTutorial.HANGAR_3_MESSAGE_NIRA, eTutorial.PREPARATION_MISSION_1_MESSAGE_NIRA,
-        eTutorial.PREPARATION_MISSION_1_NIRA_IMPACT, eTutorial.PREPARATION_MISSION_1_NIRA_WARBOT
+        eTutorial.PREPARATION_MISSION_1_NIRA_IMPACT, eTutorial.PREPARATION_MISSION_1_NIRA_WARBOT,
+        eTutorial.TUTORIAL_REPAIR_1, eTutorial.TUTORIAL_REPAIR_2
     };
 
     private readonly HashSet<eTutorial> mKeys = new HashSet<eTutorial>();
