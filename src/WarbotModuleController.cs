@@ -42,7 +42,7 @@ public class WarbotModuleController : MonoBehaviour {
 			_CurrentModule.Selected = false;
 		}
 		_CurrentModule = go.GetComponent<ModuleInfo>();
-		if(_CurrentModule != null && _CurrentModule.ModuleState != ModuleInfo.moduleState.Inactive){
+		if(_CurrentModule != null && _CurrentModule.ModuleState == ModuleInfo.moduleState.Inactive){
 			return;
 		}
 		_CurrentModule.Selected = true;

@@ -142,8 +142,8 @@ namespace GameServerStandIn
                 { "warehouse.SellModule", Player((s, p) => SellOrPrice(s, p, true)) },
                 { "warehouse.GetResourcesAfterRecycle", Player((s, p) => Recycle(s, p, false)) },
                 { "warehouse.RecycleModule", Player((s, p) => Recycle(s, p, true)) },
-                { "warehouse.GetModulesCount", Player((s, p) => s.Reply("warehouse.ModulesCount", ModulesCountReply(Hangar(s)))) },
-                { "maintenance.GetModulesCount", Player((s, p) => s.Reply("maintenance.ModulesCount", ModulesCountReply(Hangar(s)))) },
+                { "warehouse.GetModulesCount", Player((s, p) => s.Reply("warehouse.ModulesCount", ModulesCountReply(Hangar(s).Warehouse, Hangar(s).WarehouseImpacts.Count(i => i.Value > 0), Hangar(s).Artifacts.Count))) },
+                { "maintenance.GetModulesCount", Player((s, p) => s.Reply("maintenance.ModulesCount", ModulesCountReply(GarageModules(Hangar(s), p), 0, 0))) },
                 { "ts.GetAllItems", Player(GetAllItems) },
                 { "ts.MoveItemToWarehouse", Player((s, p) => MoveToWarehouse(s, p, "ts.MoveItemToWarehouse", null)) },
                 { "ts.MoveItemsToWarehouse", Player((s, p) => MoveToWarehouse(s, p, "ts.MoveItemsToWarehouse", null)) },
@@ -155,12 +155,12 @@ namespace GameServerStandIn
                 { "ts.UnlockPremiumBox", Player(UnlockPremiumBox) },
                 { "store.BuyProduct", Player(BuyProduct) },
             };
-            // The garage-filtered lists are the warehouse lists (the garage holds what the robot carries).
+            // The warehouse lists, and the garage lists: what the robot in the request's garage carries.
             foreach (string list in new[] { "Bodies", "Chasis", "Guns", "Hands", "Scanners", "InternalModules" })
             {
                 string name = list;
-                h.Add("warehouse.Get" + name, Player((s, p) => s.Reply("warehouse." + name, ModuleList(s, name, p))));
-                h.Add("maintenance.Get" + name, Player((s, p) => s.Reply("maintenance." + name, ModuleList(s, name, p))));
+                h.Add("warehouse.Get" + name, Player((s, p) => s.Reply("warehouse." + name, ModuleList(Hangar(s).Warehouse, name, p))));
+                h.Add("maintenance.Get" + name, Player((s, p) => s.Reply("maintenance." + name, ModuleList(GarageModules(Hangar(s), p), name, p))));
             }
             return h;
         }
@@ -670,19 +670,20 @@ namespace GameServerStandIn
             s.Reply("maintenance.TeleportTurned", RobotReply(r));
         }
 
-        // {garageIndex, instanceId} -> {class, data}: an internal module on a robot or in the warehouse.
+        // {garageIndex, instanceId} -> {class, data}: an internal module of the warehouse or on one of the account's robots.
         private void GetInternalModule(Session s, ISFSObject p)
         {
             Account a = Hangar(s);
             string id = p.GetUtfString("instanceId");
-            StoredModule sm = a.Warehouse.Find(m => m.Id == id)
-                ?? a.Robots.SelectMany(r => r.Warbot.InternalModulesInfo).Where(i => i.InstanceId == id)
-                    .Select(i => new StoredModule { Id = i.InstanceId, ModuleId = i.ModuleId }).FirstOrDefault()
-                ?? new StoredModule { Id = id, ModuleId = id };
-            ISFSObject reply = new SFSObject();
-            reply.PutUtfString("class", "ShieldModuleInstance");
-            reply.PutByteArray("data", Bytes(InstanceBytes(Instance(sm) as ShieldModuleInstance ?? new ShieldModuleInstance { Id = sm.Id, ModuleId = sm.ModuleId })));
-            s.Reply("maintenance.InternalModule", reply);
+            StoredModule sm = a.Warehouse.Where(m => Static(m.ModuleId).ModuleType == ModuleType.SHIELD)
+                .Concat(a.Robots.SelectMany(r => r.Warbot.InternalModulesInfo).Select(i => new StoredModule { Id = i.InstanceId, ModuleId = i.ModuleId }))
+                .FirstOrDefault(m => m.Id == id);
+            if (sm == null)
+            {
+                s.Reply("maintenance.GetInternalModuleError", Error("NO_MODULE"));
+                return;
+            }
+            s.Reply("maintenance.InternalModule", ClassEntry(sm));
         }
 
         // The missing hit points in nanobots; what the held nanobots do not cover in gas and ore (mode 1) or gold (mode 2).
@@ -757,12 +758,34 @@ namespace GameServerStandIn
 
         // ---- warehouse.
 
-        // {set: array of instance bytes} of one kind ({type} for chassis and guns), or of {class, data} for internal modules.
-        private ISFSObject ModuleList(Session s, string list, ISFSObject p)
+        // The parts, guns and internal modules of the robot in the request's garage (none if the garage is empty).
+        private static List<StoredModule> GarageModules(Account a, ISFSObject p)
         {
-            Account a = Hangar(s);
+            Robot r = a.Robots.Find(o => o.Garage == p.GetInt("garageIndex"));
+            if (r == null)
+                return new List<StoredModule>();
+            Warbot w = r.Warbot;
+            return new[] { TargetModule.Chasis, TargetModule.Body, TargetModule.LeftHand, TargetModule.RightHand, TargetModule.Scanner }
+                .Select(t => GetPart(w, t)).Where(m => m != null)
+                .Concat(Guns(w).Select(g => new StoredModule { Id = g.Id, ModuleId = g.ModuleId }))
+                .Concat(w.InternalModulesInfo.Select(i => new StoredModule { Id = i.InstanceId, ModuleId = i.ModuleId })).ToList();
+        }
+
+        // {class, data} of an internal module.
+        private ISFSObject ClassEntry(StoredModule sm)
+        {
+            object o = Instance(sm);
+            ISFSObject entry = new SFSObject();
+            entry.PutUtfString("class", o.GetType().Name);
+            entry.PutByteArray("data", Bytes(InstanceBytes(o)));
+            return entry;
+        }
+
+        // {set: array of instance bytes} of one kind ({type} for chassis and guns), or of {class, data} for internal modules.
+        private ISFSObject ModuleList(List<StoredModule> modules, string list, ISFSObject p)
+        {
             ISFSArray set = new SFSArray();
-            foreach (StoredModule sm in a.Warehouse)
+            foreach (StoredModule sm in modules)
             {
                 ModuleSeed m = Static(sm.ModuleId);
                 bool take = list switch
@@ -777,12 +800,7 @@ namespace GameServerStandIn
                 if (!take)
                     continue;
                 if (list == "InternalModules")
-                {
-                    ISFSObject o = new SFSObject();
-                    o.PutUtfString("class", "ShieldModuleInstance");
-                    o.PutByteArray("data", Bytes(InstanceBytes(Instance(sm))));
-                    set.AddSFSObject(o);
-                }
+                    set.AddSFSObject(ClassEntry(sm));
                 else
                     set.AddByteArray(Bytes(InstanceBytes(Instance(sm))));
             }
@@ -791,14 +809,14 @@ namespace GameServerStandIn
             return reply;
         }
 
-        private ISFSObject ModulesCountReply(Account a)
+        private ISFSObject ModulesCountReply(List<StoredModule> modules, int impacts, int artifacts)
         {
-            List<ModuleSeed> ms = a.Warehouse.Select(m => Static(m.ModuleId)).ToList();
+            List<ModuleSeed> ms = modules.Select(m => Static(m.ModuleId)).ToList();
             var count = new ModulesCount
             {
                 InternalModulesCount = ms.Count(m => m.ModuleType == ModuleType.SHIELD),
                 ChasisCount = ms.Count(m => m.ModuleType == ModuleType.CHASIS),
-                ChasisTypeModulesCount = new HashSet<ChasisTypeModulesCount>(a.Warehouse.Where(m => Static(m.ModuleId).ModuleType == ModuleType.CHASIS)
+                ChasisTypeModulesCount = new HashSet<ChasisTypeModulesCount>(modules.Where(m => Static(m.ModuleId).ModuleType == ModuleType.CHASIS)
                     .GroupBy(m => ChasisTypeOf(m.ModuleId)).Select(g => new ChasisTypeModulesCount { Type = g.Key, Count = g.Count() })),
                 BodiesCount = ms.Count(m => m.ModuleType == ModuleType.BODY),
                 HandsCount = ms.Count(m => m.ModuleType == ModuleType.HAND),
@@ -806,8 +824,8 @@ namespace GameServerStandIn
                 GunsCount = ms.Count(m => m.ModuleType == ModuleType.GUN || m.ModuleType == ModuleType.MINE),
                 GunTypeModulesCount = new HashSet<GunTypeModulesCount>(ms.Where(m => m.ModuleType == ModuleType.GUN || m.ModuleType == ModuleType.MINE)
                     .GroupBy(m => m.GunType).Select(g => new GunTypeModulesCount { Type = g.Key, Count = g.Count() })),
-                ImpactsCount = a.WarehouseImpacts.Count(i => i.Value > 0),
-                ArtifactsCount = a.Artifacts.Count
+                ImpactsCount = impacts,
+                ArtifactsCount = artifacts
             };
             ISFSObject reply = new SFSObject();
             reply.PutByteArray("modulesCount", Bytes(ModulesCountTransformer.ToArray(count)));

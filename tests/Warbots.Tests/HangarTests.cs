@@ -46,15 +46,19 @@ namespace Warbots.Tests
         }
 
         [Fact]
-        public void AWarehouseGunIsInstalledAndUninstalled()
+        public void AWarehouseGunAndModuleAreInstalledAndUninstalled()
         {
             const string slot = "click WeaponTab/RightUp/PrefabModuleInfo(Clone)\nwait 2\n";
             const string item = "click " + Store + "Modules/Container/ModuleInfoPrefab(Clone)";
+            const string moduleSlot = "click ModuleTab/PointBase/PrefabModuleInfo(Clone)";
             string log = Run("Hangar", "click " + Hangar + "WarbotListController/Container/A1\nwait 1\n"
                 + "click WarbotInfoController/ConstructorButton\nwait 2\nclick WeaponTabButton\nwait 1\n" + slot + "screen\n"
                 + item + "[2]\nwait 0.5\nclick " + Store + "InstallBtn\nwait 2\n" + slot + "screen\n"
                 + item + "[1]\nwait 0.5\nclick " + Store + "InstallBtn\nwait 2\n" + slot
-                + "click Items/Container/WAREHOUSE_CANNONS\nwait 1\nscreen\n", out _);
+                + "click Items/Container/WAREHOUSE_CANNONS\nwait 1\nscreen\n"
+                + "click ModuleTabButton\nwait 1\n" + moduleSlot + "[3]\nwait 2\nscreen\n" + moduleSlot + "[1]\nwait 2\nscreen\n"
+                + item + "[2]\nwait 0.5\nclick " + Store + "InstallBtn\nwait 2\nscreen\n"
+                + moduleSlot + "[1]\nwait 2\n" + item + "\nwait 0.5\nclick " + Store + "InstallBtn\nwait 2\n" + moduleSlot + "[1]\nwait 2\nscreen\n", out _);
             string[] s = Screens(log);
             const string gun = "WeaponTab/RightUp/PrefabModuleInfo(Clone)/Image: sprite \"gun_t1_gun\"";
             const string cannon = "Modules/Container/ModuleInfoPrefab(Clone)[2]/Title: label \"Cannon\\n\"";
@@ -63,6 +67,19 @@ namespace Warbots.Tests
             Assert.DoesNotContain("Cannon", s[2]);
             Assert.DoesNotContain(gun, s[3]);
             Assert.Contains(cannon, s[3]);
+            // Body slots past the light body's two refuse a module; a usable one lists the warehouse's shield.
+            const string shield = Store + "Modules/Container/ModuleInfoPrefab(Clone)[2]/Title: label \"Shield\\n\"";
+            const string fitted = "ModuleTab/PointBase/PrefabModuleInfo(Clone)[1]/Image: sprite \"shield_t1_basic\"";
+            const string shieldStat = "PropertiesPrefabController(Clone)[2]/Value: label ";
+            Assert.DoesNotContain("WAREHOUSE_MODULES", s[4]);
+            Assert.Contains(shield, s[5]);
+            Assert.Contains(fitted, s[6]);
+            Assert.Contains(shieldStat + "\"50\"", s[6]);
+            Assert.Contains("EnergyController/CurrentEnergy: label \"20\"", s[6]);
+            Assert.DoesNotContain("Shield", s[6]);
+            Assert.DoesNotContain(fitted, s[7]);
+            Assert.Contains(shieldStat + "\"0\"", s[7]);
+            Assert.Contains(shield, s[7]);
         }
 
         [Fact]
@@ -82,16 +99,20 @@ namespace Warbots.Tests
         public void TheConstructorFitsAPartAndShowsTheStatsDiff()
         {
             string log = Run("Hangar", "click HangarController/Container/A1\nwait 1\nclick HangarController/PutWarbotIntoGarage\n"
-                + "wait Constructor\nwait 2\nclick ManPanel/BodyButton\nwait 1.5\n"
+                + "wait Constructor\nwait 2\nclick ManPanel/BodyButton\nwait 1.5\nscreen\nclick Items/Container/WAREHOUSE_BODIES\nwait 1\n"
                 + "click WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)\nwait 1\nscreen\n"
                 + "click WarehouseModule/InstallBtn\nwait 2\nscreen\n", out _);
             string[] s = Screens(log);
             const string specs = "ConstructorController/Specs/Specs/Container/";
-            Assert.Contains("WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)/Title: label \"Medium body\\n\"", s[1]);
-            Assert.Contains(specs + "1HP/ValueLabel: label \"460\"", s[1]);
-            Assert.Contains(specs + "1HP/DiffLabel: label \"[00FF00]+320\"", s[1]);
-            Assert.Contains(specs + "1HP/ValueLabel: label \"630\"", s[2]);
-            Assert.Contains(specs + "4WEIGHT/ValueLabel: label \"225\"", s[2]);
+            const string title = "WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)/Title: label ";
+            Assert.Contains("Items/Container/GARAGE_BODIES/Base: sprite \"list_select_01\"", s[1]);
+            Assert.Contains(title + "\"Light body\\n\"", s[1]);
+            Assert.DoesNotContain("Medium body", s[1]);
+            Assert.Contains(title + "\"Medium body\\n\"", s[2]);
+            Assert.Contains(specs + "1HP/ValueLabel: label \"460\"", s[2]);
+            Assert.Contains(specs + "1HP/DiffLabel: label \"[00FF00]+320\"", s[2]);
+            Assert.Contains(specs + "1HP/ValueLabel: label \"630\"", s[3]);
+            Assert.Contains(specs + "4WEIGHT/ValueLabel: label \"225\"", s[3]);
         }
 
         [Fact]
