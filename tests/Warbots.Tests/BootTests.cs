@@ -99,6 +99,36 @@ namespace Warbots.Tests
         }
 
         [Fact]
+        public void TheTutorialsLastChapterLeadsThroughTheModuleFitTerminalAndPreparationAndResumesAfterARestart()
+        {
+            // The nick sorts before "Scout" (A1), the undamaged robot, which takes the module without a repair first.
+            string home = Player.NewHome();
+            const string store = "HangarNewController/WarehouseHangarNewController/";
+            const string tutorial = "StepToTutorial=TUTORIAL_BRIDGE_5";
+            string first = Player.Run("wait CreateCharacter\ntype Input " + Name() + "\nclick CreateButton\nwait Hangar\nwait 3\nscreen\n"
+                + "click HangarNewController/WarbotListController/Container/A1\nwait 1\nclick WarbotInfoController/ConstructorButton\nwait 2\n"
+                + "click ModuleTabButton\nwait 1\nclick ModuleTab/PointBase/PrefabModuleInfo(Clone)[1]\nwait 2\n"
+                + "click " + store + "Modules/Container/ModuleInfoPrefab(Clone)\nwait 0.5\nclick " + store + "InstallBtn\nwait 2\nscreen\n"
+                + "click WarbotInfoController/CompleteButton\nwait Terminal\nwait 12\nscreen\nquit\n", home, startup: tutorial);
+            string second = Player.Run("wait Terminal\nwait 2\nclick _0_A_  000\nwait 1\nclick AcceptSelectedMissionBtn\nwait MissionPreparation\nwait 4\nscreen\n"
+                + "click 0[1]\nwait 1\nclick prefab(Clone)[1]\nclick InWarehouseButton\nwait 4\nscreen\n"
+                + "click PreparationMissionController/0[2]\nwait 1\nclick PrefabPreparationMissionImpact(Clone)[2]/ButtonPlus\nclick SelectButton\nwait 1\n"
+                + "click StartMissionButton\nwait Battle\nquit\n", home, startup: tutorial);
+            const string nira = "MessageNira/Label: label ";
+            string[] s = (first + second).Split("> screen\n");
+            Assert.Contains("Audio: play 'tutorial_hangar_4' on Service", s[0]);
+            Assert.Contains(nira + "\"Select your warbot to fit a module.\"", s[1]);
+            Assert.Contains("ModuleTab/PointBase/PrefabModuleInfo(Clone)[1]/Image: sprite \"shield_t1_basic\"", s[2]);
+            Assert.Contains("Audio: play 'tutorial_hangar_4_message_nira' on Service", s[2]);
+            Assert.Contains(nira + "\"Select a mission and accept it.\"", s[3]);
+            Assert.DoesNotContain("Loaded level 'Hangar'", second);
+            Assert.Contains(nira + "\"Add a warbot and a booster to the mission.\"", s[4]);
+            Assert.Contains(nira + "\"Now add a booster.\"", s[5]);
+            Assert.Contains("Loaded level 'Battle'", second);
+            Assert.DoesNotContain(nira + "\"TUTORIAL_", first + second);
+        }
+
+        [Fact]
         public void WithNoServerThePlayerSeesTheConnectionError()
         {
             int port = Player.ServerPort;
