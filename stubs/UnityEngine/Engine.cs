@@ -330,7 +330,7 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.Cancelled || i.Owner.destroyed);
         }
 
-        // Coroutines: first step at once, then resumed after Update each frame when their wait is over.
+        // Coroutines: first step at once, then resumed after Update of a later frame (never the one they yielded in) when their wait is over.
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
             var co = new Coroutine(mb);
