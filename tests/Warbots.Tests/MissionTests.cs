@@ -38,6 +38,8 @@ namespace Warbots.Tests
             Assert.Contains("_0_A_  000/Farm: label \"[ffffff]Beetles in the desert[-]\"", log);
             Assert.Contains("_3_D_  000/Story: label \"[ff0000]Ice and beetles[-]\"", log);
             Assert.Contains("MissionDetail/Title: label \"BEETLES IN THE DESERT\"", log);
+            Assert.Contains("MissionDetail/MissionBrief: label \"[66C8BE]Mission type:[-] [FFD200]farming[-]", log);
+            Assert.Contains("[66C8BE]Reward:[-] 100 gas, 150 ore, 200 silver", log);
             Assert.Contains("MissionDetail/MissionDescription: label \"Beetles stop the mining near the old tower. Clear the area.\\n\\n\\nDestroy 3 beetles\"", log);
         }
 
@@ -91,10 +93,17 @@ namespace Warbots.Tests
         [Fact]
         public void LeavingABattleThroughTheExitMenuReturnsToTerminalWhereMyMissionsListIt()
         {
-            string log = Player.Run(Start(ToBattle + "wait 3\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TerminalButton\nwait Terminal\nwait 2\nscreen\nquit\n"));
+            // A first mission evacuated (failed), a second one left running: my missions list both, and the second row opens its result.
+            string evacuated = "wait 2\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TeleportButton\nwait MissionResult\nwait 1\n"
+                + "click ButtonClose\nwait Terminal\nwait 2\nclick _0_A_  000\nwait 1\n";
+            string log = Player.Run(Start(ToBattle + evacuated + ToBattle + "wait 3\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TerminalButton\nwait Terminal\nwait 2\nscreen\n"
+                + "click PrefabMissionInfoController(Clone)[2]\nwait MissionResult\nwait 2\nscreen\nquit\n"));
             string terminal = log.Substring(log.LastIndexOf("Loaded level 'Terminal'"));
-            Assert.Contains("PrefabMissionInfoController(Clone)/CountNameMission: label \"Beetles in the desert\"", terminal);
-            Assert.Contains("PrefabMissionInfoController(Clone)/ButtonText: label \"In progress\"", terminal);
+            Assert.Contains("PrefabMissionInfoController(Clone)[1]/CountNameMission: label \"Beetles in the desert\"", terminal);
+            Assert.Contains("PrefabMissionInfoController(Clone)[1]/ButtonText: label \"In progress\"", terminal);
+            Assert.Contains("PrefabMissionInfoController(Clone)[2]/ButtonText: label \"Failed\"", terminal);
+            string result = terminal.Substring(terminal.IndexOf("Loaded level 'MissionResult'"));
+            Assert.Contains("MissionResultController/MissionResultTitle: label \"[ff0000]Mission failed[-]\"", result);
         }
 
         [Fact]

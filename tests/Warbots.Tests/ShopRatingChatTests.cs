@@ -73,7 +73,13 @@ namespace Warbots.Tests
         [Fact]
         public void ASingleArenaSearchCanBeAborted()
         {
-            string log = Player.Run(Start() + Search + "wait 3\nscreen\nclick ArenaController/CancelButton\nwait 2\nscreen\nquit\n");
+            // The second robot, "Free for all, 3" looked at, then team 2x2 chosen and searched.
+            string search = Search.Replace("prefab(Clone)[1]", "prefab(Clone)[2]")
+                .Replace("click WbPanel/PrefabTypeGame(Clone)[1]\n", "click WbPanel/PrefabTypeGame(Clone)[2]\nscreen\nclick WbPanel/PrefabTypeGame(Clone)[6]\n");
+            string log = Player.Run(Start() + search + "wait 3\nscreen\nclick ArenaController/CancelButton\nwait 2\nscreen\nquit\n");
+            Assert.Contains("LabelArenaText: label \"Three robots, each for itself\"", log);
+            Assert.Contains("BaseToWarbotsButton/0[2]/Name: label \"SCOUT\"", log);
+            Assert.Contains("PvPBattleMode := TEAM_FIGHT_2X2", log);
             int cancel = log.IndexOf("click RatingMainController/ArenaController/CancelButton");
             Assert.Contains("/time: label \"Searching for an opponent", log.Substring(0, cancel));
             Assert.Contains("ArenaController/AcceptButton: button", log.Substring(cancel));
