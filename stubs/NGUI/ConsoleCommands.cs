@@ -58,6 +58,7 @@ static class ConsoleCommands
         Camera[] cameras = UICamera.current != null ? UICamera.current.GetComponents<Camera>() : new Camera[0];
         UICamera.lastTouchPosition = cameras.Length > 0 ? (Vector2)cameras[0].WorldToScreenPoint(go.transform.position)
             : new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+        Input.Tap(UICamera.lastTouchPosition);
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         if (go) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         if (go) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);

@@ -67,20 +67,23 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    // The device has no touches, keys or mouse buttons here; the console acts on objects directly.
+    // The device has no keys or mouse buttons here; the console acts on objects directly, and its click is
+    // also a touch that the frame run next sees.
     public static class Input
     {
         static readonly Touch[] none = new Touch[0];
+        static Touch[] tapped = none;
+        static int tapFrame = -1;
 
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return none; } }
+        public static int touchCount { get { return touches.Length; } }
+        public static Touch[] touches { get { return Time.frameCount == tapFrame ? tapped : none; } }
         public static Vector3 mousePosition { get; set; }
         public static bool anyKey { get { return false; } }
         public static bool anyKeyDown { get { return false; } }
         public static string inputString { get { return ""; } }
         public static bool multiTouchEnabled { get; set; } = true;
 
-        public static Touch GetTouch(int index) { return none[index]; }
+        public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
@@ -88,6 +91,13 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
+
+        // A console click: one finger coming down at position in the next frame.
+        internal static void Tap(Vector2 position)
+        {
+            tapped = new[] { new Touch { position = position, tapCount = 1, phase = TouchPhase.Began } };
+            tapFrame = Time.frameCount + 1;
+        }
     }
 
     public static class Physics

@@ -143,8 +143,23 @@ namespace Warbots.Tests
         [Fact]
         public void AnIdlePlayerInBattleIsAskedIfStillThereAndThenSentToTheBridge()
         {
-            // ActiveManager's fixed limit: 25 idle checks 5 s apart from the login (about 125 s); the watch mission outlasts it.
-            string log = Player.Run(Start(ToBattle + "wait 100\nwait GameMessage\nscreen\nwait Bridge\nquit\n").Replace("_0_A_  000", "_0_A_  001"), seconds: 170);
+            // A click in battle is reported as activity; then ActiveManager's fixed limit: 25 idle checks 5 s apart
+            // (about 125 s). The watch mission outlasts it.
+            var lines = new ConcurrentQueue<string>();
+            Action<string> sink = lines.Enqueue;
+            string nick = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            GameServer.Logged += sink;
+            string log;
+            try
+            {
+                log = Player.Run(Start(ToBattle + "wait 2\nclick GroupContainer/" + nick + "-1\nwait 110\nwait GameMessage\nscreen\nwait Bridge\nquit\n", nick)
+                    .Replace("_0_A_  000", "_0_A_  001"), seconds: 200);
+            }
+            finally
+            {
+                GameServer.Logged -= sink;
+            }
+            Assert.Contains(lines, line => line.EndsWith(" other.UserActive -> (no reply)"));
             string afk = log.Substring(log.IndexOf("Set player AFK"));
             Assert.Contains("GameMessageController/TextMessage: label \"[66c8be]Are you still there?\"", afk);
             Assert.Contains("Loaded level 'Bridge'", afk);
