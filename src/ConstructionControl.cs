@@ -31,7 +31,7 @@ public class ConstructionControl : BaseControl
     public Boolean IsCorpse;
     public Camera GameCamera;
     public Camera UiCamera;
-    public Boolean NearCamera;
+    public Boolean NearCamera = true;
     private Boolean _visibleByBots;
     private Boolean _wantVisibleByBots;
     public float ViewRange = 150;

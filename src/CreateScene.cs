@@ -158,6 +158,8 @@ public class CreateScene : MonoBehaviour, IMissionEventListener, IMissionDiffLis
 
         long? missionId = TempStorage.Get_MissionId();
         _missionId = missionId.HasValue ? missionId.Value : _mission.GetMissionId();
+        // The loading overlay stays up until the mission's first state has built the scene.
+        if (LoadingScreenController.Instance != null) LoadingScreenController.Instance.Show();
         _mission.WantToSeeMission(_missionId);
     }
 
@@ -287,6 +289,10 @@ public class CreateScene : MonoBehaviour, IMissionEventListener, IMissionDiffLis
         {
             foreach (CharacterManager.PowerUpInfo up in state.PowerUps) CharactersManager.AddPowerUp(up);
         }
+        if (state.ResourcePoints != null)
+        {
+            foreach (ResourcePointObject point in state.ResourcePoints) AddResourcePoint(point);
+        }
         ApplyMarkers(state.Markers);
         ApplyAccountChanges(state.AccountChanges);
         UpdateColors();
@@ -298,6 +304,7 @@ public class CreateScene : MonoBehaviour, IMissionEventListener, IMissionDiffLis
         IsStartGame = true;
         SetCameraMode(GameMode.Battle);
         SetCameraTargetFirstWarbot(null);
+        if (LoadingScreenController.Instance != null) LoadingScreenController.Instance.Hide();
         _mission.EnvironmentLoaded();
     }
 
@@ -522,6 +529,23 @@ public class CreateScene : MonoBehaviour, IMissionEventListener, IMissionDiffLis
         ImpactControl.AddImpactIcon(impact.LocalId, impact.Id, impact.Cooldown, kind);
         ImpactControl.SetCount(impact.LocalId, impact.Count);
         ImpactControl.SetTimeLeft(impact.LocalId, impact.TimeLeft);
+    }
+
+    /// <summary>
+    /// A resource point of the map; a rig is built on it once it is captured.
+    /// </summary>
+    private void AddResourcePoint(ResourcePointObject point)
+    {
+        if (CharactersManager.GetResourcePoint(point.LocalId) != null) return;
+        var go = new GameObject("ResourcePoint" + point.LocalId);
+        go.transform.parent = pMap;
+        go.transform.localPosition = new Vector3(point.Position.X, 0, point.Position.Y);
+        ResourcePointControl control = go.AddComponent<ResourcePointControl>();
+        control.PointId = point.LocalId;
+        control.Type = point.Type;
+        control.Capacity = point.Capacity;
+        CharactersManager.ResourcePoints.Add(control);
+        Log.Debug("resource point {0}: {1} {2} at ({3}, {4})", point.LocalId, point.Capacity, point.Type, point.Position.X, point.Position.Y);
     }
 
     private void PlayImpactEffects(string impactId, GameObject target)

@@ -179,12 +179,7 @@ namespace GameServerStandIn
             a.Artifacts = new List<string>(h.Artifacts);
             a.Transit = h.Transit.Select(a.NewModule).ToList();
             a.TransitImpacts = new Dictionary<string, long>(h.TransitImpacts);
-            a.Boxes = h.Boxes.Select(b => new Box
-            {
-                Info = new BonusBox { Id = ++a.NextInstance, Type = b.Type, CreateType = BonusBoxCreateType.DAILY_BONUS, Position = new FloatCoord(), Locked = b.Locked, UnlockCost = b.UnlockCost, Gas = b.Gas, Ore = b.Ore, Gold = b.Gold },
-                Modules = b.Modules.Select(a.NewModule).ToList(),
-                Impacts = new Dictionary<string, long>(b.Impacts)
-            }).ToList();
+            a.Boxes = h.Boxes.Select(b => NewBox(a, b, BonusBoxCreateType.DAILY_BONUS)).ToList();
             a.Robots = new List<Robot>();
             foreach (RobotSeed r in h.Warbots)
             {
@@ -933,21 +928,7 @@ namespace GameServerStandIn
             Account a = Hangar(s);
             ISFSArray boxes = new SFSArray();
             foreach (Box b in a.Boxes)
-            {
-                boxes.AddByteArray(Bytes(BonusBoxTransformer.ToArray(b.Info)));
-                ISFSObject content = new SFSObject();
-                content.PutSFSArray("modules", ModuleEntries(b.Modules));
-                ISFSArray bi = new SFSArray();
-                foreach (var i in b.Impacts)
-                {
-                    ISFSObject o = new SFSObject();
-                    o.PutUtfString("id", i.Key);
-                    o.PutLong("count", i.Value);
-                    bi.AddSFSObject(o);
-                }
-                content.PutSFSArray("impacts", bi);
-                boxes.AddSFSObject(content);
-            }
+                AddBox(boxes, b);
             ISFSArray impacts = new SFSArray();
             foreach (var i in a.TransitImpacts)
             {

@@ -39,6 +39,39 @@ namespace GameServerStandIn
         public List<NativeSeed> Natives { get; set; } = new List<NativeSeed>();
         // An EntityWindow id (Resources/Game/Information/EntityWindow.xml) shown when the battle is first watched.
         public string StartWindow { get; set; }
+        // The battle tasks the robots can be given (Battle.Attack, Hold, Collect).
+        public List<byte> Tasks { get; set; } = new List<byte> { Battle.Attack, Battle.Hold, Battle.Collect };
+        // The map's buildings, drops, power-ups and resource points.
+        public List<BuildingSeed> Buildings { get; set; } = new List<BuildingSeed>();
+        public List<PickupSeed> Drops { get; set; } = new List<PickupSeed>();
+        public List<PickupSeed> PowerUps { get; set; } = new List<PickupSeed>();
+        public List<PickupSeed> ResourcePoints { get; set; } = new List<PickupSeed>();
+        // The box a completed mission with at least LootStars stars gives; it goes to transit storage.
+        public BoxSeed LootBox { get; set; }
+        public int LootStars { get; set; } = 1;
+    }
+
+    // A building: a design object (Resources/Game/Information/DesignObjectInformation.xml) that the robots can destroy.
+    public class BuildingSeed
+    {
+        public int ObjectId { get; set; }
+        public float X { get; set; }
+        public float Y { get; set; }
+        public int Hp { get; set; } = 100;
+    }
+
+    // A drop (its resources), a power-up (a StaticProperties power-up id; the health it restores) or a resource point
+    // (its resource and capacity; a robot there captures it and a rig is built on it).
+    public class PickupSeed
+    {
+        public string Id { get; set; }
+        public float X { get; set; }
+        public float Y { get; set; }
+        public long Ore { get; set; }
+        public long Gas { get; set; }
+        public int Hp { get; set; }
+        [JsonConverter(typeof(JsonStringEnumConverter))] public ResourceType Resource { get; set; }
+        public int Capacity { get; set; }
     }
 
     public class ObjectiveSeed
@@ -82,6 +115,12 @@ namespace GameServerStandIn
         public float Star3 { get; set; } = 0.9f;
         // Seconds from mission.Evacuation until the robots leave.
         public int EvacuationTime { get; set; } = 3;
+        // Units between two cells of a formation (mission.SetBotsShape).
+        public float FormationCell { get; set; } = 4;
+        // How near a robot comes to a drop, power-up or resource point to take it.
+        public float PickupRange { get; set; } = 4;
+        // A rig's health; it is built in three ticks.
+        public int RigHp { get; set; } = 60;
     }
 
     // A robot or a native in a battle. Positions in the server's axis.
@@ -99,6 +138,7 @@ namespace GameServerStandIn
         public char Weapon;
         public Robot Robot;
         public NativeSeed Native;
+        public BuildingSeed Building;
         public Fighter Target;
         // A robot's account and side; robots of another pass are its enemies.
         public Account Owner;
@@ -132,6 +172,17 @@ namespace GameServerStandIn
         }
     }
 
+    // A drop, power-up or resource point of a battle; a resource point taken gets a rig (Hp of MaxHp, built when full).
+    public class Pickup
+    {
+        public byte Id;
+        public PickupSeed Seed;
+        public bool Taken;
+        public bool RigNew;
+        public int RigHp;
+        public int RigMaxHp;
+    }
+
     public class BattleImpact
     {
         public byte LocalId;
@@ -144,6 +195,12 @@ namespace GameServerStandIn
     // One running mission of one account.
     public class Battle
     {
+        // The battle tasks, the ids of the HUD's task entries: the robots go for the enemies, hold their place, or collect
+        // the map's drops, power-ups and resource points.
+        public const byte Attack = 0;
+        public const byte Hold = 1;
+        public const byte Collect = 2;
+
         public long Id;
         public Account Owner;
         public MissionTypeSeed Type;
@@ -154,6 +211,16 @@ namespace GameServerStandIn
         public List<BattleImpact> Impacts = new List<BattleImpact>();
         public List<FloatCoord> VisitPoints = new List<FloatCoord>();
         public FloatCoord TargetPoint;
+        public byte Task = Hold;
+        // The danger type whose enemies the robots shoot first (mission.SetDangerType).
+        public DangerType? Danger;
+        // Each robot's place around Anchor by its name (mission.SetBotsShape), and the point the robots hold.
+        public Dictionary<string, FloatCoord> Shape = new Dictionary<string, FloatCoord>();
+        public FloatCoord Anchor;
+        public List<Fighter> Buildings = new List<Fighter>();
+        public List<Pickup> Drops = new List<Pickup>();
+        public List<Pickup> PowerUps = new List<Pickup>();
+        public List<Pickup> ResourcePoints = new List<Pickup>();
         public int Tick;
         public int Kills;
         public long DamageToNatives;
@@ -164,13 +231,20 @@ namespace GameServerStandIn
         public GameServer.Session Watcher;
         public Timer Timer;
         public MissionResult Result;
+        public Box Loot;
         // This tick's events, sent with its diff and then cleared.
         public List<(Fighter shooter, Fighter target)> Shots = new List<(Fighter, Fighter)>();
         public List<byte> DiedBots = new List<byte>();
         public List<byte> DiedNatives = new List<byte>();
         public List<(string impactId, byte botId)> Energy = new List<(string, byte)>();
         public List<(string impactId, float x, float y, int radius)> Napalms = new List<(string, float, float, int)>();
+        public List<(Pickup drop, byte botId)> PickedDrops = new List<(Pickup, byte)>();
+        public List<Pickup> TakenPowerUps = new List<Pickup>();
+        public List<Pickup> BuiltRigs = new List<Pickup>();
         public bool MarkersChanged = true;
+        // The tasks and the current one, and the danger types, go with the next diff.
+        public bool TasksChanged = true;
+        public bool DangersChanged = true;
 
         // The robots on the map: the owner's, and in an arena battle those of the other members too.
         public virtual IEnumerable<Fighter> AllBots
@@ -199,34 +273,57 @@ namespace GameServerStandIn
             if (EvacuateAt >= 0 && Tick >= EvacuateAt)
                 Evacuated = true;
             List<Fighter> bots = Evacuated ? new List<Fighter>() : Bots.Where(b => !b.Dead).ToList();
+            List<Fighter> enemies = Natives.Concat(Buildings).Where(e => !e.Dead).ToList();
             if (VisitPoints.Count > 0)
             {
                 FloatCoord p = VisitPoints[0];
                 bool arrived = false;
                 for (int k = 0; k < bots.Count; k++)
-                    arrived |= bots[k].MoveToward(p.X, p.Y + k * 8, bots[k].Speed);
+                    arrived |= MoveTo(bots[k], Place(p, bots[k], k));
                 if (arrived)
                 {
                     VisitPoints.RemoveAt(0);
+                    Anchor = p;
                     MarkersChanged = true;
                 }
             }
+            else
+                for (int k = 0; k < bots.Count; k++)
+                {
+                    Fighter bot = bots[k];
+                    Fighter enemy = Task == Attack ? Choose(bot, enemies, float.MaxValue) : null;
+                    Pickup pickup = Task == Collect ? Drops.Concat(PowerUps).Concat(ResourcePoints).Where(x => !x.Taken)
+                        .OrderBy(x => bot.Distance(x.Seed.X, x.Seed.Y)).FirstOrDefault() : null;
+                    if (enemy != null && enemy.Distance(bot.X, bot.Y) > bot.Range * 0.8f)
+                        bot.MoveToward(enemy.X, enemy.Y, bot.Speed);
+                    else if (pickup != null)
+                        bot.MoveToward(pickup.Seed.X, pickup.Seed.Y, bot.Speed);
+                    else if (Task == Hold && Anchor != null && MoveTo(bot, Place(Anchor, bot, k)) && Shape.ContainsKey(bot.Robot.Warbot.Name))
+                        GameServer.Log("mission " + Id + ": " + bot.Robot.Warbot.Name + " holds its place (" + bot.X + ", " + bot.Y + ")");
+                }
+            Take(bots);
             foreach (Fighter n in Natives.Where(n => !n.Dead))
             {
                 Fighter near = Nearest(n, bots);
                 if (near != null && near.Distance(n.X, n.Y) > n.Range * 0.8f)
                     n.MoveToward(near.X, near.Y, n.Speed);
             }
-            var shooters = bots.Select(b => (b, Natives)).Concat(Natives.Where(n => !n.Dead).Select(n => (n, bots))).ToList();
-            foreach (var (shooter, enemies) in shooters)
+            foreach (Fighter bot in bots)
+                bot.Target = Choose(bot, enemies, bot.Range);
+            foreach (Fighter n in Natives.Where(n => !n.Dead))
             {
-                Fighter target = Nearest(shooter, enemies.Where(e => !e.Dead));
-                shooter.Target = target != null && target.Distance(shooter.X, shooter.Y) <= shooter.Range ? target : null;
-                if (shooter.Target != null && shooter.Damage > 0)
-                    Shots.Add((shooter, shooter.Target));
+                Fighter target = Nearest(n, bots);
+                n.Target = target != null && target.Distance(n.X, n.Y) <= n.Range ? target : null;
             }
+            foreach (Fighter shooter in bots.Concat(Natives.Where(n => !n.Dead)).Where(f => f.Target != null && f.Damage > 0))
+                Shots.Add((shooter, shooter.Target));
             foreach (var (shooter, target) in Shots)
                 Hit(target, shooter.Damage, shooter.Robot != null);
+            foreach (Pickup r in ResourcePoints.Where(r => r.Taken && r.RigHp < r.RigMaxHp && !r.RigNew))
+            {
+                r.RigHp = Math.Min(r.RigMaxHp, r.RigHp + r.RigMaxHp / 3);
+                BuiltRigs.Add(r);
+            }
             return Evacuated || Bots.All(b => b.Dead) || Natives.All(n => n.Dead) || Tick >= Type.MaxMissionDuration;
         }
 
@@ -235,13 +332,14 @@ namespace GameServerStandIn
             if (target.Dead)
                 return;
             target.Hp = Math.Max(0, target.Hp - damage);
-            if (byRobot)
+            if (byRobot && target.Native != null)
                 DamageToNatives += damage;
             if (!target.Dead)
                 return;
+            DangersChanged = true;
             if (target.Robot != null)
                 DiedBots.Add(target.Id);
-            else
+            else if (target.Native != null)
             {
                 DiedNatives.Add(target.Id);
                 Kills++;
@@ -251,6 +349,63 @@ namespace GameServerStandIn
         private static Fighter Nearest(Fighter from, IEnumerable<Fighter> others)
         {
             return others.OrderBy(o => o.Distance(from.X, from.Y)).FirstOrDefault();
+        }
+
+        public static DangerType DangerOf(Fighter enemy)
+        {
+            return enemy.Building != null ? DangerType.OBJECT : (DangerType)enemy.Native.Danger;
+        }
+
+        // A robot's enemy within reach: the nearest of the danger type given first, else the nearest native, else the
+        // nearest building.
+        private Fighter Choose(Fighter bot, List<Fighter> enemies, float reach)
+        {
+            List<Fighter> near = enemies.Where(e => !e.Dead && e.Distance(bot.X, bot.Y) <= reach).OrderBy(e => e.Distance(bot.X, bot.Y)).ToList();
+            return near.FirstOrDefault(e => DangerOf(e) == Danger) ?? near.FirstOrDefault(e => e.Native != null) ?? near.FirstOrDefault();
+        }
+
+        // The robot's place around a point: its cell of the shape sent, else a line 8 units apart.
+        private FloatCoord Place(FloatCoord p, Fighter bot, int k)
+        {
+            FloatCoord cell;
+            return Shape.TryGetValue(bot.Robot.Warbot.Name, out cell) ? new FloatCoord { X = p.X + cell.X, Y = p.Y + cell.Y } : new FloatCoord { X = p.X, Y = p.Y + k * 8 };
+        }
+
+        private static bool MoveTo(Fighter bot, FloatCoord p)
+        {
+            return bot.MoveToward(p.X, p.Y, bot.Speed);
+        }
+
+        // Robots within reach of a drop pick it up, of a power-up take it (it restores health), of a resource point
+        // capture it (a rig is built there).
+        private void Take(List<Fighter> bots)
+        {
+            foreach (Pickup x in Drops.Concat(PowerUps).Concat(ResourcePoints).Where(x => !x.Taken))
+            {
+                Fighter bot = bots.FirstOrDefault(f => f.Distance(x.Seed.X, x.Seed.Y) <= Rules.PickupRange);
+                if (bot == null)
+                    continue;
+                x.Taken = true;
+                string what = "resource point " + x.Id;
+                if (Drops.Contains(x))
+                {
+                    PickedDrops.Add((x, bot.Id));
+                    what = "drop " + x.Id;
+                }
+                else if (PowerUps.Contains(x))
+                {
+                    bot.Hp = Math.Min(bot.MaxHp, bot.Hp + x.Seed.Hp);
+                    TakenPowerUps.Add(x);
+                    what = "power-up " + x.Seed.Id;
+                }
+                else
+                {
+                    x.RigNew = true;
+                    x.RigMaxHp = Rules.RigHp;
+                    x.RigHp = Rules.RigHp / 3;
+                }
+                GameServer.Log("mission " + Id + ": " + bot.Robot.Warbot.Name + " took " + what);
+            }
         }
 
         public bool Inside(float x, float y)
@@ -274,8 +429,8 @@ namespace GameServerStandIn
                 KillCount = Kills,
                 TotalDamage = DamageToNatives,
                 TotalToAboDamage = DamageToNatives,
-                MinedOre = Kills * Rules.OrePerKill,
-                MinedGas = Kills * Rules.GasPerKill,
+                MinedOre = Kills * Rules.OrePerKill + Drops.Where(d => d.Taken).Sum(d => d.Seed.Ore),
+                MinedGas = Kills * Rules.GasPerKill + Drops.Where(d => d.Taken).Sum(d => d.Seed.Gas),
                 BonusGold = completed ? Type.Gold : 0,
                 BonusSilver = completed ? Type.Silver : 0,
                 BonusGas = completed ? Type.Gas : 0,
@@ -284,7 +439,17 @@ namespace GameServerStandIn
                 FinishedWarbots = Bots.Count(b => !b.Dead),
                 DiedWarbots = Bots.Count(b => b.Dead),
                 DiedBots = new HashSet<String50>(Bots.Where(b => b.Dead).Select(b => new String50 { Value = b.Robot.Warbot.Name })),
-                Statistics = new MissionAccountStatistics { SpawnedAbo = Natives.Count, KilledAbo = Kills },
+                Statistics = new MissionAccountStatistics
+                {
+                    SpawnedAbo = Natives.Count,
+                    KilledAbo = Kills,
+                    CreatedBuildings = Buildings.Count,
+                    DestroyedBuildings = Buildings.Count(f => f.Dead),
+                    SpawnedStaticBonusBoxes = Drops.Count,
+                    CollectedStaticBonusBoxes = Drops.Count(d => d.Taken),
+                    ResourcePointsCount = ResourcePoints.Count,
+                    CreatedRigs = ResourcePoints.Count(r => r.Taken)
+                },
                 AborigineKills = new HashSet<MissionAborigineKillResult>(Natives.Where(n => n.Dead).GroupBy(n => n.Native.TypeId)
                     .Select(g => new MissionAborigineKillResult { AborigineTypeId = g.Key, Count = g.Count() })),
                 LeftImpacts = new HashSet<MissionUsedImpactResult>(Impacts.Select(i => new MissionUsedImpactResult { ImpactId = i.Seed.Id, LeftCount = i.Count, UsedCount = i.Used })),
@@ -345,14 +510,14 @@ namespace GameServerStandIn
                 { "mission.ImpactNapalmPrepare", Player(ImpactNapalmPrepare) },
                 { "mission.ImpactNapalm", Player(ImpactNapalm) },
                 { "mission.AwacsStateChange", Player(AwacsStateChange) },
-                { "mission.TaskChange", Player((s, p) => Log(s + " task " + p.GetByte("task"))) },
-                { "mission.SetDangerType", Player((s, p) => Log(s + " danger type " + p.GetByte("dangerType"))) },
+                { "mission.TaskChange", Player(TaskChange) },
+                { "mission.SetDangerType", Player(SetDangerType) },
                 { "mission.SelectedWarbot", Player((s, p) => { }) },
                 { "mission.SelectedAborigene", Player((s, p) => { }) },
                 { "mission.SelectedConstruction", Player((s, p) => { }) },
                 { "mission.ClientActionFinished", Player((s, p) => { }) },
                 { "mission.WindowClosed", Player((s, p) => Log(s + " window " + p.GetUtfString("windowId") + " closed: " + p.GetUtfString("resultId"))) },
-                { "mission.SetBotsShape", Player((s, p) => s.Reply("mission.BotsShapeDone", null)) },
+                { "mission.SetBotsShape", Player(SetBotsShape) },
                 { "mission.Evacuation", Player(Evacuation) },
                 { "mission.CancelEvacuation", Player((s, p) => InBattle(s, p, b => b.EvacuateAt = -1)) },
                 { "mission.GetMissionResult", Player(GetMissionResult) },
@@ -531,6 +696,10 @@ namespace GameServerStandIn
                         Speed = n.Speed,
                         Native = n
                     });
+            foreach (BuildingSeed s in t.Buildings)
+                b.Buildings.Add(new Fighter { Id = (byte)(b.Buildings.Count + 1), X = s.X, Y = s.Y, Hp = s.Hp, MaxHp = s.Hp, Building = s });
+            foreach (var (seeds, list) in new[] { (t.Drops, b.Drops), (t.PowerUps, b.PowerUps), (t.ResourcePoints, b.ResourcePoints) })
+                list.AddRange(seeds.Select((x, k) => new Pickup { Id = (byte)(k + 1), Seed = x }));
             foreach (ImpactInfoDTO i in m.Impacts ?? new List<ImpactInfoDTO>())
             {
                 a.WarehouseImpacts[i.ImpactId] -= i.Amount;
@@ -551,7 +720,7 @@ namespace GameServerStandIn
             };
             a.Battles.Add(b);
             a.CurrentMissions.Add(b.Current);
-            Log("mission " + b.Id + " (" + t.Id + ") started: " + b.Bots.Count + " robots, " + b.Natives.Count + " natives");
+            Log("mission " + b.Id + " (" + t.Id + ") started: " + b.Bots.Count + " robots, " + b.Natives.Count + " natives, " + b.Buildings.Count + " buildings");
             return b;
         }
 
@@ -604,6 +773,7 @@ namespace GameServerStandIn
             }
             b.Watcher = s;
             b.MarkersChanged = true;
+            b.TasksChanged = true;
             s.Reply("mission.MissionState", State(b));
             if (b.Type.StartWindow != null && !b.StartWindowShown)
             {
@@ -624,7 +794,7 @@ namespace GameServerStandIn
                 YSize = tiles,
                 TilesMapSizeX = tiles,
                 TilesMapSizeY = tiles,
-                DesignedObjects = new List<DesignedObject>(),
+                DesignedObjects = b.Buildings.Select(f => new DesignedObject { ObjectId = f.Building.ObjectId, ShiftX = f.X, ShiftY = f.Y }).ToList(),
                 WarbotsCheckPoints = new List<CheckPoint>(),
                 Tiles = new List<Tile>()
             };
@@ -634,8 +804,58 @@ namespace GameServerStandIn
             o.PutUtfString("mapId", "map_" + b.Type.Id);
             o.PutInt("missionTime", b.Type.MaxMissionDuration);
             o.PutByte("region", (byte)b.Type.Region);
-            o.PutSFSArray("resourcePoints", new SFSArray());
-            o.PutSFSArray("rigs", new SFSArray());
+            ISFSArray points = new SFSArray();
+            foreach (Pickup x in b.ResourcePoints.Where(x => !x.Taken))
+                points.AddByteArray(Bytes(ResourcePointObjectTransformer.ToArray(new ResourcePointObject
+                {
+                    Position = new FloatCoord { X = x.Seed.X, Y = x.Seed.Y },
+                    Type = x.Seed.Resource,
+                    Capacity = x.Seed.Capacity,
+                    LocalId = x.Id
+                })));
+            o.PutSFSArray("resourcePoints", points);
+            o.PutSFSArray("rigs", Rigs(b, b.ResourcePoints.Where(x => x.Taken)));
+            ISFSArray buildings = new SFSArray();
+            for (int k = 0; k < b.Buildings.Count; k++)
+            {
+                ISFSObject c = new SFSObject();
+                c.PutByte("id", b.Buildings[k].Id);
+                c.PutInt("hp", b.Buildings[k].Hp);
+                c.PutInt("maxhp", b.Buildings[k].MaxHp);
+                c.PutShort("idx", (short)k);
+                c.PutUtfString("pass", NativesPass);
+                buildings.AddSFSObject(c);
+            }
+            // An empty "buildings" reads as none at all (ConstructionStateTransformer): it is left out.
+            if (buildings.Count > 0)
+                o.PutSFSArray("buildings", buildings);
+            ISFSArray drops = new SFSArray();
+            foreach (Pickup x in b.Drops.Where(x => !x.Taken))
+            {
+                drops.AddByteArray(Bytes(BonusBoxTransformer.ToArray(new BonusBox
+                {
+                    Id = x.Id,
+                    Type = BonusBoxType.RESOURCES,
+                    CreateType = BonusBoxCreateType.MISSION_START_SPAWN,
+                    Position = new FloatCoord { X = x.Seed.X, Y = x.Seed.Y },
+                    Ore = x.Seed.Ore,
+                    Gas = x.Seed.Gas
+                })));
+                drops.AddSFSObject(new SFSObject());
+            }
+            o.PutSFSArray("bonusBoxes", drops);
+            ISFSArray powerUps = new SFSArray();
+            foreach (Pickup x in b.PowerUps.Where(x => !x.Taken))
+            {
+                ISFSObject u = new SFSObject();
+                u.PutUtfString("id", x.Seed.Id);
+                u.PutShort("localId", x.Id);
+                u.PutFloat("x", x.Seed.X);
+                u.PutFloat("y", x.Seed.Y);
+                powerUps.AddSFSObject(u);
+            }
+            o.PutSFSArray("powerups", powerUps);
+            o.PutSFSArray("ac", AccountChanges(b));
             ISFSArray bots = new SFSArray();
             foreach (Fighter f in b.AllBots.Where(f => !f.Dead))
             {
@@ -704,6 +924,41 @@ namespace GameServerStandIn
             return new Sfs2X.Util.ByteArray(bytes);
         }
 
+        // The rigs built on captured resource points.
+        private static ISFSArray Rigs(Battle b, IEnumerable<Pickup> points)
+        {
+            ISFSArray rigs = new SFSArray();
+            foreach (Pickup x in points)
+            {
+                ISFSObject r = new SFSObject();
+                r.PutByte("id", x.Id);
+                r.PutUtfString("rigType", x.Seed.Resource.ToString());
+                r.PutFloat("pos.x", x.Seed.X);
+                r.PutFloat("pos.y", x.Seed.Y);
+                r.PutInt("health", x.RigHp);
+                r.PutInt("maxHealth", x.RigMaxHp);
+                r.PutBool("buildCompleted", x.RigHp >= x.RigMaxHp);
+                r.PutBool("rigOff", false);
+                r.PutUtfString("pass", "p" + b.Owner.Id);
+                rigs.AddSFSObject(r);
+            }
+            return rigs;
+        }
+
+        // The owner's account changes: the danger types of the enemies left and the one chosen.
+        private static ISFSArray AccountChanges(Battle b)
+        {
+            var changes = new AccountChangesDTO
+            {
+                AccountId = b.Owner.Id,
+                VisibleDangerTypes = new HashSet<DangerType?>(b.Natives.Concat(b.Buildings).Where(e => !e.Dead).Select(e => (DangerType?)Battle.DangerOf(e))),
+                SelectedDangerType = b.Danger
+            };
+            ISFSArray array = new SFSArray();
+            array.AddByteArray(Bytes(AccountChangesDTOTransformer.ToArray(changes)));
+            return array;
+        }
+
         private void TickBattle(Battle b)
         {
             if (b.Over)
@@ -719,6 +974,10 @@ namespace GameServerStandIn
             b.DiedNatives.Clear();
             b.Energy.Clear();
             b.Napalms.Clear();
+            b.PickedDrops.Clear();
+            b.TakenPowerUps.Clear();
+            b.BuiltRigs.Clear();
+            b.ResourcePoints.ForEach(x => x.RigNew = false);
             if (end)
                 Finish(b);
         }
@@ -748,7 +1007,7 @@ namespace GameServerStandIn
             {
                 s[2 + k * 6] = (byte)DynamicObjectType.WARBOT;
                 s[3 + k * 6] = shots[k].shooter.Id;
-                s[4 + k * 6] = (byte)(shots[k].target.Robot != null ? DynamicObjectType.WARBOT : DynamicObjectType.ABORIGINE);
+                s[4 + k * 6] = (byte)(shots[k].target.Robot != null ? DynamicObjectType.WARBOT : shots[k].target.Building != null ? DynamicObjectType.BUILDING : DynamicObjectType.ABORIGINE);
                 s[5 + k * 6] = shots[k].target.Id;
                 s[6 + k * 6] = (byte)shots[k].shooter.Weapon;
                 s[7 + k * 6] = (byte)WeaponDamageKind.КИНЕТИЧЕСКИЙ;
@@ -808,6 +1067,45 @@ namespace GameServerStandIn
                 d.PutByteArray("markers", Markers(b));
                 b.MarkersChanged = false;
             }
+            if (b.Buildings.Count > 0)
+                d.PutByteArray("bc", Records(b.Buildings.Select(f => (f.Id, (byte)5, (float?)null, (int?)f.Hp)).ToList()));
+            if (b.ResourcePoints.Any(x => x.RigNew))
+                d.PutSFSArray("rigs", Rigs(b, b.ResourcePoints.Where(x => x.RigNew)));
+            if (b.BuiltRigs.Count > 0)
+                d.PutByteArray("r", Records(b.BuiltRigs.SelectMany(x => x.RigHp < x.RigMaxHp ? new[] { (x.Id, (byte)5, (float?)null, (int?)x.RigHp) }
+                    : new[] { (x.Id, (byte)5, (float?)null, (int?)x.RigHp), (x.Id, (byte)9, (float?)null, (int?)1) }).ToList()));
+            if (b.PickedDrops.Count > 0)
+            {
+                ISFSArray picked = new SFSArray();
+                ISFSArray removed = new SFSArray();
+                foreach (var (drop, bot) in b.PickedDrops)
+                {
+                    ISFSObject o = new SFSObject();
+                    o.PutInt("boxId", drop.Id);
+                    o.PutByte("botId", bot);
+                    picked.AddSFSObject(o);
+                    removed.AddInt(drop.Id);
+                }
+                d.PutSFSArray("pb", picked);
+                d.PutSFSArray("rb", removed);
+            }
+            if (b.TakenPowerUps.Count > 0)
+            {
+                ISFSArray taken = new SFSArray();
+                b.TakenPowerUps.ForEach(x => taken.AddShort(x.Id));
+                d.PutSFSArray("rpu", taken);
+            }
+            if (b.TasksChanged)
+            {
+                d.PutByteArray("tasks", new Sfs2X.Util.ByteArray(b.Type.Tasks.ToArray()));
+                d.PutByte("curtask", b.Task);
+                b.TasksChanged = false;
+            }
+            if (b.DangersChanged)
+            {
+                d.PutSFSArray("ac", AccountChanges(b));
+                b.DangersChanged = false;
+            }
             return d;
         }
 
@@ -842,6 +1140,16 @@ namespace GameServerStandIn
             a.Info.OreCount += r.BonusOre + r.MinedOre;
             foreach (Fighter f in b.Bots)
                 f.Robot.Damage = f.MaxHp - f.Hp;
+            if (b.Result.Completed)
+            {
+                a.Info.PveRating += b.Result.Stars;
+                a.Info.Rate += b.Result.Stars;
+            }
+            if (b.Result.Completed && b.Type.LootBox != null && b.Result.Stars >= b.Type.LootStars)
+            {
+                b.Loot = NewBox(a, b.Type.LootBox, BonusBoxCreateType.ABORIGINE_DROP);
+                a.Boxes.Add(b.Loot);
+            }
             foreach (BattleImpact i in b.Impacts)
                 a.WarehouseImpacts[i.Seed.Id] = a.WarehouseImpacts.GetValueOrDefault(i.Seed.Id) + i.Count;
             a.CurrentMissions.Remove(b.Current);
@@ -859,13 +1167,14 @@ namespace GameServerStandIn
                 FinishedTimestamp = b.Result.FinishTimestamp
             });
             Log("mission " + b.Id + " finished at tick " + b.Tick + ": " + (b.Result.Completed ? "completed" : "failed") + ", "
-                + b.Kills + " kills, " + b.Result.Stars + " stars, ore +" + (r.BonusOre + r.MinedOre) + ", gas +" + (r.BonusGas + r.MinedGas));
+                + b.Kills + " kills, " + b.Result.Stars + " stars, ore +" + (r.BonusOre + r.MinedOre) + ", gas +" + (r.BonusGas + r.MinedGas)
+                + (b.Loot != null ? ", a box to transit storage" : ""));
             if (b.Watcher != null)
                 b.Watcher.Reply("mission.MissionFinished", null);
             b.Watcher = null;
         }
 
-        // {missionId} -> {missionResult: MissionResult bytes, boxes: [{accountId, boxes: [] (no loot)}]}.
+        // {missionId} -> {missionResult: MissionResult bytes, boxes: [{accountId, boxes: [the box won, its content]}]}.
         private void GetMissionResult(Session s, ISFSObject p)
         {
             Battle b = FindBattle(s, p.GetLong("missionId"));
@@ -873,11 +1182,42 @@ namespace GameServerStandIn
             reply.PutByteArray("missionResult", Bytes(MissionResultTransformer.ToArray(b == null ? null : b.Result)));
             ISFSObject mine = new SFSObject();
             mine.PutLong("accountId", s.Account.Id);
-            mine.PutSFSArray("boxes", new SFSArray());
+            ISFSArray loot = new SFSArray();
+            if (b != null && b.Loot != null)
+                AddBox(loot, b.Loot);
+            mine.PutSFSArray("boxes", loot);
             ISFSArray boxes = new SFSArray();
             boxes.AddSFSObject(mine);
             reply.PutSFSArray("boxes", boxes);
             s.Reply("mission.MissionResult", reply);
+        }
+
+        public static Box NewBox(Account a, BoxSeed b, BonusBoxCreateType created)
+        {
+            return new Box
+            {
+                Info = new BonusBox { Id = ++a.NextInstance, Type = b.Type, CreateType = created, Position = new FloatCoord(), Locked = b.Locked, UnlockCost = b.UnlockCost, Gas = b.Gas, Ore = b.Ore, Gold = b.Gold },
+                Modules = b.Modules.Select(a.NewModule).ToList(),
+                Impacts = new Dictionary<string, long>(b.Impacts)
+            };
+        }
+
+        // A box as the client reads it (WarehouseService.GetBoxes): its bytes, then {modules, impacts}.
+        private static void AddBox(ISFSArray boxes, Box b)
+        {
+            boxes.AddByteArray(Bytes(BonusBoxTransformer.ToArray(b.Info)));
+            ISFSObject content = new SFSObject();
+            content.PutSFSArray("modules", ModuleEntries(b.Modules));
+            ISFSArray bi = new SFSArray();
+            foreach (var i in b.Impacts)
+            {
+                ISFSObject o = new SFSObject();
+                o.PutUtfString("id", i.Key);
+                o.PutLong("count", i.Value);
+                bi.AddSFSObject(o);
+            }
+            content.PutSFSArray("impacts", bi);
+            boxes.AddSFSObject(content);
         }
 
         // {pos.x, pos.y}: a point inside the map goes to the end of the robots' route.
@@ -976,6 +1316,53 @@ namespace GameServerStandIn
                 foreach (Fighter n in b.Natives.Where(n => !n.Dead && n.Distance(x, y) <= i.Seed.Radius))
                     b.Hit(n, i.Seed.Damage, true);
                 b.Napalms.Add((i.Seed.Id, x, y, i.Seed.Radius));
+            });
+        }
+
+        // {missionId, task}: one of the mission's tasks becomes the robots' current one (sent back as "curtask").
+        private void TaskChange(Session s, ISFSObject p)
+        {
+            InBattle(s, p, b =>
+            {
+                byte task = p.GetByte("task");
+                if (!b.Type.Tasks.Contains(task))
+                    return;
+                b.Task = task;
+                b.TasksChanged = true;
+                Log(s + " task " + task);
+            });
+        }
+
+        // {missionId, dangerType}: the robots shoot enemies of that danger type first (sent back in "ac").
+        private void SetDangerType(Session s, ISFSObject p)
+        {
+            InBattle(s, p, b =>
+            {
+                b.Danger = (DangerType)p.GetByte("dangerType");
+                b.DangersChanged = true;
+                Log(s + " danger type " + b.Danger);
+            });
+        }
+
+        // {missionId, shape: [{botName, dx, dy}]}: each robot named takes the cell (dx, dy) around the robots' middle,
+        // FormationCell units a cell in the server's axis, and keeps it around each visit point reached.
+        private void SetBotsShape(Session s, ISFSObject p)
+        {
+            InBattle(s, p, b =>
+            {
+                ISFSArray shape = p.GetSFSArray("shape");
+                for (int k = 0; k < shape.Count; k++)
+                {
+                    ISFSObject cell = shape.GetSFSObject(k);
+                    b.Shape[cell.GetUtfString("botName")] = new FloatCoord { X = cell.GetFloat("dx") * b.Rules.FormationCell, Y = cell.GetFloat("dy") * b.Rules.FormationCell };
+                }
+                List<Fighter> bots = b.Bots.Where(f => !f.Dead).ToList();
+                if (bots.Count > 0)
+                    b.Anchor = new FloatCoord { X = bots.Average(f => f.X), Y = bots.Average(f => f.Y) };
+                b.Task = Battle.Hold;
+                b.TasksChanged = true;
+                Log(s + " formation " + string.Join(", ", b.Shape.Select(x => x.Key + " (" + x.Value.X + ", " + x.Value.Y + ")")));
+                s.Reply("mission.BotsShapeDone", null);
             });
         }
 

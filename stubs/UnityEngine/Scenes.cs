@@ -339,9 +339,23 @@ namespace UnityEngine
                 Type type = f == null ? FindType(steps[i]) : null;
                 // Else a property, e.g. `Prefab.gameObject.isPlaceholder=false` for a prefab with just its own components.
                 PropertyInfo p = f == null && type == null ? target.GetType().GetProperty(steps[i], BindingFlags.Instance | BindingFlags.Public) : null;
-                target = f != null ? f.GetValue(target) : type != null && go != null ? go.GetComponent(type) : p?.GetValue(target);
+                target = f != null ? f.GetValue(target) : type != null && go != null ? go.GetComponent(type) : p != null ? p.GetValue(target) : Child(go, steps[i]);
             }
             return target;
+        }
+
+        // Else a child object of that name, as placed in the editor under a placeholder (made there when missing), e.g.
+        // `TaskTable.Attack.WBUICheckboxTask.DangerType=BOSS` for a table's entry.
+        static GameObject Child(GameObject go, string name)
+        {
+            Transform t = go?.transform.Find(name);
+            if (t == null && go != null && go.isPlaceholder)
+            {
+                var child = new GameObject(name) { isPlaceholder = true };
+                child.transform.Attach(go.transform);
+                return child;
+            }
+            return t?.gameObject;
         }
 
         // `Field.Path=@Other.Path`: a reference made in the editor, to the object or component that the other path
