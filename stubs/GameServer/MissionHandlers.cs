@@ -279,7 +279,7 @@ namespace GameServerStandIn
                 FloatCoord p = VisitPoints[0];
                 bool arrived = false;
                 for (int k = 0; k < bots.Count; k++)
-                    arrived |= MoveTo(bots[k], Place(p, bots[k], k));
+                    arrived |= TakePlace(p, bots[k], k);
                 if (arrived)
                 {
                     VisitPoints.RemoveAt(0);
@@ -298,8 +298,8 @@ namespace GameServerStandIn
                         bot.MoveToward(enemy.X, enemy.Y, bot.Speed);
                     else if (pickup != null)
                         bot.MoveToward(pickup.Seed.X, pickup.Seed.Y, bot.Speed);
-                    else if (Task == Hold && Anchor != null && MoveTo(bot, Place(Anchor, bot, k)) && Shape.ContainsKey(bot.Robot.Warbot.Name))
-                        GameServer.Log("mission " + Id + ": " + bot.Robot.Warbot.Name + " holds its place (" + bot.X + ", " + bot.Y + ")");
+                    else if (Task == Hold && Anchor != null)
+                        TakePlace(Anchor, bot, k);
                 }
             Take(bots);
             foreach (Fighter n in Natives.Where(n => !n.Dead))
@@ -364,16 +364,18 @@ namespace GameServerStandIn
             return near.FirstOrDefault(e => DangerOf(e) == Danger) ?? near.FirstOrDefault(e => e.Native != null) ?? near.FirstOrDefault();
         }
 
-        // The robot's place around a point: its cell of the shape sent, else a line 8 units apart.
-        private FloatCoord Place(FloatCoord p, Fighter bot, int k)
+        // Moves the robot toward its place around p: its cell of the shape sent (logged when it gets there), else a line
+        // 8 units apart. True when it is there.
+        private bool TakePlace(FloatCoord p, Fighter bot, int k)
         {
             FloatCoord cell;
-            return Shape.TryGetValue(bot.Robot.Warbot.Name, out cell) ? new FloatCoord { X = p.X + cell.X, Y = p.Y + cell.Y } : new FloatCoord { X = p.X, Y = p.Y + k * 8 };
-        }
-
-        private static bool MoveTo(Fighter bot, FloatCoord p)
-        {
-            return bot.MoveToward(p.X, p.Y, bot.Speed);
+            bool shaped = Shape.TryGetValue(bot.Robot.Warbot.Name, out cell);
+            float x = p.X + (shaped ? cell.X : 0), y = p.Y + (shaped ? cell.Y : k * 8);
+            bool moving = bot.X != x || bot.Y != y;
+            bool there = bot.MoveToward(x, y, bot.Speed);
+            if (shaped && moving && there)
+                GameServer.Log("mission " + Id + ": " + bot.Robot.Warbot.Name + " takes its place (" + x + ", " + y + ")");
+            return there;
         }
 
         // Robots within reach of a drop pick it up, of a power-up take it (it restores health), of a resource point

@@ -103,7 +103,7 @@ namespace GameServerStandIn
 
         private MissionTypeSeed PvPType(PvPBattleMode mode)
         {
-            return new MissionTypeSeed { Id = "PVP_" + mode, Kind = MissionTypeKind.PVP, MaxMissionDuration = seed.PvP.MissionDuration, Rate = 1 };
+            return new MissionTypeSeed { Id = "PVP_" + mode, Kind = MissionTypeKind.PVP, MaxMissionDuration = seed.PvP.MissionDuration, Rate = 1, Tasks = new List<byte>() };
         }
 
         // The members' battles, each with the robots and boosters of its search, the teams placed around the map's

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using GameServerStandIn;
 using Xunit;
@@ -41,23 +42,45 @@ namespace Warbots.Tests
             Assert.Contains("MissionDetail/MissionDescription: label \"Beetles stop the mining near the old tower. Clear the area.\\n\\n\\nDestroy 3 beetles\"", log);
         }
 
+        // The robots hold, then collect the map's drop, power-up and ore point, then attack with the map's objects first.
         [Fact]
-        public void TwoRobotsAndABoosterGoToBattleWhereTheirHealthChangesOverTheTicks()
+        public void TwoRobotsAndABoosterGoToBattleWhereHealthTasksAndTheMapsObjectsChangeOverTheTicks()
         {
-            string log = Player.Run(Start(ToBattle + "wait 2\nscreen\nwait 5\nscreen\nquit\n"));
+            string log = Player.Run(Start(ToBattle + "wait 2\nscreen\nclick TaskTable/Collect\nwait 5\nscreen\n"
+                + "click PriorityTable/DType1\nclick TaskTable/Attack\nwait 5\nscreen\nquit\n"));
             Assert.Contains("Loaded level 'Battle'", log);
             Assert.Contains("WBHUDText(Clone)/HudGo/Name: label \"Scout\"", log);
             List<string> health = Regex.Matches(log, @"HudGo: (?:hud ""[^""]*"", )*bars health (\d+)/460\r?\nWBHUDText\(Clone\)/HudGo/Name: label ""Scout""")
                 .Select(m => m.Groups[1].Value).ToList();
-            Assert.Equal(2, health.Count);
+            Assert.Equal(3, health.Count);
             Assert.Equal("460", health[0]);
-            Assert.True(int.Parse(health[1]) < 460, "Scout's health after the natives closed in: " + health[1]);
+            Assert.True(int.Parse(health[2]) < 460, "Scout's health after the natives closed in: " + health[2]);
+            string[] screens = log.Split("> screen");
+            const string Awacs = "CreateScene/AwacsManagement/";
+            Assert.Contains(Awacs + "TaskTable/Attack/Background: sprite \"task_attack\"", screens[1]);
+            Assert.Contains(Awacs + "TaskTable/Collect/Background: sprite \"task_collect\"", screens[1]);
+            Assert.Contains(Awacs + "TaskTable/Hold/CheckSprite", screens[1]);
+            Assert.Contains(Awacs + "PriorityTable/DType0/Background: sprite \"danger_enemy_bot\"", screens[1]);
+            Assert.Contains(Awacs + "PriorityTable/DType1/Background: sprite \"danger_object\"", screens[1]);
+            Assert.Contains("CONHUDText(Clone)/HudGo/Name: label \"Watchtower\"", screens[1]);
+            Assert.DoesNotContain("RIGHUDText", screens[1]);
+            // Collecting: the drop and the power-up are taken, a rig stands on the ore point.
+            Assert.Contains(Awacs + "TaskTable/Collect/CheckSprite", screens[2]);
+            Assert.DoesNotContain(Awacs + "TaskTable/Hold/CheckSprite", screens[2]);
+            Assert.Contains("Audio: play 'pick_up' on smallchest(Clone)", log);
+            Assert.Contains("Audio: play 'pick_up' on Icon(Clone)", log);
+            Assert.Contains("RIGHUDText(Clone)/HudGo: bars health", screens[2]);
+            // Attacking the map's objects first: the tower falls and its danger type leaves the list.
+            Assert.Contains(Awacs + "TaskTable/Attack/CheckSprite", screens[3]);
+            Assert.DoesNotContain("Watchtower", screens[3]);
+            Assert.DoesNotContain("PriorityTable/DType1", screens[3]);
         }
 
         [Fact]
         public void TheMissionEndsAndItsResultIsCreditedToTheHeader()
         {
-            string log = Player.Run(Start(ToBattle + "wait MissionResult\nwait 3\nscreen\nclick ButtonClose\nwait 3\nscreen\nquit\n"), seconds: 150);
+            string log = Player.Run(Start(ToBattle + "wait MissionResult\nwait 3\nscreen\nclick ButtonClose\nwait 3\nscreen\n"
+                + "click ArenaButton\nwait Rating\nwait 2\nscreen\nquit\n"), seconds: 150);
             Match ore = Regex.Match(log, @"MissionResultController/MissionOre: label ""(\d+)""");
             Assert.True(ore.Success, "the result screen's ore");
             Assert.Contains("MissionResultController/MissionResultTitle: label \"[00ffee]Mission completed[-]\"", log);
@@ -66,12 +89,35 @@ namespace Warbots.Tests
             // 3 natives at 10 ore each and the mission's 150 ore, credited to the account and shown in the header.
             Assert.Equal("180", ore.Groups[1].Value);
             Assert.Contains("MainPlayerStatsController/Ore: label \"1180\"", log);
+            // The three stars raise the score and the PvE rating; the box they earn holds the mission's module.
+            Assert.Contains("MissionResultController/WbPanel/Prefab(Clone)/Image: sprite \"gun_t1_mgun\"", log);
+            Assert.Contains("MainPlayerStatsController/Score: label \"3\"", log);
+            string rating = log.Substring(log.IndexOf("Loaded level 'Rating'"));
+            Assert.Contains("MainPlayerStatsController/PvERating: label \"3\"", rating);
         }
 
         [Fact]
-        public void AVisitPointTappedOnTheBigMapIsAcceptedAndTheRobotsReachIt()
+        public void AVisitPointTappedOnTheBigMapIsAcceptedAndTheRobotsReachItInTheFormationSent()
         {
-            string log = Player.Run(Start(ToBattle + "wait 2\nclick MiniMap\nwait 1\nclick MiniMapBig\nwait 1\nclick PreVisitPoint\nwait 1\nscreen\nwait 10\nscreen\nquit\n"));
+            var lines = new ConcurrentQueue<string>();
+            Action<string> sink = lines.Enqueue;
+            GameServer.Logged += sink;
+            string log;
+            try
+            {
+                log = Player.Run(Start(ToBattle + "wait 2\nclick FormationButton\nwait 1\nclick ControllerFormation/ButtonAccept\n"
+                    + "click MiniMap\nwait 1\nclick MiniMapBig\nwait 1\nclick PreVisitPoint\nwait 1\nscreen\nwait 10\nscreen\nquit\n"));
+            }
+            finally
+            {
+                GameServer.Logged -= sink;
+            }
+            // The default shape's cells 3 and 4 (Resources/Game/Information/FormationWarbotsXML.xml), two cells of 4 units apart.
+            List<Match> places = lines.Select(l => Regex.Match(l, @"mission \d+: (\S+) takes its place \(([-\d.]+), ([-\d.]+)\)")).Where(m => m.Success).ToList();
+            Match first = places.Last(m => m.Groups[1].Value != "Scout");
+            Match second = places.Last(m => m.Groups[1].Value == "Scout");
+            Assert.Equal(8, double.Parse(second.Groups[2].Value, CultureInfo.InvariantCulture) - double.Parse(first.Groups[2].Value, CultureInfo.InvariantCulture), 2);
+            Assert.Equal(second.Groups[3].Value, first.Groups[3].Value);
             string[] screens = log.Split("> screen");
             Assert.Contains("SET PREVISITPOINT ACTIVE", screens[0]);
             Assert.Contains("MarkersControl/PrefabVisitpoint(Clone): button", screens[1]);
