@@ -32,6 +32,21 @@ namespace Warbots.Tests
             return string.Format(ToTerminal, nick ?? "P" + Guid.NewGuid().ToString("N").Substring(0, 8)) + more;
         }
 
+        // Runs the script, keeping the server's log lines of the run.
+        private static string RunLogging(string script, ConcurrentQueue<string> lines)
+        {
+            Action<string> sink = lines.Enqueue;
+            GameServer.Logged += sink;
+            try
+            {
+                return Player.Run(script);
+            }
+            finally
+            {
+                GameServer.Logged -= sink;
+            }
+        }
+
         [Fact]
         public void TerminalListsTheMissionsAndShowsTheSelectedOnesDetails()
         {
@@ -100,18 +115,8 @@ namespace Warbots.Tests
         public void AVisitPointTappedOnTheBigMapIsAcceptedAndTheRobotsReachItInTheFormationSent()
         {
             var lines = new ConcurrentQueue<string>();
-            Action<string> sink = lines.Enqueue;
-            GameServer.Logged += sink;
-            string log;
-            try
-            {
-                log = Player.Run(Start(ToBattle + "wait 2\nclick FormationButton\nwait 1\nclick ControllerFormation/ButtonAccept\n"
-                    + "click MiniMap\nwait 1\nclick MiniMapBig\nwait 1\nclick PreVisitPoint\nwait 1\nscreen\nwait 10\nscreen\nquit\n"));
-            }
-            finally
-            {
-                GameServer.Logged -= sink;
-            }
+            string log = RunLogging(Start(ToBattle + "wait 2\nclick FormationButton\nwait 1\nclick ControllerFormation/ButtonAccept\n"
+                + "click MiniMap\nwait 1\nclick MiniMapBig\nwait 1\nclick PreVisitPoint\nwait 1\nscreen\nwait 10\nscreen\nquit\n"), lines);
             // The default shape's cells 3 and 4 (Resources/Game/Information/FormationWarbotsXML.xml), two cells of 4 units apart.
             List<Match> places = lines.Select(l => Regex.Match(l, @"mission \d+: (\S+) takes its place \(([-\d.]+), ([-\d.]+)\)")).Where(m => m.Success).ToList();
             Match first = places.Last(m => m.Groups[1].Value != "Scout");
@@ -159,17 +164,7 @@ namespace Warbots.Tests
         public void TheStoryMissionOpensWithAGameDialogWhoseButtonClosesIt()
         {
             var lines = new ConcurrentQueue<string>();
-            Action<string> sink = lines.Enqueue;
-            GameServer.Logged += sink;
-            string log;
-            try
-            {
-                log = Player.Run(Start(ToBattle + "wait 2\nscreen\nclick Right_Bottom_Button/Button\nwait 1\nscreen\nquit\n").Replace("_0_A_  000", "_3_D_  000"));
-            }
-            finally
-            {
-                GameServer.Logged -= sink;
-            }
+            string log = RunLogging(Start(ToBattle + "wait 2\nscreen\nclick Right_Bottom_Button/Button\nwait 1\nscreen\nquit\n").Replace("_0_A_  000", "_3_D_  000"), lines);
             string[] screens = log.Split("> screen");
             Assert.Contains("PrefabDialogText(Clone)/Label: label \"Beetles have come out on the ice by the station. Destroy them before they reach the rigs.\"", screens[1]);
             Assert.Contains("Right_Bottom_Button/Label: label \"Understood\"", screens[1]);
