@@ -81,7 +81,7 @@ namespace NewHangar
             Detail.Init();
             Weapon.Init();
             Module.Init();
-            Detail._OnClickDetail = OpenWarehouse;
+            Detail._OnClickDetail = OnClickDetail;
             Weapon._OnClickGun = OnClickGun;
             Module._OnClickModule = OpenWarehouse;
         }
@@ -198,6 +198,23 @@ namespace NewHangar
             {
                 tutorial.SetTutorialKey(TutorialController.eTutorial.HANGAR_4_SELECT_MODULE_SLOT);
             }
+        }
+
+        // The second robot's tutorial steps that wait for the chassis or body slot move on when it is clicked.
+        private void OnClickDetail(TargetModule target, WarehouseItem item)
+        {
+            if (Context.IsActiveTutorial)
+            {
+                if (target == TargetModule.Chasis && Context.CurrentTutorial == TutorialController.eTutorial.HANGAR_2_SHOW_SHASIS)
+                {
+                    Context.ServiceGO.GetComponent<TutorialController>().SetTutorialKey(TutorialController.eTutorial.HANGAR_2_SHOW_SHASIS_AND_CLICK);
+                }
+                else if (target == TargetModule.Body && Context.CurrentTutorial == TutorialController.eTutorial.HANGAR_2_SHOW_BODY)
+                {
+                    Context.ServiceGO.GetComponent<TutorialController>().SetTutorialKey(TutorialController.eTutorial.HANGAR_2_SHOW_BODY_AND_CLICK);
+                }
+            }
+            OpenWarehouse(target, item);
         }
 
         private void OnClickGun(int index, TargetModule target, WarehouseItem item)
