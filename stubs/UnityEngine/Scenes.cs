@@ -252,7 +252,7 @@ namespace UnityEngine
                 Time.levelLoadTime = Time.time;
             }
             LoadedSince.Add(level.Name);
-            var roots = new List<GameObject>();
+            var roots = LevelRoots = new List<GameObject>();
             Engine.Suspended++;
             try
             {
@@ -358,12 +358,28 @@ namespace UnityEngine
             return t?.gameObject;
         }
 
+        static List<GameObject> LevelRoots;
+
         // `Field.Path=@Other.Path`: a reference made in the editor, to the object or component that the other path
-        // reaches from the level's script (an empty path: the script itself). The placeholder the field held goes.
+        // reaches from the level's script (an empty path: the script itself), or from an earlier script's object of the
+        // level (`Transform.parent=@/HangarNewController` for a script placed inside another's object). The placeholder
+        // the field held goes.
         static void SetReference(Component root, string path, string source)
         {
             string[] steps = path.Split('.');
             object target = Walk(root, steps, steps.Length - 1);
+            if (source.StartsWith("/"))
+            {
+                string[] from = source.Substring(1).Split('.');
+                GameObject other = LevelRoots.Find(g => g.name == from[0]);
+                source = string.Join(".", from, 1, from.Length - 1);
+                root = other != null ? other.GetComponents<MonoBehaviour>()[0] : null;
+                if (root == null)
+                {
+                    Debug.LogWarning("Scenes.txt: no script '" + from[0] + "' before '" + path + "'.");
+                    return;
+                }
+            }
             object value = source.Length == 0 ? root : Walk(root, source.Split('.'), source.Split('.').Length);
             FieldInfo f = target?.GetType().GetField(steps[steps.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
             // Else a writable property, e.g. `Button.Transform.parent=@Window` for an object placed inside another.
