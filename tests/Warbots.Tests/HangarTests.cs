@@ -119,16 +119,19 @@ namespace Warbots.Tests
         public void TheWarehouseRecyclesForTheResourcesShown()
         {
             string log = Run("Warehouse", "click ContentItems/WEAPONS\nwait 0.5\nclick ContentItems/WEAPONS_CANNONS\nwait 1\n"
-                + "click Modules/Container/ModuleInfoPrefab(Clone)\nwait 0.5\nclick Warehouse/RecycleBtn\nwait 1\nscreen\n"
+                + "click Modules/Container/ModuleInfoPrefab(Clone)\nwait 0.5\nclick Warehouse/DetailBtn\nwait 1\nscreen\nclick Details/OkButton\nwait 0.5\n"
+                + "click Warehouse/RecycleBtn\nwait 1\nscreen\n"
                 + "click MsgBox/PositiveBtn\nwait 1.5\nscreen\n", out _);
             string[] s = Screens(log);
-            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)/Title: label \"Cannon\\n\"", s[1]);
-            Assert.Contains("MsgBox/Message: label \"Recycle the module for 42 ore and 28 gas?\"", s[1]);
-            Assert.Contains("MainPlayerStatsController/Ore: label \"1000\"", s[1]);
-            Assert.Contains("MainPlayerStatsController/Ore: label \"1042\"", s[2]);
-            Assert.Contains("MainPlayerStatsController/Gas: label \"1028\"", s[2]);
-            Assert.Contains("Warehouse/CapacityLabel: label \"Free space: 31 of 40\"", s[2]);
-            Assert.DoesNotContain("Cannon", s[2]);
+            // Every stat row of the details shows, the last one too.
+            Assert.Contains("Details/WbPanel/PrefabModuleStatInfo(Clone)[8]/TextStats: label \"Traverse\"", s[1]);
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)/Title: label \"Cannon\\n\"", s[2]);
+            Assert.Contains("MsgBox/Message: label \"Recycle the module for 42 ore and 28 gas?\"", s[2]);
+            Assert.Contains("MainPlayerStatsController/Ore: label \"1000\"", s[2]);
+            Assert.Contains("MainPlayerStatsController/Ore: label \"1042\"", s[3]);
+            Assert.Contains("MainPlayerStatsController/Gas: label \"1028\"", s[3]);
+            Assert.Contains("Warehouse/CapacityLabel: label \"Free space: 31 of 40\"", s[3]);
+            Assert.DoesNotContain("Cannon", s[3]);
         }
 
         [Fact]

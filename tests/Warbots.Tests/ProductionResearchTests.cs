@@ -44,7 +44,8 @@ namespace Warbots.Tests
             // The Warehouse level has no header: a fresh account's warehouse is read in a run of its own.
             int before = FreeSpace(Run("click WarehouseButton\nwait Warehouse\nwait 2\nscreen\n"));
             string log = Run("click ProductionButton\nwait Production\nwait 1\n" + string.Format(SelectWeapon, "MACHINE_GUNS") + "screen\n"
-                + "click Plus\nclick ProduceBtn\nwait 12\nscreen\nclick WarehouseButton\nwait Warehouse\nwait 2\nscreen\n");
+                + "click Plus\nclick ProduceBtn\nwait 12\nscreen\nclick SelectedSchemeController\nwait 1\nclick IMPACTS\nwait 1\nclick _A_1\nclick SelectBtn\nwait 1\n"
+                + "click ProduceBtn\nwait 6\nclick WarehouseButton\nwait Warehouse\nwait 2\nclick ContentItems/IMPACTS\nwait 1\nscreen\n");
             string[] screens = log.Split("> screen");
             Assert.Equal(5, screens.Length);
             Assert.Contains("ContentItems/BODIES/Label: label \"BODIES\"", screens[1]);
@@ -56,6 +57,9 @@ namespace Warbots.Tests
             Assert.Contains("MainPlayerStatsController/Ore: label \"800\"", screens[3]);
             Assert.Contains("MainPlayerStatsController/Gas: label \"900\"", screens[3]);
             Assert.Equal(before - 2, FreeSpace(screens[4]));
+            // The second scheme of a group (Napalm after the energy cartridge) is chosen and produced too.
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]/Title: label \"Napalm\\n\"", screens[4]);
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]/CountNumber: label \"4\"", screens[4]);
         }
 
         [Fact]
