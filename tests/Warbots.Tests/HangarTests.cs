@@ -137,16 +137,24 @@ namespace Warbots.Tests
         [Fact]
         public void TransitStorageItemsMoveToTheWarehouse()
         {
-            string log = Run("Warehouse", "click TransitStorageTab\nwait 3\nscreen\nclick TransitStorage/AllInWarehouse\nwait 3\nscreen\n"
+            // The locked box [3] is unlocked and emptied from its dialog: it leaves the list at once.
+            const string box = "click TransitStorage/WbPanel/Prefab(Clone)[3]\nclick TransitStorage/OpenButton\nwait 1\n";
+            string log = Run("Warehouse", "click TransitStorageTab\nwait 3\nscreen\n" + box + "click UnlockBoxButton\nwait 3\n" + box
+                + "screen\nclick BoxDialog/AllInWarehouseButton\nwait 3\nscreen\nclick TransitStorage/AllInWarehouse\nwait 3\nscreen\n"
                 + "click WarehouseTab\nwait 1.5\nclick ContentItems/WEAPONS\nwait 0.5\nclick ContentItems/WEAPONS_ENGINEERING\nwait 1\nscreen\n", out _);
             string[] s = Screens(log);
             const string repair = "/Title: label \"Repair tool\\n\"";
             Assert.Contains("TransitStorage/WbPanel/Prefab(Clone)[2]" + repair, s[1]);
             Assert.Contains("TransitStorage/WbPanel/Prefab(Clone)[1]/CountNumber: label \"5\"", s[1]);
-            Assert.DoesNotContain(repair, s[2]);
-            Assert.DoesNotContain("CountNumber", s[2]);
-            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 29 of 40\"", s[2]);
-            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]" + repair, s[3]);
+            Assert.Contains("TransitStorage/WbPanel/Prefab(Clone)[4]/Image: sprite \"bonusbox_00\"", s[1]);
+            Assert.Contains("BoxDialog/WbPanel/prefab(Clone)/Title: label \"Basic scanner\\n\"", s[2]);
+            Assert.DoesNotContain("BoxDialog/", s[3]);
+            Assert.DoesNotContain("Prefab(Clone)[4]", s[3]);
+            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 29 of 40\"", s[3]);
+            Assert.DoesNotContain(repair, s[4]);
+            Assert.DoesNotContain("CountNumber", s[4]);
+            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 28 of 40\"", s[4]);
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]" + repair, s[5]);
         }
     }
 }
