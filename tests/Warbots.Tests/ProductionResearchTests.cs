@@ -77,9 +77,10 @@ namespace Warbots.Tests
         public void ResearchTreeShowsTheModulesAndTheirGrades()
         {
             string log = Run("click ResearchButton\nwait Research\nwait 2\nscreen\n" + string.Format(Slot, 3) + "screen\nclick ButtonWeapon\nwait 1\n"
-                + "click _ResearchWeaponTree/BaseSprite/PrefabResearchArmorController(Clone)[1]\nwait 1\nclick PrefabResearchGrid(Clone)[1]\nwait 1\nscreen\n");
+                + "click _ResearchWeaponTree/BaseSprite/PrefabResearchArmorController(Clone)[1]\nwait 1\nclick PrefabResearchGrid(Clone)[4]\nwait 1\nclick 030:/Button\nwait 1\n"
+                + "click PrefabResearchGrid(Clone)[1]\nwait 1\nscreen\nclick 030:/Button\nwait 1\nscreen\n");
             string[] screens = log.Split("> screen");
-            Assert.Equal(4, screens.Length);
+            Assert.Equal(5, screens.Length);
             Assert.Contains("PrefabResearchArmorController(Clone)[1]/BaseTexture: texture \"blueprint_scanner_t1_basic\"", screens[1]);
             Assert.Contains("PrefabResearchArmorController(Clone)[4]/BaseTexture: texture \"blueprint_chasis_t1_wheels\"", screens[1]);
             Assert.Contains("_ResearchWarbot/ResearchCount: label \"[66c8be]Grade [ffffff]4\\n[66c8be]Total grades [ffffff]2\"", screens[1]);
@@ -91,6 +92,8 @@ namespace Warbots.Tests
             Assert.Contains("Container/006:/Container/1/labelText: label \"50\"", screens[3]);
             Assert.Contains("Container/008:/Sec: label \"4s\"", screens[3]);
             Assert.Contains("PrefabResearchGrid(Clone)[2]/Background: sprite \"frame_for_grade_03\"", screens[3]);
+            // Asked while "Range 1" runs, the warning names the running grade.
+            Assert.Contains("_ResearchWarningDialog/TextDescription: label \"Machine gun\\n[66c8be]Range 1\"", screens[4]);
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace Net.Galreto.Warbots.Research
             if (_moduleDescription != null) name = _moduleDescription.Name;
             // Grade ids run in groups of three; id 4 gives 4 % 3 + 1 = 2, shown as level 2 within
             // its specialization.
-            TextDescription.text = name + "\n[66c8be]" + DialogInfoController.GetFormatSpecilization(curentResearchGrade, researchInfoGrade.grade.Id.Value) + " " + (((int) researchInfoGrade.grade.Id.Value)%3 + 1);
+            TextDescription.text = name + "\n[66c8be]" + DialogInfoController.GetFormatSpecilization(curentResearchGrade, _CurentResearchGrade.grade.Id.Value) + " " + (((int) _CurentResearchGrade.grade.Id.Value)%3 + 1);
 
             // Drops the previous preview so reopening the dialog does not stack copies.
             if (_ResearchModule != null) Destroy(_ResearchModule);
