@@ -458,7 +458,7 @@ namespace UnityEngine
         // Fields given a value in Scenes.txt (`null` included) get no placeholder.
         internal static void Fill(Component c, int depth, ICollection<string> given = null)
         {
-            if (depth > 5 || !(c is MonoBehaviour))
+            if (depth > 7 || !(c is MonoBehaviour))
             {
                 return;
             }

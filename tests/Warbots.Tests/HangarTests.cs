@@ -99,20 +99,25 @@ namespace Warbots.Tests
         public void TheConstructorFitsAPartAndShowsTheStatsDiff()
         {
             string log = Run("Hangar", "click HangarController/Container/A1\nwait 1\nclick HangarController/PutWarbotIntoGarage\n"
-                + "wait Constructor\nwait 2\nclick ManPanel/BodyButton\nwait 1.5\nscreen\nclick Items/Container/WAREHOUSE_BODIES\nwait 1\n"
+                + "wait Constructor\nwait 2\nscreen\nclick WarehouseHangarNewController/Details/OkButton\nwait 0.5\nclick ManPanel/BodyButton\nwait 1.5\nscreen\nclick Items/Container/WAREHOUSE_BODIES\nwait 1\n"
                 + "click WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)\nwait 1\nscreen\n"
                 + "click WarehouseModule/InstallBtn\nwait 2\nscreen\n", out _);
             string[] s = Screens(log);
             const string specs = "ConstructorController/Specs/Specs/Container/";
+            // The level loads without an exception; its details dialog closes with its button.
+            const string ok = "WarehouseHangarNewController/Details/OkButton: button";
+            Assert.DoesNotContain("Exception", s[0]);
+            Assert.Contains(ok, s[1]);
+            Assert.DoesNotContain(ok, s[2]);
             const string title = "WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)/Title: label ";
-            Assert.Contains("Items/Container/GARAGE_BODIES/Base: sprite \"list_select_01\"", s[1]);
-            Assert.Contains(title + "\"Light body\\n\"", s[1]);
-            Assert.DoesNotContain("Medium body", s[1]);
-            Assert.Contains(title + "\"Medium body\\n\"", s[2]);
-            Assert.Contains(specs + "1HP/ValueLabel: label \"460\"", s[2]);
-            Assert.Contains(specs + "1HP/DiffLabel: label \"[00FF00]+320\"", s[2]);
-            Assert.Contains(specs + "1HP/ValueLabel: label \"630\"", s[3]);
-            Assert.Contains(specs + "4WEIGHT/ValueLabel: label \"225\"", s[3]);
+            Assert.Contains("Items/Container/GARAGE_BODIES/Base: sprite \"list_select_01\"", s[2]);
+            Assert.Contains(title + "\"Light body\\n\"", s[2]);
+            Assert.DoesNotContain("Medium body", s[2]);
+            Assert.Contains(title + "\"Medium body\\n\"", s[3]);
+            Assert.Contains(specs + "1HP/ValueLabel: label \"460\"", s[3]);
+            Assert.Contains(specs + "1HP/DiffLabel: label \"[00FF00]+320\"", s[3]);
+            Assert.Contains(specs + "1HP/ValueLabel: label \"630\"", s[4]);
+            Assert.Contains(specs + "4WEIGHT/ValueLabel: label \"225\"", s[4]);
         }
 
         [Fact]
