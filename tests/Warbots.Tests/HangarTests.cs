@@ -26,12 +26,13 @@ namespace Warbots.Tests
         }
 
         [Fact]
-        public void RobotsAreListedCreatedAndRenamedAndAnEmptyNameIsRefused()
+        public void RobotsAreListedCreatedAndRenamedAndAnEmptyOrTakenNameIsRefused()
         {
             string log = Run("Hangar", "screen\nclick " + Hangar + "WarbotListController/Container/E #0\nwait 0.5\n"
                 + "type " + Dialog + "Input\nclick " + Dialog + "Accept\nwait 1\nscreen\n"
                 + "type " + Dialog + "Input Rover\nclick " + Dialog + "Accept\nwait 2\nscreen\n"
                 + "click " + Hangar + "RenameButton\ntype " + Dialog + "Input Rex\nclick " + Dialog + "Accept\nwait 1\nscreen\n"
+                + "click " + Hangar + "RenameButton\ntype " + Dialog + "Input Scout\nclick " + Dialog + "Accept\nwait 1\nscreen\nclick MsgBox/PositiveBtn\nwait 0.5\n"
                 + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\nscreen\n", out string nick);
             string[] s = Screens(log);
             const string list = Hangar + "WarbotListController/Container/";
@@ -41,8 +42,9 @@ namespace Warbots.Tests
             Assert.DoesNotContain("Container/A2/", s[2]);
             Assert.Contains(Hangar + "WarbotInfoController/Title: label \"Rover\"", s[3]);
             Assert.Contains(Hangar + "WarbotInfoController/Title: label \"Rex\"", s[4]);
-            Assert.Contains(list + "0B1/Name: label \"Rex\"", s[5]);
-            Assert.DoesNotContain("Rover", s[5]);
+            Assert.Contains("MsgBox/Message: label \"A robot with this name already exists\"", s[5]);
+            Assert.Contains(list + "0B1/Name: label \"Rex\"", s[6]);
+            Assert.DoesNotContain("Rover", s[6]);
         }
 
         [Fact]
@@ -64,7 +66,7 @@ namespace Warbots.Tests
             const string cannon = "Modules/Container/ModuleInfoPrefab(Clone)[2]/Title: label \"Cannon\\n\"";
             Assert.Contains(cannon, s[1]);
             Assert.Contains(gun, s[2]);
-            Assert.DoesNotContain("Cannon", s[2]);
+            Assert.DoesNotContain("Cannon\\n", s[2]);
             Assert.DoesNotContain(gun, s[3]);
             Assert.Contains(cannon, s[3]);
             // Body slots past the light body's two refuse a module; a usable one lists the warehouse's shield.
@@ -76,7 +78,7 @@ namespace Warbots.Tests
             Assert.Contains(fitted, s[6]);
             Assert.Contains(shieldStat + "\"50\"", s[6]);
             Assert.Contains("EnergyController/CurrentEnergy: label \"20\"", s[6]);
-            Assert.DoesNotContain("Shield", s[6]);
+            Assert.DoesNotContain("Shield\\n", s[6]);
             Assert.DoesNotContain(fitted, s[7]);
             Assert.Contains(shieldStat + "\"0\"", s[7]);
             Assert.Contains(shield, s[7]);
@@ -136,7 +138,7 @@ namespace Warbots.Tests
             Assert.Contains("MainPlayerStatsController/Ore: label \"1042\"", s[3]);
             Assert.Contains("MainPlayerStatsController/Gas: label \"1028\"", s[3]);
             Assert.Contains("Warehouse/CapacityLabel: label \"Free space: 31 of 40\"", s[3]);
-            Assert.DoesNotContain("Cannon", s[3]);
+            Assert.DoesNotContain("Cannon\\n", s[3]);
         }
 
         [Fact]

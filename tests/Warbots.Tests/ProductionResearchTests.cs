@@ -48,8 +48,8 @@ namespace Warbots.Tests
                 + "click ProduceBtn\nwait 6\nclick WarehouseButton\nwait Warehouse\nwait 2\nclick ContentItems/IMPACTS\nwait 1\nscreen\n");
             string[] screens = log.Split("> screen");
             Assert.Equal(5, screens.Length);
-            Assert.Contains("ContentItems/BODIES/Label: label \"BODIES\"", screens[1]);
-            Assert.Contains("ContentItems/WEAPONS_CANNONS/Label: label \"CANNONS\"", screens[1]);
+            Assert.Contains("ContentItems/BODIES/Label: label \"Bodies\"", screens[1]);
+            Assert.Contains("ContentItems/WEAPONS_CANNONS/Label: label \"Cannons\"", screens[1]);
             Assert.Contains("Schemes/WbPanel/_A_0/Title: label \"Machine gun\"", screens[1]);
             Assert.Contains("SelectedSchemeController/SchemeName: label \"Machine gun\"", screens[2]);
             Assert.Contains("Price/OrePrice: label \"100\"", screens[2]);
