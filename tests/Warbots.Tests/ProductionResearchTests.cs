@@ -44,11 +44,12 @@ namespace Warbots.Tests
             // The Warehouse level has no header: a fresh account's warehouse is read in a run of its own.
             int before = FreeSpace(Run("click WarehouseButton\nwait Warehouse\nwait 2\nscreen\n"));
             string log = Run("click ProductionButton\nwait Production\nwait 1\n" + string.Format(SelectWeapon, "MACHINE_GUNS") + "screen\n"
-                + "click Plus\nclick ProduceBtn\nwait 12\nscreen\nclick WarehouseButton\nwait Warehouse\nwait 2\nscreen\n");
+                + "click Plus\nclick ProduceBtn\nwait 12\nscreen\nclick SelectedSchemeController\nwait 1\nclick IMPACTS\nwait 1\nclick _A_1\nclick SelectBtn\nwait 1\n"
+                + "click ProduceBtn\nwait 6\nclick WarehouseButton\nwait Warehouse\nwait 2\nclick ContentItems/IMPACTS\nwait 1\nscreen\n");
             string[] screens = log.Split("> screen");
             Assert.Equal(5, screens.Length);
-            Assert.Contains("ContentItems/BODIES/Label: label \"BODIES\"", screens[1]);
-            Assert.Contains("ContentItems/WEAPONS_CANNONS/Label: label \"CANNONS\"", screens[1]);
+            Assert.Contains("ContentItems/BODIES/Label: label \"Bodies\"", screens[1]);
+            Assert.Contains("ContentItems/WEAPONS_CANNONS/Label: label \"Cannons\"", screens[1]);
             Assert.Contains("Schemes/WbPanel/_A_0/Title: label \"Machine gun\"", screens[1]);
             Assert.Contains("SelectedSchemeController/SchemeName: label \"Machine gun\"", screens[2]);
             Assert.Contains("Price/OrePrice: label \"100\"", screens[2]);
@@ -56,6 +57,9 @@ namespace Warbots.Tests
             Assert.Contains("MainPlayerStatsController/Ore: label \"800\"", screens[3]);
             Assert.Contains("MainPlayerStatsController/Gas: label \"900\"", screens[3]);
             Assert.Equal(before - 2, FreeSpace(screens[4]));
+            // The second scheme of a group (Napalm after the energy cartridge) is chosen and produced too.
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]/Title: label \"Napalm\\n\"", screens[4]);
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]/CountNumber: label \"4\"", screens[4]);
         }
 
         [Fact]
@@ -73,9 +77,10 @@ namespace Warbots.Tests
         public void ResearchTreeShowsTheModulesAndTheirGrades()
         {
             string log = Run("click ResearchButton\nwait Research\nwait 2\nscreen\n" + string.Format(Slot, 3) + "screen\nclick ButtonWeapon\nwait 1\n"
-                + "click _ResearchWeaponTree/BaseSprite/PrefabResearchArmorController(Clone)[1]\nwait 1\nclick PrefabResearchGrid(Clone)[1]\nwait 1\nscreen\n");
+                + "click _ResearchWeaponTree/BaseSprite/PrefabResearchArmorController(Clone)[1]\nwait 1\nclick PrefabResearchGrid(Clone)[4]\nwait 1\nclick 030:/Button\nwait 1\n"
+                + "click PrefabResearchGrid(Clone)[1]\nwait 1\nscreen\nclick 030:/Button\nwait 1\nscreen\n");
             string[] screens = log.Split("> screen");
-            Assert.Equal(4, screens.Length);
+            Assert.Equal(5, screens.Length);
             Assert.Contains("PrefabResearchArmorController(Clone)[1]/BaseTexture: texture \"blueprint_scanner_t1_basic\"", screens[1]);
             Assert.Contains("PrefabResearchArmorController(Clone)[4]/BaseTexture: texture \"blueprint_chasis_t1_wheels\"", screens[1]);
             Assert.Contains("_ResearchWarbot/ResearchCount: label \"[66c8be]Grade [ffffff]4\\n[66c8be]Total grades [ffffff]2\"", screens[1]);
@@ -87,6 +92,8 @@ namespace Warbots.Tests
             Assert.Contains("Container/006:/Container/1/labelText: label \"50\"", screens[3]);
             Assert.Contains("Container/008:/Sec: label \"4s\"", screens[3]);
             Assert.Contains("PrefabResearchGrid(Clone)[2]/Background: sprite \"frame_for_grade_03\"", screens[3]);
+            // Asked while "Range 1" runs, the warning names the running grade.
+            Assert.Contains("_ResearchWarningDialog/TextDescription: label \"Machine gun\\n[66c8be]Range 1\"", screens[4]);
         }
 
         [Fact]
