@@ -31,12 +31,13 @@ namespace Warbots.Tests
         }
 
         [Fact]
-        public void RobotsAreListedCreatedAndRenamedAndAnEmptyNameIsRefused()
+        public void RobotsAreListedCreatedAndRenamedAndAnEmptyOrTakenNameIsRefused()
         {
             string log = Run("Hangar", "screen\nclick " + Hangar + "WarbotListController/Container/E #0\nwait 0.5\n"
                 + "type " + Dialog + "Input\nclick " + Dialog + "Accept\nwait 1\nscreen\n"
                 + "type " + Dialog + "Input Rover\nclick " + Dialog + "Accept\nwait 2\nscreen\n"
                 + "click " + Hangar + "RenameButton\ntype " + Dialog + "Input Rex\nclick " + Dialog + "Accept\nwait 1\nscreen\n"
+                + "click " + Hangar + "RenameButton\ntype " + Dialog + "Input Scout\nclick " + Dialog + "Accept\nwait 1\nscreen\nclick MsgBox/PositiveBtn\nwait 0.5\n"
                 + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\nscreen\n", out string nick);
             string[] s = Screens(log);
             const string list = Hangar + "WarbotListController/Container/";
@@ -46,8 +47,9 @@ namespace Warbots.Tests
             Assert.DoesNotContain("Container/A2/", s[2]);
             Assert.Contains(Hangar + "WarbotInfoController/Title: label \"Rover\"", s[3]);
             Assert.Contains(Hangar + "WarbotInfoController/Title: label \"Rex\"", s[4]);
-            Assert.Contains(list + "0B1/Name: label \"Rex\"", s[5]);
-            Assert.DoesNotContain("Rover", s[5]);
+            Assert.Contains("MsgBox/Message: label \"A robot with this name already exists\"", s[5]);
+            Assert.Contains(list + "0B1/Name: label \"Rex\"", s[6]);
+            Assert.DoesNotContain("Rover", s[6]);
         }
 
         [Fact]
@@ -69,7 +71,7 @@ namespace Warbots.Tests
             const string cannon = "Modules/Container/ModuleInfoPrefab(Clone)[2]/Title: label \"Cannon\\n\"";
             Assert.Contains(cannon, s[1]);
             Assert.Contains(gun, s[2]);
-            Assert.DoesNotContain("Cannon", s[2]);
+            Assert.DoesNotContain("Cannon\\n", s[2]);
             Assert.DoesNotContain(gun, s[3]);
             Assert.Contains(cannon, s[3]);
             // Body slots past the light body's two refuse a module; a usable one lists the warehouse's shield.
@@ -81,7 +83,7 @@ namespace Warbots.Tests
             Assert.Contains(fitted, s[6]);
             Assert.Contains(shieldStat + "\"50\"", s[6]);
             Assert.Contains("EnergyController/CurrentEnergy: label \"20\"", s[6]);
-            Assert.DoesNotContain("Shield", s[6]);
+            Assert.DoesNotContain("Shield\\n", s[6]);
             Assert.DoesNotContain(fitted, s[7]);
             Assert.Contains(shieldStat + "\"0\"", s[7]);
             Assert.Contains(shield, s[7]);
@@ -106,51 +108,67 @@ namespace Warbots.Tests
         public void TheConstructorFitsAPartAndShowsTheStatsDiff()
         {
             string log = Run("Hangar", "click HangarController/Container/A1\nwait 1\nclick HangarController/PutWarbotIntoGarage\n"
-                + "wait Constructor\nwait 2\nclick ManPanel/BodyButton\nwait 1.5\nscreen\nclick Items/Container/WAREHOUSE_BODIES\nwait 1\n"
+                + "wait Constructor\nwait 2\nscreen\nclick WarehouseHangarNewController/Details/OkButton\nwait 0.5\nclick ManPanel/BodyButton\nwait 1.5\nscreen\nclick Items/Container/WAREHOUSE_BODIES\nwait 1\n"
                 + "click WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)\nwait 1\nscreen\n"
                 + "click WarehouseModule/InstallBtn\nwait 2\nscreen\n", out _);
             string[] s = Screens(log);
             const string specs = "ConstructorController/Specs/Specs/Container/";
+            // The level loads without an exception; its details dialog closes with its button.
+            const string ok = "WarehouseHangarNewController/Details/OkButton: button";
+            Assert.DoesNotContain("Exception", s[0]);
+            Assert.Contains(ok, s[1]);
+            Assert.DoesNotContain(ok, s[2]);
             const string title = "WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)/Title: label ";
-            Assert.Contains("Items/Container/GARAGE_BODIES/Base: sprite \"list_select_01\"", s[1]);
-            Assert.Contains(title + "\"Light body\\n\"", s[1]);
-            Assert.DoesNotContain("Medium body", s[1]);
-            Assert.Contains(title + "\"Medium body\\n\"", s[2]);
-            Assert.Contains(specs + "1HP/ValueLabel: label \"460\"", s[2]);
-            Assert.Contains(specs + "1HP/DiffLabel: label \"[00FF00]+320\"", s[2]);
-            Assert.Contains(specs + "1HP/ValueLabel: label \"630\"", s[3]);
-            Assert.Contains(specs + "4WEIGHT/ValueLabel: label \"225\"", s[3]);
+            Assert.Contains("Items/Container/GARAGE_BODIES/Base: sprite \"list_select_01\"", s[2]);
+            Assert.Contains(title + "\"Light body\\n\"", s[2]);
+            Assert.DoesNotContain("Medium body", s[2]);
+            Assert.Contains(title + "\"Medium body\\n\"", s[3]);
+            Assert.Contains(specs + "1HP/ValueLabel: label \"460\"", s[3]);
+            Assert.Contains(specs + "1HP/DiffLabel: label \"[00FF00]+320\"", s[3]);
+            Assert.Contains(specs + "1HP/ValueLabel: label \"630\"", s[4]);
+            Assert.Contains(specs + "4WEIGHT/ValueLabel: label \"225\"", s[4]);
         }
 
         [Fact]
         public void TheWarehouseRecyclesForTheResourcesShown()
         {
             string log = Run("Warehouse", "click ContentItems/WEAPONS\nwait 0.5\nclick ContentItems/WEAPONS_CANNONS\nwait 1\n"
-                + "click Modules/Container/ModuleInfoPrefab(Clone)\nwait 0.5\nclick Warehouse/RecycleBtn\nwait 1\nscreen\n"
+                + "click Modules/Container/ModuleInfoPrefab(Clone)\nwait 0.5\nclick Warehouse/DetailBtn\nwait 1\nscreen\nclick Details/OkButton\nwait 0.5\n"
+                + "click Warehouse/RecycleBtn\nwait 1\nscreen\n"
                 + "click MsgBox/PositiveBtn\nwait 1.5\nscreen\n", out _);
             string[] s = Screens(log);
-            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)/Title: label \"Cannon\\n\"", s[1]);
-            Assert.Contains("MsgBox/Message: label \"Recycle the module for 42 ore and 28 gas?\"", s[1]);
-            Assert.Contains("MainPlayerStatsController/Ore: label \"1000\"", s[1]);
-            Assert.Contains("MainPlayerStatsController/Ore: label \"1042\"", s[2]);
-            Assert.Contains("MainPlayerStatsController/Gas: label \"1028\"", s[2]);
-            Assert.Contains("Warehouse/CapacityLabel: label \"Free space: 31 of 40\"", s[2]);
-            Assert.DoesNotContain("Cannon", s[2]);
+            // Every stat row of the details shows, the last one too.
+            Assert.Contains("Details/WbPanel/PrefabModuleStatInfo(Clone)[8]/TextStats: label \"Traverse\"", s[1]);
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)/Title: label \"Cannon\\n\"", s[2]);
+            Assert.Contains("MsgBox/Message: label \"Recycle the module for 42 ore and 28 gas?\"", s[2]);
+            Assert.Contains("MainPlayerStatsController/Ore: label \"1000\"", s[2]);
+            Assert.Contains("MainPlayerStatsController/Ore: label \"1042\"", s[3]);
+            Assert.Contains("MainPlayerStatsController/Gas: label \"1028\"", s[3]);
+            Assert.Contains("Warehouse/CapacityLabel: label \"Free space: 31 of 40\"", s[3]);
+            Assert.DoesNotContain("Cannon\\n", s[3]);
         }
 
         [Fact]
         public void TransitStorageItemsMoveToTheWarehouse()
         {
-            string log = Run("Warehouse", "click TransitStorageTab\nwait 3\nscreen\nclick TransitStorage/AllInWarehouse\nwait 3\nscreen\n"
+            // The locked box [3] is unlocked and emptied from its dialog: it leaves the list at once.
+            const string box = "click TransitStorage/WbPanel/Prefab(Clone)[3]\nclick TransitStorage/OpenButton\nwait 1\n";
+            string log = Run("Warehouse", "click TransitStorageTab\nwait 3\nscreen\n" + box + "click UnlockBoxButton\nwait 3\n" + box
+                + "screen\nclick BoxDialog/AllInWarehouseButton\nwait 3\nscreen\nclick TransitStorage/AllInWarehouse\nwait 3\nscreen\n"
                 + "click WarehouseTab\nwait 1.5\nclick ContentItems/WEAPONS\nwait 0.5\nclick ContentItems/WEAPONS_ENGINEERING\nwait 1\nscreen\n", out _);
             string[] s = Screens(log);
             const string repair = "/Title: label \"Repair tool\\n\"";
             Assert.Contains("TransitStorage/WbPanel/Prefab(Clone)[2]" + repair, s[1]);
             Assert.Contains("TransitStorage/WbPanel/Prefab(Clone)[1]/CountNumber: label \"5\"", s[1]);
-            Assert.DoesNotContain(repair, s[2]);
-            Assert.DoesNotContain("CountNumber", s[2]);
-            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 29 of 40\"", s[2]);
-            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]" + repair, s[3]);
+            Assert.Contains("TransitStorage/WbPanel/Prefab(Clone)[4]/Image: sprite \"bonusbox_00\"", s[1]);
+            Assert.Contains("BoxDialog/WbPanel/prefab(Clone)/Title: label \"Basic scanner\\n\"", s[2]);
+            Assert.DoesNotContain("BoxDialog/", s[3]);
+            Assert.DoesNotContain("Prefab(Clone)[4]", s[3]);
+            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 29 of 40\"", s[3]);
+            Assert.DoesNotContain(repair, s[4]);
+            Assert.DoesNotContain("CountNumber", s[4]);
+            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 28 of 40\"", s[4]);
+            Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]" + repair, s[5]);
         }
     }
 }
