@@ -3,9 +3,9 @@ using Xunit;
 namespace Warbots.Tests
 {
     // The hangar, constructor and warehouse from the Bridge header, as a player would use them, against the
-    // server stand-in (a new account: its own robot 40 HP down with a gun at D, "Scout" with a gun at K,
-    // warehouse modules and transit items, stubs/GameServer/seed.json "hangar"). The nick sorts before
-    // "Scout", so A0 is the account's own robot and A1 is Scout.
+    // server stand-in (a new account: its own robot 40 HP down with a gun at D, warehouse modules, among them
+    // the parts of a second robot, and transit items, stubs/GameServer/seed.json "hangar"). A test that needs
+    // a second robot builds "Scout" (Player.BuildScout); the nick sorts before it, so A1 is Scout.
     [Collection("Server")]
     public class HangarTests
     {
@@ -17,7 +17,7 @@ namespace Warbots.Tests
         {
             nick = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
             return Player.Run("wait CreateCharacter\ntype Input " + nick + "\nclick CreateButton\nwait Bridge\nwait 2\n"
-                + "click " + first + "Button\nwait " + first + "\nwait 2\n" + script + "quit\n");
+                + "click " + first + "Button\nwait " + first + "\nwait 2\n" + script.Replace("{nick}", nick) + "quit\n");
         }
 
         private static string[] Screens(string log)
@@ -37,12 +37,11 @@ namespace Warbots.Tests
                 + "type " + Dialog + "Input\nclick " + Dialog + "Accept\nwait 1\nscreen\n"
                 + "type " + Dialog + "Input Rover\nclick " + Dialog + "Accept\nwait 2\nscreen\n"
                 + "click " + Hangar + "RenameButton\ntype " + Dialog + "Input Rex\nclick " + Dialog + "Accept\nwait 1\nscreen\n"
-                + "click " + Hangar + "RenameButton\ntype " + Dialog + "Input Scout\nclick " + Dialog + "Accept\nwait 1\nscreen\nclick MsgBox/PositiveBtn\nwait 0.5\n"
+                + "click " + Hangar + "RenameButton\ntype " + Dialog + "Input {nick}-1\nclick " + Dialog + "Accept\nwait 1\nscreen\nclick MsgBox/PositiveBtn\nwait 0.5\n"
                 + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\nscreen\n", out string nick);
             string[] s = Screens(log);
             const string list = Hangar + "WarbotListController/Container/";
             Assert.Contains(list + "A0/Name: label \"" + nick + "-1\"", s[1]);
-            Assert.Contains(list + "A1/Name: label \"Scout\"", s[1]);
             Assert.Contains(Dialog + "Title: label \"Create a new robot\"", s[2]);
             Assert.DoesNotContain("Container/A2/", s[2]);
             Assert.Contains(Hangar + "WarbotInfoController/Title: label \"Rover\"", s[3]);
@@ -58,7 +57,7 @@ namespace Warbots.Tests
             const string slot = "click WeaponTab/RightUp/PrefabModuleInfo(Clone)\nwait 2\n";
             const string item = "click " + Store + "Modules/Container/ModuleInfoPrefab(Clone)";
             const string moduleSlot = "click ModuleTab/PointBase/PrefabModuleInfo(Clone)";
-            string log = Run("Hangar", "click " + Hangar + "WarbotListController/Container/A1\nwait 1\n"
+            string log = Run("Hangar", Player.BuildScout + "click " + Hangar + "WarbotListController/Container/A1\nwait 1\n"
                 + "click WarbotInfoController/ConstructorButton\nwait 2\nclick WeaponTabButton\nwait 1\n" + slot + "screen\n"
                 + item + "[2]\nwait 0.5\nclick " + Store + "InstallBtn\nwait 2\n" + slot + "screen\n"
                 + item + "[1]\nwait 0.5\nclick " + Store + "InstallBtn\nwait 2\n" + slot
@@ -107,7 +106,9 @@ namespace Warbots.Tests
         [Fact]
         public void TheConstructorFitsAPartAndShowsTheStatsDiff()
         {
-            string log = Run("Hangar", "click HangarController/Container/A1\nwait 1\nclick HangarController/PutWarbotIntoGarage\n"
+            // The hangar level is opened again for its second list to show Scout.
+            string log = Run("Hangar", Player.BuildScout + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\n"
+                + "click HangarController/Container/A1\nwait 1\nclick HangarController/PutWarbotIntoGarage\n"
                 + "wait Constructor\nwait 2\nscreen\nclick WarehouseHangarNewController/Details/OkButton\nwait 0.5\nclick ManPanel/BodyButton\nwait 1.5\nscreen\nclick Items/Container/WAREHOUSE_BODIES\nwait 1\n"
                 + "click WarehouseModule/Modules/Container/ModuleInfoPrefab(Clone)\nwait 1\nscreen\n"
                 + "click WarehouseModule/InstallBtn\nwait 2\nscreen\n", out _);
@@ -144,7 +145,7 @@ namespace Warbots.Tests
             Assert.Contains("MainPlayerStatsController/Ore: label \"1000\"", s[2]);
             Assert.Contains("MainPlayerStatsController/Ore: label \"1042\"", s[3]);
             Assert.Contains("MainPlayerStatsController/Gas: label \"1028\"", s[3]);
-            Assert.Contains("Warehouse/CapacityLabel: label \"Free space: 31 of 40\"", s[3]);
+            Assert.Contains("Warehouse/CapacityLabel: label \"Free space: 25 of 40\"", s[3]);
             Assert.DoesNotContain("Cannon\\n", s[3]);
         }
 
@@ -164,10 +165,10 @@ namespace Warbots.Tests
             Assert.Contains("BoxDialog/WbPanel/prefab(Clone)/Title: label \"Basic scanner\\n\"", s[2]);
             Assert.DoesNotContain("BoxDialog/", s[3]);
             Assert.DoesNotContain("Prefab(Clone)[4]", s[3]);
-            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 29 of 40\"", s[3]);
+            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 23 of 40\"", s[3]);
             Assert.DoesNotContain(repair, s[4]);
             Assert.DoesNotContain("CountNumber", s[4]);
-            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 28 of 40\"", s[4]);
+            Assert.Contains("TransitStorage/CapacityLabel: label \"Free space: 22 of 40\"", s[4]);
             Assert.Contains("Warehouse/Modules/Container/ModuleInfoPrefab(Clone)[2]" + repair, s[5]);
         }
     }

@@ -11,12 +11,12 @@ namespace Warbots.Tests
     public class MissionTests
     {
         // A new player on Terminal with the farm mission selected.
-        private const string ToTerminal = "wait CreateCharacter\ntype Input {0}\nclick CreateButton\nwait Bridge\nwait 2\n"
+        private const string ToTerminal = "wait CreateCharacter\ntype Input {0}\nclick CreateButton\nwait Bridge\nwait 2\n{1}"
             + "click TerminalButton\nwait Terminal\nwait 2\nclick _0_A_  000\nwait 1\n";
 
-        // Both robots and one energy cartridge picked, the mission started.
+        // The account's robot and one energy cartridge picked, the mission started.
         private const string ToBattle = "click AcceptSelectedMissionBtn\nwait MissionPreparation\nwait 2\nclick 0[1]\nwait 1\n"
-            + "click prefab(Clone)[1]\nclick prefab(Clone)[2]\nclick InWarehouseButton\nwait 1\n"
+            + "click prefab(Clone)\nclick InWarehouseButton\nwait 1\n"
             + "click PreparationMissionController/0[2]\nwait 1\nclick PrefabPreparationMissionImpact(Clone)[2]/ButtonPlus\nclick SelectButton\nwait 1\n"
             + "click StartMissionButton\nwait Battle\n";
 
@@ -27,9 +27,13 @@ namespace Warbots.Tests
             this.fixture = fixture;
         }
 
+        // Both robots picked, once "Scout" is built in the hangar on the way to Terminal.
+        private static readonly string ToBattleWithScout = ToBattle.Replace("click prefab(Clone)\n", "click prefab(Clone)[1]\nclick prefab(Clone)[2]\n");
+
         private static string Start(string more, string nick = null)
         {
-            return string.Format(ToTerminal, nick ?? "P" + Guid.NewGuid().ToString("N").Substring(0, 8)) + more;
+            return string.Format(ToTerminal, nick ?? "P" + Guid.NewGuid().ToString("N").Substring(0, 8),
+                more.StartsWith(ToBattleWithScout) ? "click HangarButton\nwait Hangar\nwait 2\n" + Player.BuildScout : "") + more;
         }
 
         // Runs the script, keeping the server's log lines of the run.
@@ -63,7 +67,7 @@ namespace Warbots.Tests
         [Fact]
         public void TwoRobotsAndABoosterGoToBattleWhereHealthTasksAndTheMapsObjectsChangeOverTheTicks()
         {
-            string log = Player.Run(Start(ToBattle + "wait 2\nscreen\nclick TaskTable/Collect\nwait 5\nscreen\n"
+            string log = Player.Run(Start(ToBattleWithScout + "wait 2\nscreen\nclick TaskTable/Collect\nwait 5\nscreen\n"
                 + "click PriorityTable/DType1\nclick TaskTable/Attack\nwait 5\nscreen\nquit\n"));
             Assert.Contains("Loaded level 'Battle'", log);
             Assert.Contains("WBHUDText(Clone)/HudGo/Name: label \"Scout\"", log);
@@ -96,7 +100,7 @@ namespace Warbots.Tests
         [Fact]
         public void TheMissionEndsAndItsResultIsCreditedToTheHeader()
         {
-            string log = Player.Run(Start(ToBattle + "wait MissionResult\nwait 3\nscreen\nclick ButtonClose\nwait 3\nscreen\n"
+            string log = Player.Run(Start(ToBattleWithScout + "wait MissionResult\nwait 3\nscreen\nclick ButtonClose\nwait 3\nscreen\n"
                 + "click ArenaButton\nwait Rating\nwait 2\nscreen\nquit\n"), seconds: 150);
             Match ore = Regex.Match(log, @"MissionResultController/MissionOre: label ""(\d+)""");
             Assert.True(ore.Success, "the result screen's ore");
@@ -117,7 +121,7 @@ namespace Warbots.Tests
         public void AVisitPointTappedOnTheBigMapIsAcceptedAndTheRobotsReachItInTheFormationSent()
         {
             var lines = new ConcurrentQueue<string>();
-            string log = RunLogging(Start(ToBattle + "wait 2\nclick FormationButton\nwait 1\nclick ControllerFormation/ButtonAccept\n"
+            string log = RunLogging(Start(ToBattleWithScout + "wait 2\nclick FormationButton\nwait 1\nclick ControllerFormation/ButtonAccept\n"
                 + "click MiniMap\nwait 1\nclick MiniMapBig\nwait 1\nclick PreVisitPoint\nwait 1\nscreen\nwait 10\nscreen\nquit\n"), lines);
             // The default shape's cells 3 and 4 (Resources/Game/Information/FormationWarbotsXML.xml), two cells of 4 units apart.
             List<Match> places = lines.Select(l => Regex.Match(l, @"mission \d+: (\S+) takes its place \(([-\d.]+), ([-\d.]+)\)")).Where(m => m.Success).ToList();
@@ -160,7 +164,7 @@ namespace Warbots.Tests
         [Fact]
         public void EvacuationKeepsItsMessageOpenUntilTheRobotsLeaveAndTheMissionEnds()
         {
-            string log = Player.Run(Start(ToBattle + "wait 2\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TeleportButton\nwait 1.5\nscreen\nwait MissionResult\nwait 1\nscreen\nquit\n"));
+            string log = Player.Run(Start(ToBattleWithScout + "wait 2\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TeleportButton\nwait 1.5\nscreen\nwait MissionResult\nwait 1\nscreen\nquit\n"));
             string[] screens = log.Split("> screen");
             // A diff has come since the message opened (one a second): its "wfe" kept it open.
             Assert.Contains("GameMessageForTeleportation/TextMessage: label \"[ffffff]Teleportation in progress\"", screens[1]);

@@ -7,6 +7,22 @@ namespace Warbots.Tests
     // from standard output. Each run gets its own user data folder unless one is handed in.
     internal static class Player
     {
+        // On the Hangar level: "Scout" built from the warehouse's parts as a player would (a new account holds one robot),
+        // a gun at K, and put back into the hangar list.
+        public const string BuildScout = "click HangarNewController/WarbotListController/Container/E #0\nwait 0.5\n"
+            + "type HangarNewController/ConfirmNewWarbot/Input Scout\nclick HangarNewController/ConfirmNewWarbot/Accept\nwait 2\n"
+            + "click DetailTab/Shasis/PrefabModuleInfo(Clone)\nwait 1\nclick WAREHOUSE_WHEEL\nwait 1\n" + Fit + "[2]\n" + Install
+            + "click DetailTab/Body/PrefabModuleInfo(Clone)\nwait 1\n" + Fit + "[3]\n" + Install
+            + "click DetailTab/LeftHand/PrefabModuleInfo(Clone)\nwait 1\n" + Fit + "[2]\n" + Install
+            + "click DetailTab/RightHand/PrefabModuleInfo(Clone)\nwait 1\n" + Fit + "[2]\n" + Install
+            + "click DetailTab/Scaner/PrefabModuleInfo(Clone)\nwait 1\n" + Fit + "[2]\n" + Install
+            + "click WeaponTabButton\nwait 0.5\nclick WeaponTab/LeftDown/PrefabModuleInfo(Clone)\nwait 1\nclick WAREHOUSE_MACHINE_GUNS\nwait 1\n" + Fit + "[2]\n" + Install
+            + "click WarbotInfoController/CompleteButton\nwait 2\n";
+
+        // The warehouse list's first entry is the empty part.
+        private const string Fit = "click HangarNewController/WarehouseHangarNewController/Modules/Container/ModuleInfoPrefab(Clone)";
+        private const string Install = "click HangarNewController/WarehouseHangarNewController/InstallBtn\nwait 1.5\n";
+
         // The port of the server stand-in that _Start connects to; 0 keeps the table's own.
         public static int ServerPort;
 

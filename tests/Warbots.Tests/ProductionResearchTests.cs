@@ -76,13 +76,15 @@ namespace Warbots.Tests
         [Fact]
         public void ResearchTreeShowsTheModulesAndTheirGrades()
         {
-            string log = Run("click ResearchButton\nwait Research\nwait 2\nscreen\n" + string.Format(Slot, 3) + "screen\nclick ButtonWeapon\nwait 1\n"
+            string log = Run("click ResearchButton\nwait Research\nwait 2\nscreen\n" + string.Format(Slot, 7) + "screen\nclick ButtonWeapon\nwait 1\n"
                 + "click _ResearchWeaponTree/BaseSprite/PrefabResearchArmorController(Clone)[1]\nwait 1\nclick PrefabResearchGrid(Clone)[4]\nwait 1\nclick 030:/Button\nwait 1\n"
                 + "click PrefabResearchGrid(Clone)[1]\nwait 1\nscreen\nclick 030:/Button\nwait 1\nscreen\n");
             string[] screens = log.Split("> screen");
             Assert.Equal(5, screens.Length);
             Assert.Contains("PrefabResearchArmorController(Clone)[1]/BaseTexture: texture \"blueprint_scanner_t1_basic\"", screens[1]);
-            Assert.Contains("PrefabResearchArmorController(Clone)[4]/BaseTexture: texture \"blueprint_chasis_t1_wheels\"", screens[1]);
+            // Three modules of each kind a tier: scanners, hands, bodies, chassis.
+            Assert.Contains("PrefabResearchArmorController(Clone)[10]/BaseTexture: texture \"blueprint_chasis_t1_wheels\"", screens[1]);
+            Assert.Contains("PrefabResearchArmorController(Clone)[11]/BaseTexture: texture \"blueprint_chasis_t1_offroad\"", screens[1]);
             Assert.Contains("_ResearchWarbot/ResearchCount: label \"[66c8be]Grade [ffffff]4\\n[66c8be]Total grades [ffffff]2\"", screens[1]);
             Assert.Contains("Container/001:/uiLabel: label \"Light body\"", screens[2]);
             Assert.Contains("Container/003:/Container/1/labelText: label \"150 HP\"", screens[2]);
