@@ -140,7 +140,7 @@ namespace Warbots.Tests
         public void AnEnergyCartridgeUsedOnARobotRestoresItsHealth()
         {
             string nick = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string log = Player.Run(Start(ToBattle + "wait 3\nclick ImpactControl/2\nwait 1\nclick GroupContainer/" + nick + "-1\nwait 2\nscreen\nquit\n", nick));
+            string log = Player.Run(Start(ToBattleWithScout + "wait 3\nclick ImpactControl/2\nwait 1\nclick GroupContainer/" + nick + "-1\nwait 2\nscreen\nquit\n", nick));
             Assert.Matches(@"HudGo: hud ""\+40"", (?:hud ""[^""]*"", )*bars health \d+/460\r?\nWBHUDText\(Clone\)/HudGo/Name: label """ + nick + @"-1""", log);
             Assert.Contains("CreateScene/ImpactControl/2/ReloadLabel: label", log);
         }
