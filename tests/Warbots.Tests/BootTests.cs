@@ -134,32 +134,47 @@ namespace Warbots.Tests
         }
 
         [Fact]
-        public void TheTutorialsLastChapterLeadsThroughTheModuleFitTerminalAndPreparationAndResumesAfterARestart()
+        public void TheTutorialBuildsTheSecondRobotAndAfterARestartResearchesAndGoesToTheFourthMission()
         {
-            // The nick sorts before "Scout" (A1), the undamaged robot, which takes the module without a repair first.
+            // Chapter 3: a mine produced, the second robot built from the warehouse's parts, tutorial mission 3; the chapter after
+            // it resumed after a restart: research in the grid's middle chassis slot, the hangar's repair, tutorial mission 4.
             string home = Player.NewHome();
-            const string store = "HangarNewController/WarehouseHangarNewController/";
-            const string tutorial = "StepToTutorial=TUTORIAL_BRIDGE_5";
-            string first = Player.Run("wait CreateCharacter\ntype Input " + Name() + "\nclick CreateButton\nwait Hangar\nwait 3\nscreen\n"
-                + "click HangarNewController/WarbotListController/Container/A1\nwait 1\nclick WarbotInfoController/ConstructorButton\nwait 2\n"
-                + "click ModuleTabButton\nwait 1\nclick ModuleTab/PointBase/PrefabModuleInfo(Clone)[1]\nwait 2\n"
-                + "click " + store + "Modules/Container/ModuleInfoPrefab(Clone)\nwait 0.5\nclick " + store + "InstallBtn\nwait 2\nscreen\n"
-                + "click WarbotInfoController/CompleteButton\nwait Terminal\nwait 12\nscreen\nquit\n", home, startup: tutorial);
-            string second = Player.Run("wait Terminal\nwait 2\nclick _0_A_  000\nwait 1\nclick AcceptSelectedMissionBtn\nwait MissionPreparation\nwait 4\nscreen\n"
-                + "click 0[1]\nwait 1\nclick prefab(Clone)[1]\nclick InWarehouseButton\nwait 4\nscreen\n"
-                + "click PreparationMissionController/0[2]\nwait 1\nclick PrefabPreparationMissionImpact(Clone)[2]/ButtonPlus\nclick SelectButton\nwait 1\n"
-                + "click StartMissionButton\nwait Battle\nquit\n", home, startup: tutorial);
+            const string tutorial = "StepToTutorial=TUTORIAL_BRIDGE_3";
+            const string store = "click HangarNewController/WarehouseHangarNewController/";
+            const string item = store + "Modules/Container/ModuleInfoPrefab(Clone)";
+            const string install = store + "InstallBtn\nwait 1.5\n";
+            const string part = "click DetailTab/{0}/PrefabModuleInfo(Clone)\nwait 1\n";
+            string first = Player.Run("wait CreateCharacter\ntype Input " + Name() + "\nclick CreateButton\nwait Production\nwait 3\nscreen\n"
+                + "click ProduceBtn\nwait 1\nclick WEAPONS\nwait 0.5\nclick WEAPONS_ENGINEERING\nwait 0.5\nclick _A_0\nclick SelectBtn\nwait 0.5\nclick ProduceBtn\n"
+                + "wait Hangar\nwait 4\nscreen\nclick WarbotListController/Container/E #0\nwait 0.5\ntype HangarNewController/ConfirmNewWarbot/Input Rover\nclick HangarNewController/ConfirmNewWarbot/Accept\nwait 2\n"
+                + string.Format(part, "Shasis") + "click WAREHOUSE_WHEEL\nwait 1\n" + item + "\n" + install
+                + string.Format(part, "Body") + item + "[2]\n" + install + string.Format(part, "LeftHand") + item + "[1]\n" + install
+                + string.Format(part, "RightHand") + item + "[1]\n" + install + string.Format(part, "Scaner") + item + "\n" + install
+                + "screen\nclick WeaponTabButton\nwait 0.5\nclick WeaponTab/RightUp/PrefabModuleInfo(Clone)\nwait 1\nclick WAREHOUSE_ENGINEERING\nwait 1\n" + item + "[1]\n" + install
+                + "screen\nclick WarbotInfoController/CompleteButton\nwait Battle\nwait Bridge\nquit\n", home, startup: tutorial);
+            string second = Player.Run("wait Research\nwait 3\nscreen\nclick _ResearchWarbot/BaseSprite/PrefabResearchArmorController(Clone)[11]\nwait 1\n"
+                + "click 020:/Button\nwait Hangar\nwait 4\nclick WarbotListController/Container/A0\nwait 1\nclick WarbotInfoController/RepairButton\nwait 2\n"
+                + "click WarbotInfoController/ConstructorButton\nwait 1\nclick WarbotInfoController/CompleteButton\nwait Battle\nquit\n", home, startup: tutorial);
             const string nira = "MessageNira/Label: label ";
             string[] s = (first + second).Split("> screen\n");
-            Assert.Contains("Audio: play 'tutorial_hangar_4' on Service", s[0]);
-            Assert.Contains(nira + "\"Select your warbot to fit a module.\"", s[1]);
-            Assert.Contains("ModuleTab/PointBase/PrefabModuleInfo(Clone)[1]/Image: sprite \"shield_t1_basic\"", s[2]);
-            Assert.Contains("Audio: play 'tutorial_hangar_4_message_nira' on Service", s[2]);
-            Assert.Contains(nira + "\"Select a mission and accept it.\"", s[3]);
-            Assert.DoesNotContain("Loaded level 'Hangar'", second);
-            Assert.Contains(nira + "\"Add a warbot and a booster to the mission.\"", s[4]);
-            Assert.Contains(nira + "\"Now add a booster.\"", s[5]);
-            Assert.Contains("Loaded level 'Battle'", second);
+            Assert.Contains(nira + "\"Production makes parts from the schemes you have researched. Pick a scheme.\"", s[1]);
+            Assert.Contains(nira + "\"Build a second warbot from the new parts.\"", s[2]);
+            Assert.Contains("WarbotListController/Container/E #0: button", s[2]);
+            foreach (string fitted in new[] { "Shasis/PrefabModuleInfo(Clone)/Image: sprite \"chasis_t1_wheels\"", "Body/PrefabModuleInfo(Clone)/Image: sprite \"body_t1_light\"",
+                "LeftHand/PrefabModuleInfo(Clone)/Image: sprite \"hand_t1_light\"", "RightHand/PrefabModuleInfo(Clone)/Image: sprite \"hand_t1_light\"",
+                "Scaner/PrefabModuleInfo(Clone)/Image: sprite \"scanner_t1_basic\"" })
+            {
+                Assert.Contains("DetailTab/" + fitted, s[3]);
+            }
+            Assert.Contains("WeaponTab/RightUp/PrefabModuleInfo(Clone)/Image: sprite \"mine_t1_basic\"", s[4]);
+            Assert.Contains("Audio: play 'tutorial_goto_mission_3' on Service", s[4]);
+            Assert.Contains("Loaded level 'Battle'", s[4]);
+            Assert.DoesNotContain("Loaded level 'CreateCharacter'", second);
+            Assert.Contains("Audio: play 'tutorial_bridge_4' on Service", second);
+            Assert.Contains("PrefabResearchArmorController(Clone)[11]/BaseTexture: texture \"blueprint_chasis_t1_offroad\"", s[5]);
+            Assert.Contains("Audio: play 'tutorial_research_1_message_nira_1' on Service", s[5]);
+            Assert.Contains("Audio: play 'tutorial_tutorial_repair_1' on Service", s[5]);
+            Assert.Contains("Loaded level 'Battle'", s[5]);
             Assert.DoesNotContain(nira + "\"TUTORIAL_", first + second);
         }
 
