@@ -10,7 +10,7 @@ namespace Warbots.Tests
         private const string NewCharacter = "wait CreateCharacter\ntype Input {0}\nclick CreateButton\nwait Bridge\nwait 1\n";
 
         // Robot and duel chosen, search started.
-        private const string Search = "click ArenaButton\nwait Rating\nwait 2\nclick BaseToWarbotsButton/0\nwait 1\nclick DialogWarBotNew/WbPanel/prefab(Clone)[1]\n"
+        private const string Search = "click ArenaButton\nwait Rating\nwait 2\nclick BaseToWarbotsButton/0\nwait 1\nclick DialogWarBotNew/WbPanel/prefab(Clone)\n"
             + "click InWarehouseButton\nclick WbPanel/PrefabTypeGame(Clone)[1]\nclick AcceptButton\n";
 
         private static string Start(string nick = null)
@@ -73,8 +73,8 @@ namespace Warbots.Tests
         [Fact]
         public void ASingleArenaSearchCanBeAborted()
         {
-            // The second robot, "Free for all, 3" looked at, then team 2x2 chosen and searched.
-            string search = Search.Replace("prefab(Clone)[1]", "prefab(Clone)[2]")
+            // The second robot (Scout, built in the hangar first), "Free for all, 3" looked at, then team 2x2 chosen and searched.
+            string search = "click HangarButton\nwait Hangar\nwait 2\n" + Player.BuildScout + Search.Replace("prefab(Clone)\n", "prefab(Clone)[2]\n")
                 .Replace("click WbPanel/PrefabTypeGame(Clone)[1]\n", "click WbPanel/PrefabTypeGame(Clone)[2]\nscreen\nclick WbPanel/PrefabTypeGame(Clone)[6]\n");
             string log = Player.Run(Start() + search + "wait 3\nscreen\nclick ArenaController/CancelButton\nwait 2\nscreen\nquit\n");
             Assert.Contains("LabelArenaText: label \"Three robots, each for itself\"", log);
