@@ -200,6 +200,16 @@ public class TutorialController : MonoBehaviour
         eTutorial.TUTORIAL_REPAIR_1, eTutorial.TUTORIAL_REPAIR_2
     };
 
+    // After a restart the constructor opens on its detail tab with no warehouse open: these steps go back to the
+    // highlight that leads into them.
+    private static readonly Dictionary<eTutorial, eTutorial> Resume = new Dictionary<eTutorial, eTutorial>
+    {
+        { eTutorial.HANGAR_2_SHOW_SHASIS_AND_CLICK, eTutorial.HANGAR_2_SHOW_SHASIS },
+        { eTutorial.HANGAR_2_SHOW_BODY_AND_CLICK, eTutorial.HANGAR_2_SHOW_BODY },
+        { eTutorial.HANGAR_2_SHOW_WEAPON, eTutorial.HANGAR_2_CLICK_WEAPON_TAB },
+        { eTutorial.HANGAR_2_SHOW_WEAPON_AND_CLICK, eTutorial.HANGAR_2_CLICK_WEAPON_TAB }
+    };
+
     private readonly HashSet<eTutorial> mKeys = new HashSet<eTutorial>();
     private string mNameSecondWarbot = string.Empty;
     private IList<eTutorial> mList;
@@ -354,6 +364,16 @@ public class TutorialController : MonoBehaviour
         if (Context.CurrentTutorial > eTutorial.TUTORIAL_FINISH)
         {
             Context.CurrentTutorial = LastMainKey();
+        }
+        eTutorial resume;
+        if (Resume.TryGetValue(Context.CurrentTutorial, out resume))
+        {
+            Context.CurrentTutorial = resume;
+        }
+        // The mission chosen in the terminal is kept only in memory: its preparation starts over from the terminal.
+        else if (Context.CurrentTutorial >= eTutorial.PREPARATION_MISSION_1 && Context.CurrentTutorial < eTutorial.TUTORIAL_FINISH)
+        {
+            Context.CurrentTutorial = eTutorial.TERMINAL_1_MESSAGE_NIRA;
         }
         Context.IsActiveTutorial = Context.StepToTutorial != TutorialSteps.TUTORIAL_OFF
                                    && Context.CurrentTutorial < eTutorial.TUTORIAL_FINISH;
@@ -598,6 +618,12 @@ public class TutorialController : MonoBehaviour
                 mPending = null;
                 return;
             }
+            // A warbot still in the constructor may not go on a mission: the start waits until it is completed.
+            if (warbotInfos.Exists(info => info.Status == WarbotStatus.UNDER_CONSTRUCTION))
+            {
+                Later(step, () => StartTutorialMission(step, mission), 1f);
+                return;
+            }
             var newMission = new NewMissionDTO
             {
                 MissionTypeId = "TUTORIAL_MISSION_" + mission,
@@ -640,15 +666,15 @@ public class TutorialController : MonoBehaviour
         }
     }
 
-    private void Later(eTutorial step, Action then)
+    private void Later(eTutorial step, Action then, float delay = -1f)
     {
         mPending = step;
-        StartCoroutine(AfterDelay(step, then));
+        StartCoroutine(AfterDelay(step, then, delay < 0 ? MessageDelay : delay));
     }
 
-    private IEnumerator AfterDelay(eTutorial step, Action then)
+    private IEnumerator AfterDelay(eTutorial step, Action then, float delay)
     {
-        yield return new WaitForSeconds(MessageDelay);
+        yield return new WaitForSeconds(delay);
         if (mPending != step)
         {
             yield break;

@@ -47,7 +47,7 @@ public class WarbotListController : MonoBehaviour
 
 		_hangar = _conn.HangarService;
 
-		UpdateWarbots(null);
+		UpdateWarbots(OnUpdateComplete);
 	}
 
 	void OnUpdateWarbotInfo(int countSlots, List<KeyValuePair<Warbot, WarbotInfo>> warbots)

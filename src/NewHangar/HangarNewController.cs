@@ -84,6 +84,13 @@ namespace NewHangar
                 {
                     IsSecondTutorial = true;
                 }
+                // A restart during the second robot's build opens its constructor again once the list is loaded.
+                if (Context.CurrentTutorial >= TutorialController.eTutorial.HANGAR_2_SHOW_SHASIS &&
+                    Context.CurrentTutorial <= TutorialController.eTutorial.HANGAR_2_COMPLETE_CONSTRUCTOR)
+                {
+                    mSaveNameCreateWarbot = Context.ServiceGO.GetComponent<TutorialController>().GetNameSecondWarbot();
+                    WarbotListController.OnUpdateComplete = UpdateWarbotsComplete;
+                }
                 StartCoroutine(Wait(0));
                 Context.ServiceGO.GetComponent<TutorialController>().OnActionInitTutorialKey = OnActionInitTutorialKey;
             }

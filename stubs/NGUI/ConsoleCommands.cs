@@ -1,7 +1,7 @@
 // Stand-in for the device's touch screen and display, as NGUI sees them: the player's console commands
 // `click NAME`, `type NAME TEXT`, `slide NAME VALUE` and `screen` (the speaker too: what plays, and how loud).
 //
-// NAME picks an active object (activeInHierarchy) whose name is NAME or whose path ends with
+// NAME picks an active object (activeInHierarchy) on screen whose name is NAME or whose path ends with
 // "/NAME" (e.g. "OkButton" or "Dialog/OkButton"). Where several match, the most recently created one
 // is taken (the newest window is on top; of a parent and child with the same name, the child).
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ static class ConsoleCommands
         var found = new List<GameObject>();
         foreach (GameObject go in UnityPlayer.LiveObjects())
         {
-            if (!go.activeInHierarchy) continue;
+            if (!go.activeInHierarchy || FarOff(go.transform)) continue;
             string path = UnityPlayer.PathOf(go);
             if (go.name == name || path == name || path.EndsWith("/" + name)) found.Add(go);
         }
@@ -121,7 +121,7 @@ static class ConsoleCommands
     }
 
     /// <summary>
-    /// Prints what every active object shows, depth first in hierarchy order, one line per enabled
+    /// Prints what every active object on screen shows, depth first in hierarchy order, one line per enabled
     /// component: label and input text, sprite name, texture name, slider value, checkbox state, buttons
     /// that take a click, HUD texts and bars, audio playing and its volume. Empty labels and sprites show nothing.
     /// </summary>
@@ -149,9 +149,17 @@ static class ConsoleCommands
         for (int i = 0; i < t.childCount; ++i)
         {
             Transform child = t.GetChild(i);
-            if (child.gameObject.activeSelf) lines += Show(child);
+            if (child.gameObject.activeSelf && !FarOff(child)) lines += Show(child);
         }
         return lines;
+    }
+
+    // NGUI screens hide some objects by moving them far off (WARTools.SetActive): what lies more than ten
+    // screens from its root is not on screen.
+    static bool FarOff(Transform t)
+    {
+        Vector3 p = t.root.InverseTransformPoint(t.position);
+        return Mathf.Abs(p.x) > 10 * Screen.width || Mathf.Abs(p.y) > 10 * Screen.height;
     }
 
     static string Describe(Behaviour b)

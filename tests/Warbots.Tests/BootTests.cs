@@ -136,45 +136,54 @@ namespace Warbots.Tests
         [Fact]
         public void TheTutorialBuildsTheSecondRobotAndAfterARestartResearchesAndGoesToTheFourthMission()
         {
-            // Chapter 3: a mine produced, the second robot built from the warehouse's parts, tutorial mission 3; the chapter after
-            // it resumed after a restart: research in the grid's middle chassis slot, the hangar's repair, tutorial mission 4.
+            // Chapter 3: a mine produced, the second robot built from the warehouse's parts (resumed after a restart in the middle
+            // of its build), tutorial mission 3; the chapter after it resumed after a restart: research in the grid's middle
+            // chassis slot, the hangar's repair, a look at the modules, and tutorial mission 4 with both robots once Complete is pressed.
             string home = Player.NewHome();
+            string nick = Name();
             const string tutorial = "StepToTutorial=TUTORIAL_BRIDGE_3";
             const string store = "click HangarNewController/WarehouseHangarNewController/";
             const string item = store + "Modules/Container/ModuleInfoPrefab(Clone)";
             const string install = store + "InstallBtn\nwait 1.5\n";
             const string part = "click DetailTab/{0}/PrefabModuleInfo(Clone)\nwait 1\n";
-            string first = Player.Run("wait CreateCharacter\ntype Input " + Name() + "\nclick CreateButton\nwait Production\nwait 3\nscreen\n"
+            string first = Player.Run("wait CreateCharacter\ntype Input " + nick + "\nclick CreateButton\nwait Production\nwait 3\nscreen\n"
                 + "click ProduceBtn\nwait 1\nclick WEAPONS\nwait 0.5\nclick WEAPONS_ENGINEERING\nwait 0.5\nclick _A_0\nclick SelectBtn\nwait 0.5\nclick ProduceBtn\n"
                 + "wait Hangar\nwait 4\nscreen\nclick WarbotListController/Container/E #0\nwait 0.5\ntype HangarNewController/ConfirmNewWarbot/Input Rover\nclick HangarNewController/ConfirmNewWarbot/Accept\nwait 2\n"
-                + string.Format(part, "Shasis") + "click WAREHOUSE_WHEEL\nwait 1\n" + item + "\n" + install
-                + string.Format(part, "Body") + item + "[2]\n" + install + string.Format(part, "LeftHand") + item + "[1]\n" + install
+                + string.Format(part, "Shasis") + "click WAREHOUSE_WHEEL\nwait 1\n" + item + "\n" + install + string.Format(part, "Body") + "quit\n", home, startup: tutorial)
+                + Player.Run("wait Hangar\nwait 4\nscreen\n" + string.Format(part, "Body") + item + "[2]\n" + install + string.Format(part, "LeftHand") + item + "[1]\n" + install
                 + string.Format(part, "RightHand") + item + "[1]\n" + install + string.Format(part, "Scaner") + item + "\n" + install
                 + "screen\nclick WeaponTabButton\nwait 0.5\nclick WeaponTab/RightUp/PrefabModuleInfo(Clone)\nwait 1\nclick WAREHOUSE_ENGINEERING\nwait 1\n" + item + "[1]\n" + install
                 + "screen\nclick WarbotInfoController/CompleteButton\nwait Battle\nwait Bridge\nquit\n", home, startup: tutorial);
             string second = Player.Run("wait Research\nwait 3\nscreen\nclick _ResearchWarbot/BaseSprite/PrefabResearchArmorController(Clone)[11]\nwait 1\n"
                 + "click 020:/Button\nwait Hangar\nwait 4\nclick WarbotListController/Container/A0\nwait 1\nclick WarbotInfoController/RepairButton\nwait 2\n"
-                + "click WarbotInfoController/ConstructorButton\nwait 1\nclick WarbotInfoController/CompleteButton\nwait Battle\nquit\n", home, startup: tutorial);
+                + "click WarbotInfoController/ConstructorButton\nwait 1\nclick ModuleTabButton\nwait 1\nclick ModuleTab/PointBase/PrefabModuleInfo(Clone)[1]\nwait 5\nscreen\n"
+                + "click WarbotInfoController/CompleteButton\nwait Battle\nwait 2\nscreen\nquit\n", home, startup: tutorial);
             const string nira = "MessageNira/Label: label ";
             string[] s = (first + second).Split("> screen\n");
             Assert.Contains(nira + "\"Production makes parts from the schemes you have researched. Pick a scheme.\"", s[1]);
             Assert.Contains(nira + "\"Build a second warbot from the new parts.\"", s[2]);
             Assert.Contains("WarbotListController/Container/E #0: button", s[2]);
+            Assert.Contains("DetailTab/Shasis/PrefabModuleInfo(Clone)/Image: sprite \"chasis_t1_wheels\"", s[3]);
+            Assert.Contains("WarbotInfoController/Title: label \"Rover\"", s[3]);
             foreach (string fitted in new[] { "Shasis/PrefabModuleInfo(Clone)/Image: sprite \"chasis_t1_wheels\"", "Body/PrefabModuleInfo(Clone)/Image: sprite \"body_t1_light\"",
                 "LeftHand/PrefabModuleInfo(Clone)/Image: sprite \"hand_t1_light\"", "RightHand/PrefabModuleInfo(Clone)/Image: sprite \"hand_t1_light\"",
                 "Scaner/PrefabModuleInfo(Clone)/Image: sprite \"scanner_t1_basic\"" })
             {
-                Assert.Contains("DetailTab/" + fitted, s[3]);
+                Assert.Contains("DetailTab/" + fitted, s[4]);
             }
-            Assert.Contains("WeaponTab/RightUp/PrefabModuleInfo(Clone)/Image: sprite \"mine_t1_basic\"", s[4]);
-            Assert.Contains("Audio: play 'tutorial_goto_mission_3' on Service", s[4]);
-            Assert.Contains("Loaded level 'Battle'", s[4]);
+            Assert.Contains("WeaponTab/RightUp/PrefabModuleInfo(Clone)/Image: sprite \"mine_t1_basic\"", s[5]);
+            Assert.Contains("Audio: play 'tutorial_goto_mission_3' on Service", s[5]);
+            Assert.Contains("Loaded level 'Battle'", s[5]);
             Assert.DoesNotContain("Loaded level 'CreateCharacter'", second);
             Assert.Contains("Audio: play 'tutorial_bridge_4' on Service", second);
-            Assert.Contains("PrefabResearchArmorController(Clone)[11]/BaseTexture: texture \"blueprint_chasis_t1_offroad\"", s[5]);
-            Assert.Contains("Audio: play 'tutorial_research_1_message_nira_1' on Service", s[5]);
-            Assert.Contains("Audio: play 'tutorial_tutorial_repair_1' on Service", s[5]);
-            Assert.Contains("Loaded level 'Battle'", s[5]);
+            Assert.Contains("PrefabResearchArmorController(Clone)[11]/BaseTexture: texture \"blueprint_chasis_t1_offroad\"", s[6]);
+            Assert.Contains("Audio: play 'tutorial_research_1_message_nira_1' on Service", s[6]);
+            Assert.Contains("Audio: play 'tutorial_tutorial_repair_1' on Service", s[6]);
+            Assert.Contains(nira + "\"The next mission is ready. To battle, commander!\"", s[7]);
+            Assert.DoesNotContain("MsgBox/Message", s[6] + s[7]);
+            Assert.Contains("Loaded level 'Battle'", s[7]);
+            Assert.Contains("HudGo/Name: label \"" + nick + "-1\"", s[8]);
+            Assert.Contains("HudGo/Name: label \"Rover\"", s[8]);
             Assert.DoesNotContain(nira + "\"TUTORIAL_", first + second);
         }
 

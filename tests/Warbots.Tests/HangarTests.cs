@@ -42,6 +42,7 @@ namespace Warbots.Tests
             string[] s = Screens(log);
             const string list = Hangar + "WarbotListController/Container/";
             Assert.Contains(list + "A0/Name: label \"" + nick + "-1\"", s[1]);
+            Assert.DoesNotContain(Hangar + "WarbotInfoController/", s[1]);
             Assert.Contains(Dialog + "Title: label \"Create a new robot\"", s[2]);
             Assert.DoesNotContain("Container/A2/", s[2]);
             Assert.Contains(Hangar + "WarbotInfoController/Title: label \"Rover\"", s[3]);
