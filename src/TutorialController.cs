@@ -666,10 +666,15 @@ public class TutorialController : MonoBehaviour
         }
     }
 
-    private void Later(eTutorial step, Action then, float delay = -1f)
+    private void Later(eTutorial step, Action then)
+    {
+        Later(step, then, MessageDelay);
+    }
+
+    private void Later(eTutorial step, Action then, float delay)
     {
         mPending = step;
-        StartCoroutine(AfterDelay(step, then, delay < 0 ? MessageDelay : delay));
+        StartCoroutine(AfterDelay(step, then, delay));
     }
 
     private IEnumerator AfterDelay(eTutorial step, Action then, float delay)
