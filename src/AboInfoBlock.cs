@@ -110,7 +110,11 @@ public class AboInfoBlock : MonoBehaviour
                 if (ctrlAb.MaxShield == 0)
                     NGUITools.SetActive(Shield.gameObject, false);
                 else
+                {
+                    if (!Shield.gameObject.activeSelf)
+                        NGUITools.SetActive(Shield.gameObject, true);
                     Shield.sliderValue = (float) ctrlAb.CurrentShield/ctrlAb.MaxShield;
+                }
             }
         }
     }
