@@ -252,11 +252,10 @@ namespace AnimationManager
                         {
                             if (_target != null)
                             {
-                                // Effect delays are scaled by playback speed and offset by the
-                                // start time. For example, a start of 0.5 with a delay of 1 at
-                                // speed 2 gives 1.0.
-                                NewEffectManager.EffectManager.Instance.AddEffect(_target, effect.NameEffect, mTimeToBegin + effect.DelayEffect/_speed, null);
-                                NewSoundManager.SoundsManager.Instance.AddSound(_target, effect.NameSound, mTimeToBegin + effect.DelayEffect/_speed, 1f);
+                                // Effect delays are scaled by playback speed. For example, a
+                                // delay of 1 at speed 2 gives 0.5.
+                                NewEffectManager.EffectManager.Instance.AddEffect(_target, effect.NameEffect, effect.DelayEffect/_speed, null);
+                                NewSoundManager.SoundsManager.Instance.AddSound(_target, effect.NameSound, effect.DelayEffect/_speed, 1f);
                             }
                         }
                         else
@@ -276,10 +275,10 @@ namespace AnimationManager
                                 Net.Galreto.Warbots.Logger.Log.Error("EFFECT MANAGER = NULL");
                             }
 
-                            NewEffectManager.EffectManager.Instance.AddEffect(tr.gameObject, effect.NameEffect, mTimeToBegin + effect.DelayEffect/_speed, _target);
+                            NewEffectManager.EffectManager.Instance.AddEffect(tr.gameObject, effect.NameEffect, effect.DelayEffect/_speed, _target);
                             if (NewSoundManager.SoundsManager.Instance != null)
                             {
-                                NewSoundManager.SoundsManager.Instance.AddSound(tr.gameObject, effect.NameSound, mTimeToBegin + effect.DelayEffect/_speed, 1f);
+                                NewSoundManager.SoundsManager.Instance.AddSound(tr.gameObject, effect.NameSound, effect.DelayEffect/_speed, 1f);
                             }
                         }
                     }
