@@ -22,7 +22,7 @@ public class AppsFlyerController : MonoBehaviour {
 		AppsFlyer.setAppID("YOUR_APP_ID");
         AppsFlyer.trackAppLaunch();
         AppsFlyer.setCurrencyCode("USD");
-        AppsFlyer.setCustomerUserID("someId");
+        AppsFlyer.setCustomerUserID(SystemInfo.deviceUniqueIdentifier);
         AppsFlyer.loadConversionData("warbotsOnline", "takeConversionData");		 
    	}
 	
