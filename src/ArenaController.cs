@@ -87,9 +87,14 @@ public class ArenaController : MonoBehaviour
 
 #region WARBOTS and IMPACT
 
+	private void OnDestroy(){
+		Destroy();
+	}
+
 	private void Destroy(){
 		if(Context.ServiceGO != null && Context.ServiceGO.GetComponent<PvPManager>() != null){
 			Context.ServiceGO.GetComponent<PvPManager>().OnRejectFindBattleDone = null;
+			Context.ServiceGO.GetComponent<PvPManager>().OnUpdateArenaWindow = null;
 		}
 	}
 
