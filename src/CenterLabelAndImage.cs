@@ -96,7 +96,7 @@ public class CenterLabelAndImage : MonoBehaviour {
 				startPosImg = widgetWidth - (sumSize + offsetWidget);
 			}
 			
-			startPosText = startPosImg + textSize + offset;
+			startPosText = startPosImg + imageSize + offset;
 		}
 		else
 		{
@@ -113,7 +113,7 @@ public class CenterLabelAndImage : MonoBehaviour {
 				startPosText = widgetWidth - (sumSize + offsetWidget);
 			}
 			
-			startPosImg = startPosText + imageSize + offset;
+			startPosImg = startPosText + textSize + offset;
 
 		}
 
@@ -122,11 +122,11 @@ public class CenterLabelAndImage : MonoBehaviour {
 
 		
 		Vector3 posText = Text.transform.localPosition;
-		// The x values are assigned crosswise: the text gets startPosImg and the image gets
-		// startPosText.
-		posText.x = startPosImg; 
+		// The x values are assigned directly: the text gets startPosText and the image gets
+		// startPosImg.
+		posText.x = startPosText; 
 		Vector3 posImg = Image.transform.localPosition;
-		posImg.x = startPosText;
+		posImg.x = startPosImg;
 		
 		
 		
