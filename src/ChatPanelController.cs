@@ -56,8 +56,8 @@ public class ChatPanelController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Recomputes the total text height, the scroll limit and the scrollbar size. The bar size
-	/// changes only when the text is taller than the view.
+	/// Recomputes the total text height, the scroll limit and the scrollbar size. When the text
+	/// fits in the view, the bar is full size and the offset returns to 0.
 	/// </summary>
 	public void Responde()
 	{
@@ -69,13 +69,18 @@ public class ChatPanelController : MonoBehaviour {
 			mHeightText += go.GetComponent<ChatMessageController>().Size.y + SpacingWord;
 		}
 
-		// If there are no messages, mHeightText is 0, so rat becomes infinity and the bar size is
-		// left unchanged.
+		// If there are no messages, mHeightText is 0, so rat becomes infinity and the bar is set
+		// to full size.
 		float rat = mHeightControll/mHeightText;
 		mMaxOffset = mHeightText - mHeightControll;
 		if(rat < 1)
 		{
 			ScrollBar.barSize = rat;
+		}
+		else
+		{
+			ScrollBar.barSize = 1;
+			mCurrentOffset = 0;
 		}
 		Reposition();
 	}
