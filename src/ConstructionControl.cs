@@ -288,6 +288,8 @@ public class ConstructionControl : BaseControl
                 {
                     Gun.LookAt(victim.transform, Gun.rotation * Vector3.up);
                     var f = Gun.localEulerAngles.x;
+                    if (f > 180)
+                        f -= 360;
                     // Gun pitch is clamped to ±20 degrees so the barrel cannot tilt past that.
                     if (Mathf.Abs(f) > 20)
                     {
