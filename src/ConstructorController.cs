@@ -61,6 +61,17 @@ public class ConstructorController : MonoBehaviour {
         this._maintenance = c.MaintenanceService;
         this._hangar = c.HangarService;
 
+        try
+        {
+            this._currentGarageIndex = (int)TempStorage.Get("garageIndex");
+            this._warbotName = TempStorage.Get_Warbot().Name;
+        }
+        catch(Exception)
+        {
+            Application.LoadLevel("Hangar");
+            return;
+        }
+
         UIEventListener.Get(FinishButton).onClick = (go)=> FinishMaintenance();
 
         UIEventListener.Get(RenameButton).onClick = (go) => RenameWarbot();
