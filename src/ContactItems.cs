@@ -100,6 +100,7 @@ public class ContactItems : MonoBehaviour
 			Transform child = Container.transform.GetChild(i);
 			Destroy(child.gameObject);
 		}
+		_contactItems.Clear();
 		
 		Container.repositionNow = true;
 	}
