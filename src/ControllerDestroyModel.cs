@@ -46,7 +46,7 @@ public class ControllerDestroyModel : MonoBehaviour
 
 	public void Clear()
 	{
-		Mesh mesh = GetComponent<MeshFilter>().mesh;			
+		Mesh mesh = GetComponent<MeshFilter>() != null ? GetComponent<MeshFilter>().mesh : GetComponent<SkinnedMeshRenderer>().sharedMesh;
 		Color[] c = mesh.colors;
 		foreach (int point in mvPoint)
 		{
@@ -84,7 +84,7 @@ public class ControllerDestroyModel : MonoBehaviour
 		mvPoint = mDestroysXML.GetDamagePoint(proc);
 		Color32 color = new Color32(0, 255, 255, 255);
 		
-		Mesh mesh = GetComponent<MeshFilter>().mesh;			
+		Mesh mesh = GetComponent<MeshFilter>() != null ? GetComponent<MeshFilter>().mesh : GetComponent<SkinnedMeshRenderer>().sharedMesh;
 		Color[] c = mesh.colors;
 		foreach (int point in mvPoint)
 		{
