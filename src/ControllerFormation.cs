@@ -143,6 +143,7 @@ public class ControllerFormation : MonoBehaviour {
             DragingHex = goDrag.GetComponent<HexControllerPrefab>();
             DragingHex.transform.localPosition = SaveHex.transform.localPosition;
             DragingHex.SetNumber(SaveHex._Number);
+            DragingHex.SetVisible(SaveHex.IsVisible);
             DragingHex.SetPresed(true);
             SaveHex.SetPresed(false);
             savePosition = DragingHex.transform.localPosition;
@@ -163,7 +164,7 @@ public class ControllerFormation : MonoBehaviour {
 
 		if (SelectedHex == null)
 		{
-			return;
+			SelectedHex = SaveHex;
 		}
 
 		bool saveIsPress = SelectedHex.IsPress;
