@@ -100,10 +100,11 @@ public class ConversationItems : MonoBehaviour
 
     public void Remove (string convName)
     {
-        // The entry stays in the dictionary after the GameObject is destroyed; the room "*" must
+        // The entry is removed from the dictionary when the GameObject is destroyed; the room "*" must
         // have a tab, or the lookup below throws.
         var convItem = this._conversationItems[convName];
         Destroy (convItem.gameObject);
+        this._conversationItems.Remove(convName);
         Container.repositionNow = true;
 
         OnActivated(_conversationItems["*"]);
