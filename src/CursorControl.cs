@@ -43,6 +43,7 @@ public class CursorControl : MonoBehaviour
 
 	public void SetTargetPos (Vector3 pos)
 	{	
+		_target = null;
 		_targetPos = pos;
 		_targetPosMode = true;
 	}
