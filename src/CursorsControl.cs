@@ -102,7 +102,8 @@ public class CursorsControl : MonoBehaviour
                         Bounds bounds = new Bounds (Vector3.zero, Vector3.zero);
                         var renderer = Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindFirstChildRenderer (box.transform);
                         if (renderer != null) {
-                            bounds.Encapsulate (renderer.renderer.bounds);
+                            bounds = renderer.renderer.bounds;
+                            bounds.center -= box.CashTransform.position;
                         }
                         control.SetTarget (box.CashTransform);
                         addmarker.SetTarget (box.CashTransform, bounds);
