@@ -26,8 +26,12 @@ public class DatePicker : MonoBehaviour {
         int month = MonthPicker.Get();
         int year = YearPicker.Get();
         Log.Debug("Get d = '{0}', m = '{1}', y = '{2}'", day, month, year);
-        var dt = new DateTime(year, month, day);
-        return (DateTime?) dt;
+        try {
+            var dt = new DateTime(year, month, day);
+            return (DateTime?) dt;
+        } catch (ArgumentOutOfRangeException) {
+            return null;
+        }
     }
 
     /// <summary>
