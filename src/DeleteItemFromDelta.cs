@@ -141,9 +141,8 @@ public class DeleteItemFromDelta : MonoBehaviour {
 		
 		CopyGameObject.transform.localScale = MainGameObject.transform.localScale;
 		someTransform = CopyGameObject.transform;
-		// The copy is a sibling of the original, and its local position starts at the parent
-		// origin, not at the original's position.
-		someTransform.localPosition = new Vector3(0, 0, 0);
+		// The copy is a sibling of the original, so it starts at the original's local position.
+		someTransform.localPosition = MainGameObject.transform.localPosition;
 	
 		
 		// The copy is cloned with this script on it; it is removed so the copy does not react to
