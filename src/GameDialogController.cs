@@ -324,7 +324,7 @@ public class GameDialogController : MonoBehaviour
 
             // For example, a box at y -200 with height 80 gives a destination of -280, so Offset
             // becomes 280 - 130 = 150.
-            Offset = Math.Abs(destinationY) - 130;
+            Offset = -destinationY - 130;
         }
         else if (mvDialogs.Count == 1)
         {
