@@ -55,11 +55,11 @@ public class GameMessageController : MonoBehaviour
         CountSec--;
 
 
-        // InvokeRepeating is never stopped here, so CancelMission is called again every second
-        // while this object exists.
+        // InvokeRepeating is stopped once the countdown ends, so CancelMission is called only once.
         if (CountSec <= 0)
         {
             CountSec = 0;
+            CancelInvoke("UpdateTime");
             DisconnectionMission.CancelMission(CancelMissionComplete);
         }
 
