@@ -28,6 +28,12 @@ public class GiftWindowController : MonoBehaviour {
             return f1.NDay.CompareTo(f2.NDay);
         });
         int complete = completeBonus;
+        if (mvGifts != null) {
+            foreach (GiftPrefabController old in mvGifts) {
+                if (old != null) Destroy(old.gameObject);
+            }
+        }
+        mvGifts = new List<GiftPrefabController>();
 
         for (int i = 0; i < propertiesItems.Count; i++) {
             GameObject giftobj = Instantiate(GiftPrefabController, Vector3.zero, Quaternion.identity) as GameObject;
@@ -37,6 +43,7 @@ public class GiftWindowController : MonoBehaviour {
             giftobj.transform.localPosition = new Vector3(290 + (i % 7) * 110.5f, -80 + (i / 7) * -110.5f, 0);
             
             GiftPrefabController gift = giftobj.GetComponent<GiftPrefabController>();
+            mvGifts.Add(gift);
             int image = -1;
             int count = -1;
 
