@@ -203,8 +203,8 @@ public class HUDTextDrop : MonoBehaviour
         }
         else _waitTime += Time.deltaTime;
 
-        // The whole object is destroyed once nothing is on screen.
-        if ( mList.Count == 0 ) Destroy( gameObject );
+        // The whole object is destroyed once nothing is on screen or queued.
+        if ( mList.Count == 0 && mWait.Count == 0 ) Destroy( gameObject );
 
         float time = Time.realtimeSinceStartup;
         Keyframe[] _offsetYKeys = offsetYCurve.keys;
