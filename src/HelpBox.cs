@@ -108,9 +108,9 @@ public class HelpBox : MonoBehaviour
                 NGUITools.SetActiveSelf(NegativeBtn, true);
                 break;
             case MsgBoxButtons.CANCEL:
-                InitButton(PositiveBtn, "OK");
-                NGUITools.SetActiveSelf(PositiveBtn, true);
-                NGUITools.SetActiveSelf(NegativeBtn, false);
+                InitButton(NegativeBtn, "CANCEL");
+                NGUITools.SetActiveSelf(PositiveBtn, false);
+                NGUITools.SetActiveSelf(NegativeBtn, true);
                 break;
         }
 
