@@ -228,10 +228,13 @@ namespace IFactory
 
             // The body material is shared, so this shader and texture change reaches every
             // instance that uses it.
-            surf.renderer.sharedMaterial.shader = Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.CharacterShader;
-            surf.renderer.sharedMaterial.SetTexture("_MainTex", TextureUV);
+            if (surf != null)
+            {
+                surf.renderer.sharedMaterial.shader = Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.CharacterShader;
+                surf.renderer.sharedMaterial.SetTexture("_MainTex", TextureUV);
+            }
 
-            if (TextureNRM != null)
+            if (TextureNRM != null && surf != null)
             {
                 surf.renderer.sharedMaterial.SetTexture("_BumpMap", TextureNRM);
             }
@@ -279,12 +282,15 @@ namespace IFactory
             marker.SetActive(false);
 
             //SET RENDER CONTROL
-            AborigineRenderControl robRenderControl = surf.gameObject.AddComponent<AborigineRenderControl>();
-            robRenderControl.Ctrl = BotControl;
-            robRenderControl.gameCam = Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.GameCamera;
+            if (surf != null)
+            {
+                AborigineRenderControl robRenderControl = surf.gameObject.AddComponent<AborigineRenderControl>();
+                robRenderControl.Ctrl = BotControl;
+                robRenderControl.gameCam = Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.GameCamera;
 
-            //ADD TO LIST
-            BotControl.SurfsAbo.Add(surf);
+                //ADD TO LIST
+                BotControl.SurfsAbo.Add(surf);
+            }
 
             //ADD COLLISION
             SphereCollider collider = robot.AddComponent<SphereCollider>();
