@@ -160,7 +160,7 @@ namespace IFactory
         {
             StaticObjectModelXml model = mvLoadingObject[IndexLoadingObject];
             if (LoadingObject.renderer != null && obj != null)
-                LoadingObject.renderer.sharedMaterial.SetTexture("_MainTex", obj as Texture);
+                LoadingObject.renderer.material.SetTexture("_MainTex", obj as Texture);
 
             if (!string.IsNullOrEmpty(model.PathTextureNRM))
                 StartCoroutine(LoadAsync(model.PathTextureNRM, OnLoadTextureNRM));
@@ -171,7 +171,7 @@ namespace IFactory
         private void OnLoadTextureNRM(UnityEngine.Object obj)
         {
             if (LoadingObject.renderer != null && obj != null)
-                LoadingObject.renderer.sharedMaterial.SetTexture("_BumpMap", obj as Texture);
+                LoadingObject.renderer.material.SetTexture("_BumpMap", obj as Texture);
 
             FinishLoading();
         }
