@@ -27,17 +27,17 @@ public class ImpactItem : MonoBehaviour {
     }
 
     /// <summary>
-    /// Description lookup happens before the null check, so a null obj throws on obj.Id.
+    /// Looks up the description only for a non-null obj; an empty slot shows the base sprite.
     /// </summary>
     public void Init(ImpactDTO obj) {
         Impact = obj;
-        ImpactDescription = Impacts.GetImpactDescriptionById(obj.Id);
+        ImpactDescription = obj != null ? Impacts.GetImpactDescriptionById(obj.Id) : null;
 
         if (Impact != null) {
             UpdateImpactIcon();
             UpdateImpactCount();
-            UpdateBaseSprite();
         }
+        UpdateBaseSprite();
     }
 
     private void UpdateBaseSprite() {
