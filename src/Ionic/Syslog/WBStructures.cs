@@ -1,7 +1,7 @@
 namespace Ionic.Syslog
 {
     /// <summary>
-    /// Syslog facility codes, 0 to 17.
+    /// Syslog facility codes, 0 to 23.
     /// </summary>
     public enum Facility
     {
@@ -15,14 +15,14 @@ namespace Ionic.Syslog
       News = 7,
       UUCP = 8,
       Cron = 9,
-      Local0 = 10,
-      Local1 = 11,
-      Local2 = 12,
-      Local3 = 13,
-      Local4 = 14,
-      Local5 = 15,
-      Local6 = 16,
-      Local7 = 17
+      Local0 = 16,
+      Local1 = 17,
+      Local2 = 18,
+      Local3 = 19,
+      Local4 = 20,
+      Local5 = 21,
+      Local6 = 22,
+      Local7 = 23
     }
 
     /// <summary>
