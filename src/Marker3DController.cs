@@ -75,6 +75,7 @@ public class Marker3DController : MonoBehaviour
         // Lifted 0.1 to avoid z-fighting with the ground.
         _targetPos = pos + Vector3.up*0.1f;
         _targetPosMode = true;
+        _target = null;
 
         Trans.localPosition = _targetPos;
         Arrow.localScale = new Vector3(2, 2*_ratioArrow, 0);
