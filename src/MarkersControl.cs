@@ -79,6 +79,7 @@ public class MarkersControl : MonoBehaviour
                 // Proportion 0.5 puts the robot at the map centre; at proportion 0.7 and scale
                 // 1000 the offset is -200.
                 MiniMapBig.localPosition = new Vector3(MiniMapBig.localScale.x * (0.5f - myWarbot.ProportionX), MiniMapBig.localScale.y * (0.5f - myWarbot.ProportionY), MiniMapBig.localPosition.z);
+                MiniMapBigFog.transform.localPosition = new Vector3(MiniMapBig.localPosition.x, MiniMapBig.localPosition.y, MiniMapBigFog.transform.localPosition.z);
             }
         }
     }
