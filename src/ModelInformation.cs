@@ -238,10 +238,10 @@ public class ModelInfo
     [XmlAttribute("path")]
     public string Path
     {
-        // Getters add the resource folder prefix, while setters store the raw value, so a
-        // serialize-then-load round trip stays stable.
+        // Getters add the resource folder prefix, while setters store the value with that prefix
+        // removed, so a serialize-then-load round trip stays stable.
         get { return "Characters/wb_modules/" + _path; }
-        set { _path = value; }
+        set { _path = StripPrefix(value, "Characters/wb_modules/"); }
     }
 
     [XmlAttribute("lowPolyPath")]
@@ -249,42 +249,51 @@ public class ModelInfo
     {
         // Low-poly assets live under a separate root folder.
         get { return "Characters/low_models/wb_modules/" + _lowPolyPath; }
-        set { _lowPolyPath = value; }
+        set { _lowPolyPath = StripPrefix(value, "Characters/low_models/wb_modules/"); }
     }
 
     [XmlElement("pathDiffuse")]
     public string PathDiffuse
     {
         get { return "Characters/wb_modules/" + _pathDiffuse; }
-        set { _pathDiffuse = value; }
+        set { _pathDiffuse = StripPrefix(value, "Characters/wb_modules/"); }
     }
 
     [XmlElement("lowPolyPathDiffuse")]
     public string LowPolyPathDiffuse
     {
         get { return "Characters/low_models/wb_modules/" + _lowPolyPathDiffuse; }
-        set { _lowPolyPathDiffuse = value; }
+        set { _lowPolyPathDiffuse = StripPrefix(value, "Characters/low_models/wb_modules/"); }
     }
 
     [XmlElement("pathNormals")]
     public string PathNormals
     {
         get { return "Characters/wb_modules/" + _pathNormals; }
-        set { _pathNormals = value; }
+        set { _pathNormals = StripPrefix(value, "Characters/wb_modules/"); }
     }
 
     [XmlElement("pathDiffuseTrack")]
     public string PathDiffuseTrack
     {
         get { return "Characters/wb_modules/" + _pathDiffuseTrack; }
-        set { _pathDiffuseTrack = value; }
+        set { _pathDiffuseTrack = StripPrefix(value, "Characters/wb_modules/"); }
     }
 
     [XmlElement("pathNormalsTrack")]
     public string PathNormalsTrack
     {
         get { return "Characters/wb_modules/" + _pathNormalsTrack; }
-        set { _pathNormalsTrack = value; }
+        set { _pathNormalsTrack = StripPrefix(value, "Characters/wb_modules/"); }
+    }
+
+    private static string StripPrefix(string value, string prefix)
+    {
+        if (value != null && value.StartsWith(prefix, StringComparison.Ordinal))
+        {
+            return value.Substring(prefix.Length);
+        }
+        return value;
     }
 }
 
