@@ -85,7 +85,7 @@ public class ModuleInfo : MonoBehaviour
         ClearModel();
         _module = module;
 
-        if (showTitle)
+        if (showTitle && module != null)
         {
             Title.text = module.Name;
             // A title that fits on one line gets a trailing newline, so one-line and two-line
@@ -363,6 +363,7 @@ public class ModuleInfo : MonoBehaviour
         StaticPropertiesItem.ModuleStaticProperty staticProperties = StaticPropertiesItem.GetModule(this._module.ModuleId);
         if (staticProperties == null)
         {
+            this.Selected = _selected;
             return;
         }
         this.CurrentQualityLevel = staticProperties.Quality;
