@@ -62,8 +62,12 @@ public class MouseOrbit : MonoBehaviour
 
         if (Input.GetAxis("Mouse ScrollWheel") != 0)
         {
-            // Scroll 0.1 at deltaTime 0.02 adds 0.2 to Distance. Distance has no limit.
-            Distance += Input.GetAxis("Mouse ScrollWheel") * (Time.deltaTime * 100);
+            // Scroll 0.1 at deltaTime 0.02 adds 0.2 to Distance. Distance stays above zero.
+            float newDistance = Distance + Input.GetAxis("Mouse ScrollWheel") * (Time.deltaTime * 100);
+            if (newDistance > 0)
+            {
+                Distance = newDistance;
+            }
         }
 
         if (Target != null)
