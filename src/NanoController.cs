@@ -50,7 +50,7 @@ public class NanoController : MonoBehaviour {
 			// frames do not lose time.
 			--timer;
 			
-			_currentNano += _nanoPerSec;
+			_currentNano = Math.Min(_currentNano + _nanoPerSec, _maxNano);
 			Net.Galreto.Warbots.PlayerContext.Account.NanoBotUnitsCount = (long) _currentNano;
 
 			_nanoTimeToRest -= 1*1000;
