@@ -58,7 +58,8 @@ public class NavigatorController : MonoBehaviour
 			Items = new Item[]{ 
 				new Item(){ Key = "MISSION_SELECTION"	, LoadLevel = "Terminal"}, 
 				new Item(){ Key = "MISSION_PREPARE"		, LoadLevel = "TerminalWarbots"}, 
-				new Item(){ Key = "MISSIONS_VIEWER"		, LoadLevel = "MissionsViewer"}
+				new Item(){ Key = "MISSIONS_VIEWER"		, LoadLevel = "MissionsViewer"},
+				new Item(){ Key = "IMPACTS_SELECTION"	, LoadLevel = "ImpactsSelection"}
 			}
 		});
 		
@@ -70,8 +71,8 @@ public class NavigatorController : MonoBehaviour
 		string mainKey = null, subKey = null;
 		
 		// Every scene that carries this navigator must be listed here; any other scene throws.
-		// ImpactsSelection has no sub item under MISSION_TERMINAL, so the lookup below finds
-		// nothing for it.
+		// ImpactsSelection has its own sub item under MISSION_TERMINAL, so the lookup below finds
+		// it.
 		switch (level)
 		{
 			case "Hangar"			: mainKey = "HANGAR";			subKey = "HANGAR";			break;
