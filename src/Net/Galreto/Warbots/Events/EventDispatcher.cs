@@ -51,8 +51,8 @@ namespace Net.Galreto.Warbots.Events
 
 	    public void Send (BasicEvent evt) {
             Logger.Log.Info("dispatch event " + evt);
-	        // A listener that adds or removes listeners during dispatch makes ForEach throw.
-	        listeners.ForEach(evtL => evtL.listener(evt));
+	        // Dispatch over a copy so a listener may add or remove listeners during dispatch.
+	        new List<EventListener>(listeners).ForEach(evtL => evtL.listener(evt));
 		}
 
         private class EventListener
