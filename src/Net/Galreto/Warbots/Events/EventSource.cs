@@ -13,13 +13,26 @@ namespace Net.Galreto.Warbots.Events
 		public List<EventType> OnClickEvents = new List<EventType>();
         public List<EventType> OnDestroyEvents = new List<EventType>();
 
+        private bool awakeEventsPending;
+
         private void Awake()
 	    {
             // Awake may run before the dispatcher's own Awake, when Instance is still unset.
+            // In that case the awake events are held and sent at Start.
+            if (EventDispatcher.Instance == null)
+            {
+                awakeEventsPending = true;
+                return;
+            }
             send(AwakeEvents);
         }
 
 	    private void Start () {
+	        if (awakeEventsPending)
+	        {
+	            awakeEventsPending = false;
+	            send(AwakeEvents);
+	        }
 	        send(StartEvents);
 	    }
 
