@@ -79,8 +79,8 @@ namespace Net.Galreto.Warbots.Model
                         array[9 + offset] = 1;
                     } else {
                         array[9 + offset] = 0;
-                        // The stored count is the full set size, but at most 6 items are written.
-                        Serializator.WriteShort(array, ((short)obj.VisibleDangerTypes.Count), 10 + offset);
+                        // The stored count is the number of items written, at most 6.
+                        Serializator.WriteShort(array, ((short)Math.Min(obj.VisibleDangerTypes.Count, 6)), 10 + offset);
                         int tmpOffset = 3;
                         int tmpCount = 0;
                         foreach (DangerType? tmpVisibleDangerTypes in obj.VisibleDangerTypes)
