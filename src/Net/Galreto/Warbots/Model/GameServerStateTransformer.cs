@@ -56,7 +56,7 @@ namespace Net.Galreto.Warbots.Model {
 					array[offset + 4580] = 1;
 				} else {
 					array[offset + 4580] = 0;
-					Serializator.WriteShort(array, (short) obj.GameThreadStates.Count, offset + 4581);
+					Serializator.WriteShort(array, (short) System.Math.Min(obj.GameThreadStates.Count, 32), offset + 4581);
 					int position = 3;
 					// Writing stops after 32 records. This cap is what keeps the layout within
 					// GetArraySize(): 4583 + 32 * 589 = 23431.
