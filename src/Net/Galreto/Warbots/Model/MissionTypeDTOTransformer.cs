@@ -139,9 +139,9 @@ namespace Net.Galreto.Warbots.Model
 				else
 				{
 					array[offset + 146] = 0;
-					// The count written here is the full set size, while the loop below writes at
+					// The count written here is capped at 10, matching the loop below, which writes at
 					// most 10 items.
-					Serializator.WriteShort(array, (short) obj.Objectives.Count, offset + 147);
+					Serializator.WriteShort(array, (short) Math.Min(obj.Objectives.Count, 10), offset + 147);
 					int objectivesOffset = 3;
 					int objectivesCounter = 0;
 					foreach(MissionObjectiveDTO objectivesIterator in obj.Objectives)
