@@ -104,7 +104,7 @@ namespace Net.Galreto.Warbots.Model
 				else
 				{
 					array[offset + 104] = 0;
-					Serializator.WriteShort(array, (short) obj.Grades.Count, offset + 105);
+					Serializator.WriteShort(array, (short) Math.Min(obj.Grades.Count, 24), offset + 105);
 					int gradesOffset = 3;
 					int gradesCounter = 0;
 					foreach(Grade gradesIterator in obj.Grades)
@@ -125,7 +125,7 @@ namespace Net.Galreto.Warbots.Model
 				else
 				{
 					array[offset + 2747] = 0;
-					Serializator.WriteShort(array, (short) obj.ModuleDependencies.Count, offset + 2748);
+					Serializator.WriteShort(array, (short) Math.Min(obj.ModuleDependencies.Count, 3), offset + 2748);
 					int moduleDependenciesOffset = 3;
 					int moduleDependenciesCounter = 0;
 					foreach(ModuleDependence moduleDependenciesIterator in obj.ModuleDependencies)
@@ -146,7 +146,7 @@ namespace Net.Galreto.Warbots.Model
 				else
 				{
 					array[offset + 3068] = 0;
-					Serializator.WriteShort(array, (short) obj.GradesResearchInfo.Count, offset + 3069);
+					Serializator.WriteShort(array, (short) Math.Min(obj.GradesResearchInfo.Count, 9), offset + 3069);
 					int gradesResearchInfoOffset = 3;
 					int gradesResearchInfoCounter = 0;
 					foreach(GradeResearchInfo gradesResearchInfoIterator in obj.GradesResearchInfo)
