@@ -39,7 +39,7 @@ namespace Net.Galreto.Warbots.Model {
             if (array[offset + 112] == 1) { result.BotsToPlay = null; }
             else {
                 result.BotsToPlay = new List<GlobalBotInfo>();
-                int usedLengthBotsToPlay = Deserializator.ReadShort(array, 0 + offset + 113);
+                int usedLengthBotsToPlay = Math.Min((int)Deserializator.ReadShort(array, 0 + offset + 113), 5);
                 int offsetTmpBotsToPlay = 3;
                 for (int i = 0; i < usedLengthBotsToPlay; i++) {
                     GlobalBotInfo tmpBotsToPlay = GlobalBotInfoTransformer.ToObject(array, 0 + offset + 112 + offsetTmpBotsToPlay);
@@ -51,7 +51,7 @@ namespace Net.Galreto.Warbots.Model {
             if (array[offset + 675] == 1) { result.Impacts = null; }
             else {
                 result.Impacts = new List<ImpactInfoDTO>();
-                int usedLengthImpacts = Deserializator.ReadShort(array, 0 + offset + 676);
+                int usedLengthImpacts = Math.Min((int)Deserializator.ReadShort(array, 0 + offset + 676), 5);
                 int offsetTmpImpacts = 3;
                 for (int i = 0; i < usedLengthImpacts; i++) {
                     ImpactInfoDTO tmpImpacts = ImpactInfoDTOTransformer.ToObject(array, 0 + offset + 675 + offsetTmpImpacts);
@@ -77,7 +77,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.BotsToPlay == null) { array[offset + 112] = 1; }
                 else {
                     array[offset + 112] = 0;
-                    Serializator.WriteShort(array, (short)obj.BotsToPlay.Count, 0 + offset + 113);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.BotsToPlay.Count, 5), 0 + offset + 113);
                     int offsetTmpBotsToPlay = 3;
                     int countTmpBotsToPlay = 0;
                     foreach (GlobalBotInfo tmpBotsToPlay in obj.BotsToPlay) {
@@ -92,7 +92,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.Impacts == null) { array[offset + 675] = 1; }
                 else {
                     array[offset + 675] = 0;
-                    Serializator.WriteShort(array, (short)obj.Impacts.Count, 0 + offset + 676);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.Impacts.Count, 5), 0 + offset + 676);
                     int offsetTmpImpacts = 3;
                     int countTmpImpacts = 0;
                     foreach (ImpactInfoDTO tmpImpacts in obj.Impacts) {
