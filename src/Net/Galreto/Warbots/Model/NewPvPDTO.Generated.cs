@@ -84,7 +84,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.Modes == null) { array[offset + 1] = 1; }
                 else {
                     array[offset + 1] = 0;
-                    Serializator.WriteShort(array, (short)obj.Modes.Count, 0 + offset + 2);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.Modes.Count, 10), 0 + offset + 2);
                     int offsetTmpModes = 3;
                     int countTmpModes = 0;
                     // Modes go onto the wire in HashSet enumeration order, so the element order on
@@ -101,7 +101,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.BotsToPlay == null) { array[offset + 34] = 1; }
                 else {
                     array[offset + 34] = 0;
-                    Serializator.WriteShort(array, (short)obj.BotsToPlay.Count, 0 + offset + 35);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.BotsToPlay.Count, 5), 0 + offset + 35);
                     int offsetTmpBotsToPlay = 3;
                     int countTmpBotsToPlay = 0;
                     foreach (GlobalBotInfo tmpBotsToPlay in obj.BotsToPlay) {
@@ -115,7 +115,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.Impacts == null) { array[offset + 597] = 1; }
                 else {
                     array[offset + 597] = 0;
-                    Serializator.WriteShort(array, (short)obj.Impacts.Count, 0 + offset + 598);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.Impacts.Count, 5), 0 + offset + 598);
                     int offsetTmpImpacts = 3;
                     int countTmpImpacts = 0;
                     foreach (ImpactInfoDTO tmpImpacts in obj.Impacts) {
