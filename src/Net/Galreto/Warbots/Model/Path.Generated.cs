@@ -55,7 +55,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.Steps == null) { array[offset + 1] = 1; }
                 else {
                     array[offset + 1] = 0;
-                    Serializator.WriteShort(array, (short)obj.Steps.Count, 0 + offset + 2);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.Steps.Count, 200), 0 + offset + 2);
                     int offsetTmpSteps = 3;
                     int countTmpSteps = 0;
                     foreach (FloatCoord tmpSteps in obj.Steps) {
