@@ -54,7 +54,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.Points == null) { array[offset + 1] = 1; }
                 else {
                     array[offset + 1] = 0;
-                    Serializator.WriteShort(array, (short)obj.Points.Count, 0 + offset + 2);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.Points.Count, 20), 0 + offset + 2);
                     int offsetTmpPoints = 3;
                     int countTmpPoints = 0;
                     foreach (Point tmpPoints in obj.Points) {
