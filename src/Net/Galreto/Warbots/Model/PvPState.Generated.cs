@@ -70,7 +70,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.Bots == null) { array[offset + 4] = 1; }
                 else {
                     array[offset + 4] = 0;
-                    Serializator.WriteShort(array, (short)obj.Bots.Count, 0 + offset + 5);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.Bots.Count, 5), 0 + offset + 5);
                     int offsetTmpBots = 3;
                     int countTmpBots = 0;
                     foreach (GlobalBotInfo tmpBots in obj.Bots) {
@@ -84,7 +84,7 @@ namespace Net.Galreto.Warbots.Model {
                 if (obj.Impacts == null) { array[offset + 567] = 1; }
                 else {
                     array[offset + 567] = 0;
-                    Serializator.WriteShort(array, (short)obj.Impacts.Count, 0 + offset + 568);
+                    Serializator.WriteShort(array, (short)Math.Min(obj.Impacts.Count, 5), 0 + offset + 568);
                     int offsetTmpImpacts = 3;
                     int countTmpImpacts = 0;
                     foreach (ImpactInfoDTO tmpImpacts in obj.Impacts) {
