@@ -32,8 +32,8 @@ namespace Net.Galreto.Warbots.Model
 			}
 			else
 			{
-				// Always six tiers; a shorter array on write leaves trailing slots with stale
-				// bytes, which are then read back.
+				// Always six tiers; a shorter array on write has its trailing slots written as
+				// zeroed tiers.
 				obj.TiersInfo = new TierResearchInfoDTO[6];
 				
 				int i = 0;
@@ -82,6 +82,12 @@ namespace Net.Galreto.Warbots.Model
 					{
 						break;
 					}
+				}
+				
+				for ( ; j < 6 ; j ++ )
+				{
+					System.Array.Clear ( array, offset + 1 + i, 58 );
+					i += 58;
 				}
 			}
 		}
