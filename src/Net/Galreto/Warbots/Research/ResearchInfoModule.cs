@@ -50,6 +50,7 @@ namespace Net.Galreto.Warbots.Research
 
             // Progress entries whose grade id was not kept above are ignored; a null GradeId
             // throws on .Value.
+            if (gradesResearchInfo != null)
             foreach (GradeResearchInfo griDTO in gradesResearchInfo)
             {
                 var infoGrade =GetInfoGrade(griDTO.GradeId.Value);
@@ -110,7 +111,7 @@ namespace Net.Galreto.Warbots.Research
 
         /// <summary>
         /// Scans every module for dependencies on this one. A dependency on this module with no
-        /// grade throws on Grade.Value.
+        /// grade adds no child.
         /// </summary>
         public void AddChilds(List<ResearchInfoModule> modules)
         {
@@ -121,7 +122,7 @@ namespace Net.Galreto.Warbots.Research
                 if (m.ModuleResearchInfoDto.ModuleDependencies == null) continue;
                 foreach (ModuleDependence d in m.ModuleResearchInfoDto.ModuleDependencies)
                 {
-                    if (d.ModuleId == ModuleId)
+                    if (d.ModuleId == ModuleId && d.Grade.HasValue)
                         Children.Add(new Child {gradeEnum = d.Grade.Value, child = m});
                 }
             }
