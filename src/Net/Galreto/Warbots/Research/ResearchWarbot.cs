@@ -151,7 +151,11 @@ namespace Net.Galreto.Warbots.Research
 			mvModule.AddRange(SortModule(_AllModule, _ResearchChasis, tier));
 		
 			// Indexes slots by module position, so more than 12 modules for a tier would run past
-			// the grid; slots beyond the module count keep their previous contents.
+			// the grid; slots beyond the module count are hidden.
+			for(int i = 0 ; i < _mvResearchArmor.Count ; i++)
+			{
+				_mvResearchArmor[i].gameObject.SetActive(i < mvModule.Count);
+			}
 			for(int i = 0 ; i < mvModule.Count ; i++)
 			{	
 				_mvResearchArmor[i].Init(mvModule[i], true);
