@@ -299,14 +299,16 @@ namespace Net.Galreto.Warbots.Server.Service
 
             // With fewer than seven accounts the request is sent again asking for more, and the
             // callback does not run yet. Example: 4 accounts gives count = 3 + (7 - 4) = 6. This
-            // repeats until the server returns at least seven, so a server with fewer rated
-            // players never answers the callback.
-            if (list.Count < 7)
+            // is done once; if the second reply still holds fewer than seven, the callback gets
+            // the accounts that arrived.
+            if (list.Count < 7 && !_nearPvPRetried)
             {
+                _nearPvPRetried = true;
                 int count = 3 + (7 - list.Count);
                 GetNearPvP(PlayerContext.Account.Id.Value, count, _actionNearPvPAccounts);
                 return;
             }
+            _nearPvPRetried = false;
 
             list.Sort(
                 (WarbotAccountPvPInfoDTO emp1, WarbotAccountPvPInfoDTO emp2) =>
@@ -414,6 +416,7 @@ namespace Net.Galreto.Warbots.Server.Service
         Action<List<WarbotAccountPvPInfoDTO>> _actionTopPvEAccounts;
         Action<List<WarbotAccountPvPInfoDTO>> _actionTopPvPAccounts;
         Action<List<WarbotAccountPvPInfoDTO>> _actionNearPvPAccounts;
+        private bool _nearPvPRetried;
         Action<string> _actionVaribleDefined;
         Action<string, string> _actionVaribleValue;
         Action<bool, long, int, bool> _actionServerInfo;
