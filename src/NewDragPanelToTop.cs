@@ -18,8 +18,8 @@ public class NewDragPanelToTop : MonoBehaviour
             _panel = GetComponent<UIDraggablePanel>();
         }
 
-        // The drag amount is reset every LateUpdate, because the flag that would stop it is never
-        // set.
+        // The drag amount is reset once, after which the flag stops further resets.
         _panel.SetDragAmount(0, 0, false);
+        _updated = true;
     }
 }
