@@ -122,10 +122,15 @@ namespace NewHangar
         /// </summary>
         private void UpdateWarbots()
         {
-            // Clearing first avoids duplicate slots, but the empty and buy slot objects built by
-            // Init are not removed here. Calling this again, as after creating a robot, therefore
-            // adds one more buy slot on top of the old ones.
+            // Clearing first, and removing the empty and buy slot objects built by Init, avoids
+            // duplicate slots when this runs again, as after creating a robot.
             WarbotSlots.Clear();
+            for (int i = Container.transform.childCount - 1; i >= 0; i--) {
+                GameObject child = Container.transform.GetChild(i).gameObject;
+                if (child.name.StartsWith("E #") || child.name.StartsWith("Z #")) {
+                    NGUITools.Destroy(child);
+                }
+            }
             _hangar.GetWarbots(OnWarbotsReceived);
             _hangar.GetEmptyWarbotSlotsCount(OnEmptyWarbotSlotsCountReceived);
             // The buy slot is added at once, while the robot and empty slots arrive later from the
