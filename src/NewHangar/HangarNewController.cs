@@ -185,7 +185,14 @@ namespace NewHangar
             {
                 string instanceID = ((InternalModuleInstanceInfoDTO)WarehouseHangarNewController.mCurrentItem.Instance).InstanceId;
                 Debug.Log("Module Instance := " + instanceID);
-                _maintenance.GetInternalModule(GarageIndex, instanceID, ActionGetInternalModule);
+                var requestedItem = WarehouseHangarNewController.mCurrentItem;
+                _maintenance.GetInternalModule(GarageIndex, instanceID, o =>
+                {
+                    if (WarehouseHangarNewController.mCurrentItem == requestedItem)
+                    {
+                        ActionGetInternalModule(o);
+                    }
+                });
             }
         }
 
