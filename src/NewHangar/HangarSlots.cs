@@ -118,7 +118,7 @@ namespace NewHangar
         }
 
         /// <summary>
-        /// Slots made here are not added to mvHangarSlots or _slots, so Clear, UpdateInfo and
+        /// Slots made here are added to mvHangarSlots but not to _slots, so UpdateInfo and
         /// GetSlotByName never see them.
         /// </summary>
         public void AddNewWarbot(string name, Warbot warbot)
@@ -132,6 +132,7 @@ namespace NewHangar
             ws.OnDoubleClickAction = (OnDoubleClickAction);
 
             go.name = name;
+            AddSlots(go);
             
             _container.repositionNow = true;
         }
