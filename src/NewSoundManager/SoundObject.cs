@@ -48,6 +48,8 @@ namespace NewSoundManager {
         /// Guards the end callbacks so each sound reports its end at most once.
         /// </summary>
         public bool mIsActionEnd; //  сообашается о том, что закончилась фоновая музыка или фоновый шум
+
+        private bool mHasStarted; // источник уже начал проигрывание
                 
         /// <summary>
         /// инициализация звука
@@ -79,6 +81,7 @@ namespace NewSoundManager {
                 return;
             }
             mIsPlaying = true;
+            mHasStarted = false;
             mAudioSource.Play();
             mAudioSource.loop = mIsLooping;
 
@@ -149,18 +152,23 @@ namespace NewSoundManager {
             }
             // Restarts a source that has not started yet, except for one-shot sounds, which are
             // left to finish.
-            if (mAudioSource.time == 0 && !mAudioSource.isPlaying && !mIsDeletePlaySound)
+            if (mAudioSource != null && mAudioSource.time == 0 && !mAudioSource.isPlaying && !mIsDeletePlaySound && (mIsLooping || !mHasStarted))
             {
                 mAudioSource.Play();
             }
 
             if (mTypeSound == TypeSound.MUSIC || mTypeSound == TypeSound.AMBIENT)
             {
+                if (mAudioSource.time > 0)
+                {
+                    mHasStarted = true;
+                }
                 if (mIsActionEnd)
                 {
                     // For non-looping tracks, the end is announced when the time left is within
                     // the fade-out length, so the next track can overlap the fade.
-                    if (!mIsLooping && (mAudioSource.clip.length - mAudioSource.time) <= mTimeFadeOut)
+                    if (!mIsLooping && ((mAudioSource.clip.length - mAudioSource.time) <= mTimeFadeOut
+                        || (mHasStarted && !mAudioSource.isPlaying && mAudioSource.time == 0)))
                     {
                         mIsActionEnd = false;
                         if (mTypeSound == TypeSound.MUSIC)
