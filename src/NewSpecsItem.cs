@@ -111,8 +111,8 @@ public class NewSpecsItem : MonoBehaviour {
     }
 
     /// <summary>
-    /// Unlike the numeric overload, this one does not call UpdateUI, so the row is redrawn only
-    /// when a property is set afterwards. The numeric value is left as it was.
+    /// Like the numeric overload, this one calls UpdateUI, so the row is redrawn right away.
+    /// The numeric value is left as it was.
     /// </summary>
     public void Init(string locName, string value, long diff = 0, bool showDiff = false) {
         _locName = locName;
@@ -120,6 +120,7 @@ public class NewSpecsItem : MonoBehaviour {
         _showDiff = showDiff;
         IsStringValue = true;
         stringValue = value;
+        UpdateUI();
     }
 
     private void UpdateUI()
