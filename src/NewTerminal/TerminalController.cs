@@ -98,8 +98,11 @@ namespace NewTerminal {
 		}
 
 		private void OnItemDoubleSelected(MissionTypeDTO missionTypeDto) {
-			// Unlike the accept button, a double click goes straight to preparation without
-			// advancing the tutorial key.
+			// Like the accept button, a double click goes straight to preparation, advancing the
+			// tutorial key from the mission-select step.
+			if (Context.IsActiveTutorial && Context.CurrentTutorial == TutorialController.eTutorial.TERMINAL_1_SELECT_MISSION) {
+				Context.ServiceGO.GetComponent<TutorialController>().SetTutorialKey(TutorialController.eTutorial.PREPARATION_MISSION_1);
+			}
 			TempStorage.Put_MissionTypeDTO(missionTypeDto);
 			Application.LoadLevel("MissionPreparation");
         }
