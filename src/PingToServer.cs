@@ -15,6 +15,7 @@ public class PingToServer : MonoBehaviour {
 	private Color color;
 	private bool pingInProgress;
 	private IPAddress[] _addressesList;
+	private volatile bool resolving;
 
 	public System.Action<Color> onPingChange;
 	void Start ()
@@ -47,13 +48,26 @@ public class PingToServer : MonoBehaviour {
 				pingInProgress = true;
 				StartCoroutine(GetMyPing());
 			}
-			else
+			else if (!resolving)
 			{
-				_addressesList = Dns.GetHostAddresses(Startup.ServerUrl);
+				resolving = true;
+				Dns.BeginGetHostAddresses(Startup.ServerUrl, OnAddressesResolved, null);
 			}
 		}
 	
 
+	}
+
+	private void OnAddressesResolved(System.IAsyncResult result)
+	{
+		try
+		{
+			_addressesList = Dns.EndGetHostAddresses(result);
+		}
+		catch (System.Exception)
+		{
+		}
+		resolving = false;
 	}
 
 	private IEnumerator GetMyPing()
@@ -68,7 +82,7 @@ public class PingToServer : MonoBehaviour {
 		int ping = pinger.time;
 
 		// Below 150 ms is green, 151 to 299 is yellow, and exactly 150 or 300 and above is red.
-		if(ping < 150)
+		if(ping >= 0 && ping < 150)
 		{
 			color = Color.green;
 		}else if(ping > 150 && ping < 300)
