@@ -150,7 +150,7 @@ public class PlayerRatingController : MonoBehaviour {
         // Rows near the top or bottom would scroll the panel past its content, so the scroll
         // target is clamped to the fourth row or the third from last; the top clamp needs at least
         // four rows.
-        if (Index < 3) {
+        if (Index < 3 && children.Count > 3) {
             newPostion = new Vector3(scorollPosition.x, -children[3].transform.localPosition.y, scorollPosition.z);
         } else if (children.Count > 10 && Index > children.Count-3) {
             newPostion = new Vector3(scorollPosition.x, -children[children.Count - 3].transform.localPosition.y, scorollPosition.z);
