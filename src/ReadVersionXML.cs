@@ -18,15 +18,14 @@ class ReadVersionXML
 
 	/// <summary>
 	/// Deserializes only once per instance; later calls reuse the first result even if a different
-	/// path is passed. OpenOrCreate creates an empty file when none exists, and deserializing that
-	/// throws.
+	/// path is passed. Opening throws when no file exists; nothing is created on disk.
 	/// </summary>
 	public void Init (string pathtoFile)
 	{
 		if(informationsXml == null)
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(InformationsXml));
-			using(FileStream stream = File.Open(pathtoFile, FileMode.OpenOrCreate))
+			using(FileStream stream = File.Open(pathtoFile, FileMode.Open))
 			{
 				informationsXml = serializer.Deserialize(XmlReader.Create(stream)) as InformationsXml;
 				stream.Close();
