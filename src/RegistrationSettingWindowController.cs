@@ -39,6 +39,7 @@ public class RegistrationSettingWindowController: MonoBehaviour
     private void OnClickRegistrationTab(GameObject go)
     {
         RegistrationTabController.gameObject.SetActive(true);
+        InformationTabController.gameObject.SetActive(false);
         RegistrationButtonImage.spriteName = "plashka";
     }
 
