@@ -31,9 +31,9 @@ public class RepairWindowController : MonoBehaviour
         Gas.text = string.Empty + cost.GasCost ;
         Ore.text = string.Empty + cost.OreCost ;
 
-        // Only the gold and cancel buttons get handlers here; OnClickGasOreButton is never
-        // attached in this class.
+        // The gold, gas/ore and cancel buttons get their handlers here.
         UIEventListener.Get(GoldButton.gameObject).onClick = OnClickGoldButton;
+        UIEventListener.Get(GasOreButton.gameObject).onClick = OnClickGasOreButton;
         UIEventListener.Get(CancelButton.gameObject).onClick = OnClickExit;
         UIEventListener.Get(ButtonCancel.gameObject).onClick = OnClickExit;
 
