@@ -32,9 +32,9 @@ public class ResourcesPriceController : MonoBehaviour
 		PriceUnitToKString(price.Gas, GasPrice);
 		PriceUnitToKString(price.Gold, GoldPrice);
 
-		// This reads Value.Value directly, so a unit with no value throws here even though
-		// PriceUnitToKString accepts a missing value.
-		if (price.Gas.Value.Value <= 0)
+		// A unit with no value is treated as zero here, as PriceUnitToKString accepts a
+		// missing value.
+		if (price.Gas.Value.GetValueOrDefault() <= 0)
 		{
 			NGUITools.SetActive(GameObjectGasPrice, false);
 		} else
@@ -42,7 +42,7 @@ public class ResourcesPriceController : MonoBehaviour
 			NGUITools.SetActive(GameObjectGasPrice, true);
 		}
 
-		if (price.Ore.Value.Value <= 0)
+		if (price.Ore.Value.GetValueOrDefault() <= 0)
 		{
 			NGUITools.SetActive(GameObjectOrePrice, false);
 		} else
@@ -50,7 +50,7 @@ public class ResourcesPriceController : MonoBehaviour
 			NGUITools.SetActive(GameObjectOrePrice, true);
 		}
 
-		if (price.Gold.Value.Value <= 0)
+		if (price.Gold.Value.GetValueOrDefault() <= 0)
 		{
 			NGUITools.SetActive(GameObjectGoldPrice, false);
 		} else
