@@ -7,6 +7,7 @@ namespace Rework {
         private HangarService _hangar;
         private Warbot _warbot;
         private WarbotInfo _warbotInfo;
+        private static NewConstructorController _subscribedController;
 
         public NewConstructorController(NewConstructorView view) {
             _view = view;
@@ -23,7 +24,11 @@ namespace Rework {
 
             _view.AllowModelRotate = true;
 
-            // Subscribes without unsubscribing, so each view start adds one more handler.
+            // Replaces the handler of the previously started controller, so only one stays subscribed.
+            if (_subscribedController != null) {
+                NewConstructorContext.NeedToUpdateWarbotEventHandlers -= _subscribedController.UpdateWarbot;
+            }
+            _subscribedController = this;
             NewConstructorContext.NeedToUpdateWarbotEventHandlers += UpdateWarbot;
         }
 
