@@ -18,8 +18,8 @@ namespace Rework {
         public NewManPanelController(NewManPanelView view) {
             _view = view;
 
-            // Subscribes for the lifetime of the process; the context never removes these
-            // handlers.
+            // Subscribes until the view is destroyed; the context never removes these
+            // handlers, so the controller removes them itself.
             NewConstructorContext.WarbotUpdated += WarbotUpdated;
             NewConstructorContext.TargetChangedEventHandlers += TargetChanged;
             NewConstructorContext.ModuleSelectedEventHandlers += ModuleSelected;
@@ -27,6 +27,13 @@ namespace Rework {
 
         public void WarbotUpdated(Warbot warbot) {
             Log.Debug("warbot updated");
+
+            if (!ReferenceEquals(_view, null) && _view == null) {
+                NewConstructorContext.WarbotUpdated -= WarbotUpdated;
+                NewConstructorContext.TargetChangedEventHandlers -= TargetChanged;
+                NewConstructorContext.ModuleSelectedEventHandlers -= ModuleSelected;
+                return;
+            }
 
             // Defaults to chassis, so a fully built warbot also shows the chassis panel.
             _target = TargetModule.Chasis;
