@@ -34,9 +34,9 @@ public class ScaleAnimationController : MonoBehaviour
 		curScale.x = curScale.y += ((StartScale>FinishScale)?-delta:delta);
 		
 
-		// Only an undershoot is detected, so a growing animation never stops here or raises
+		// Passing FinishScale in the direction of travel ends the animation and raises
 		// OnActionEndAnimation.
-		if(curScale.x < FinishScale)
+		if((StartScale>FinishScale) ? (curScale.x < FinishScale) : (curScale.x > FinishScale))
 		{
 			curScale.x = curScale.y = FinishScale;
 			StartWork = false;
