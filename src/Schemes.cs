@@ -30,8 +30,8 @@ public class Schemes : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Items are created one per frame in Update rather than all at once. The list is kept by
-	/// reference, and Clear empties that same list.
+	/// Items are created one per frame in Update rather than all at once. The list is copied,
+	/// and Clear empties that copy.
 	/// </summary>
 	public void Init(List<WarehouseItem> modules)
 	{
@@ -41,7 +41,8 @@ public class Schemes : MonoBehaviour {
 		WbPanel.Init();
 		WbPanel.Clear();
 
-		_items = modules;
+		_items = new List<WarehouseItem>(modules);
+		_moduleIndex = 0;
 		_isNeedCreateItem = true;
 	}
 
