@@ -40,7 +40,7 @@ public class SettingsPanelController : MonoBehaviour {
 
         // Set in Start so the static Destroy can unload this copy.
         Instance = this;
-        IsShown = false;
+        IsShown = true;
 
         SettingSoundPanelController.Init();
         SettingChatPanelController.Init();
@@ -75,6 +75,14 @@ public class SettingsPanelController : MonoBehaviour {
             IsShowRegistrationWindow = false;
         }
 
+    }
+
+    // A level load destroys this copy without Destroy, so the next Toggle opens again.
+    private void OnDestroy() {
+        if (Instance == this) {
+            Instance = null;
+            IsShown = false;
+        }
     }
 
     private void OnRegistration() {
