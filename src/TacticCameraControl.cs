@@ -33,7 +33,7 @@ public class TacticCameraControl : MonoBehaviour {
     void Update()
     {
         
-        if (Input.GetMouseButtonUp(0) ||
+        if ((Input.GetMouseButtonUp(0) && Input.touchCount == 0) ||
             (Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Began))
         {
             if (IsEditVisitPoints)
