@@ -17,8 +17,8 @@ public class UILabelInClipPanelStretch : MonoBehaviour {
 		var clipRange = Panel.clipRange;
 
 		// clipRange holds centre x, y and width, height. Centre 0, width 400 and padding 10 give
-		// left -210 and line width 390.
-		var left = clipRange.x - clipRange.z / 2 - LeftPadding;
+		// left -190 and line width 390.
+		var left = clipRange.x - clipRange.z / 2 + LeftPadding;
 
         var old = Label.transform.localPosition;
         Label.transform.localPosition = new Vector3(left, old.y, old.z);
