@@ -67,6 +67,7 @@ public class ValueSelector : MonoBehaviour
         // если есть элемены - удаляем
         foreach (UIDragPanelContents item in contents)
         {
+            item.transform.parent = null;
             GameObject.Destroy(item.gameObject);
         }
 
