@@ -113,10 +113,10 @@ public static class WARTools
 			hour += timeSpan.Days*24;
 		}
 		
-		if(timeSpan.Days>0 && timeSpan.Hours>0)
+		if(timeSpan.Days>0 && hour>0)
 		{
 			ret +=  string.Format("{0:D2}:",  hour);
-		}else if(timeSpan.Hours > 0)
+		}else if(hour > 0)
 		{
 			ret +=  string.Format("{0:D}:",  hour);
 		}
