@@ -56,7 +56,7 @@ public class WBPanel : MonoBehaviour {
         float SizeX = PositionWidget.x < 0 ? Mathf.Abs(PositionWidget.x) + BottmRight.transform.localPosition.x : BottmRight.transform.localPosition.x - PositionWidget.x;
         // Height assumes BottmRight lies below TopLeft; with TopLeft.y 50 and BottmRight.y -200
         // the height is 250.
-        float SizeY = PositionWidget.y > 0 ? PositionWidget.y + Mathf.Abs(BottmRight.transform.localPosition.y) : Mathf.Abs(BottmRight.transform.localPosition.y) - Mathf.Abs(PositionWidget.y);
+        float SizeY = PositionWidget.y > 0 ? PositionWidget.y - BottmRight.transform.localPosition.y : Mathf.Abs(BottmRight.transform.localPosition.y) - Mathf.Abs(PositionWidget.y);
         SizeWidget = new Vector3(SizeX, SizeY, 0);
 
         // NGUI clip ranges are centre plus size, so the top-left corner is shifted by half the
