@@ -124,7 +124,8 @@ public class WBUIButtonChilds : MonoBehaviour
         UIWidget[] widgets = ColorParent.GetComponentsInChildren<UIWidget>();
         foreach (UIWidget widget in widgets)
         {
-            _listSprites.Add(new CashedColors(widget.color, widget.gameObject, widget));
+            if (!_listSprites.Exists(c => c._widget == widget))
+                _listSprites.Add(new CashedColors(widget.color, widget.gameObject, widget));
         }
     }
 
