@@ -128,8 +128,9 @@ public class WBUICheckbox : MonoBehaviour {
         mStarted = true;
         Set(startsChecked);
 
-        if (Closeable)
+        if (Closeable && CloseButton != null && !CloseButton.activeSelf)
         {
+            this.Closeable = false;
             this.SetCloseable(true);
         }
 
