@@ -148,13 +148,17 @@ public class WBUITextList : MonoBehaviour
 
     void FixedUpdate()
     {
-        // Collider size in UIRoot units. Changes trigger rewrapping of the visible text only.
+        // Collider size in UIRoot units. Changes trigger rewrapping of all paragraphs.
         var h = _col.bounds.size.y / _root.transform.localScale.y;
         var w = _col.bounds.size.x / _root.transform.localScale.x;
         if (!Mathf.Approximately(_maxWidth, w) || !Mathf.Approximately(_maxHeight, h))
         {
             _maxHeight = h;
             _maxWidth = w;
+            var texts = mParagraphs.Select(p => p.text).ToList();
+            mParagraphs.Clear();
+            foreach (var t in texts)
+                Add(t, false);
             UpdateVisibleText();
         }
     }
