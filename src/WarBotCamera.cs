@@ -471,19 +471,11 @@ public class WarBotCamera : MonoBehaviour {
 		if(cc.mmm != null && cc.mmm.Count > 0)
 		{
 			// Each border polygon is used only if its first vertex is within 200 units of the
-			// target. Only its vertices within 100 units are tested as edges.
+			// target. Only its edges with an end within 100 units are tested.
 			foreach(List<Vector3> mm2 in cc.mmm)
 			{
 				if((mm2[0] - wanted).sqrMagnitude > 200 * 200)
 					continue;
-				
-				List<Vector2> mm = new List<Vector2>();
-				
-				foreach(Vector3 v3 in mm2)
-				{
-					if((v3 - wanted).sqrMagnitude < 100 * 100)
-						mm.Add(v3.ToVector2());
-				}
 				
 				Vector2 pre0;
 				Vector2 next0;
@@ -492,18 +484,21 @@ public class WarBotCamera : MonoBehaviour {
 				
 				Vector2 position = transform.position.ToVector2();
 				
-				for(int i = 0; i < mm.Count; i++)
+				for(int i = 0; i < mm2.Count; i++)
 				{
 					if(i  == 0)
 					{
-						pre0 = mm[mm.Count - 1];
-						next0 = mm[i];
+						pre0 = mm2[mm2.Count - 1].ToVector2();
+						next0 = mm2[i].ToVector2();
 					}
 					else
 					{
-						pre0 = mm[i - 1];
-						next0 = mm[i];
+						pre0 = mm2[i - 1].ToVector2();
+						next0 = mm2[i].ToVector2();
 					}
+					int iPre = i == 0 ? mm2.Count - 1 : i - 1;
+					if((mm2[iPre] - wanted).sqrMagnitude >= 100 * 100 && (mm2[i] - wanted).sqrMagnitude >= 100 * 100)
+						continue;
 					if(LineIntersection(pre0, next0, position, wanted.ToVector2(), ref positionInterscect2))
 					{
 						// Keeps the crossing nearest the target, moved 5% toward it so the camera
