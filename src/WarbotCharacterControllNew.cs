@@ -52,7 +52,7 @@ public class WarbotCharacterControllNew : BaseControl
 
         // Speed equals the remaining distance, so the target is reached after about one second of
         // movement.
-        PositionWarbots = PositionWarbots + (Direction * (Time.deltaTime * Speed));
+        PositionWarbots = Vector3.MoveTowards(PositionWarbots, PositionToWarbots, Time.deltaTime * Speed);
         CashTrans.localPosition = PositionWarbots;
     }
 
