@@ -114,7 +114,15 @@ public class WarbotData : MonoBehaviour
 
             IsUpdalodingInformation = true;
 
-            GetWarbots();
+            try
+            {
+                GetWarbots();
+            }
+            catch
+            {
+                IsUpdalodingInformation = false;
+                throw;
+            }
         }
     }
 
