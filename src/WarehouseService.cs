@@ -486,11 +486,10 @@ public class WarehouseService : IResponseHandler
 			
 			var item = new WarehouseItem();
 			item.Id = entry;
-			// No null check here, unlike GetModuleDescr, so an id with no description throws on
-			// the next line.
+			// An id with no description gets empty name and description texts.
 			var descr = ArtifactDescriptions.GetArtifactDescriptionById(entry);
-			item.Name = descr.Name;
-			item.Description = descr.Descr;
+			item.Name = descr != null ? descr.Name : string.Empty;
+			item.Description = descr != null ? descr.Descr : string.Empty;
 			item.IsArtifact = true;
 			items.Add(item);
 		}
