@@ -1495,17 +1495,20 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             {
                 Debug.LogError("Can't loading normal map texture := " + pathNRM + " modelId := " + abo_Race + "_" + abo_Kind + abo_level);
             }           
-            // The skin must be a child named "body" (any case). The null is logged, but the lines
-            // below still use it.
+            // The skin must be a child named "body" (any case). The null is logged, and the lines
+            // below that use it are skipped.
             Transform aboSurf = FindChildLowercase(aboTrans, "body");
             if (tex_UV == null || aboSurf == null)
             {
                 Log.Debug("tex = NULL or surf = NULL id=Characters/npc/race/" + abo_Race + "/" + abo_Race + "_" + abo_Kind + abo_level + "/textures/" + abo_Race + "_" + abo_Kind + abo_level + "_" + "uv");
             }
             
-            aboSurf.renderer.sharedMaterial.shader = CharacterShader;
-            aboSurf.renderer.sharedMaterial.SetTexture("_MainTex", tex_UV);
-            if (tex_Normal != null)
+            if (aboSurf != null)
+            {
+                aboSurf.renderer.sharedMaterial.shader = CharacterShader;
+                aboSurf.renderer.sharedMaterial.SetTexture("_MainTex", tex_UV);
+            }
+            if (tex_Normal != null && aboSurf != null)
             {
                 aboSurf.renderer.sharedMaterial.SetTexture("_BumpMap", tex_Normal);
             }
@@ -1547,10 +1550,13 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             }
             contro.Marker = marker;
             marker.SetActive(false);         
-            var renderObject = aboSurf.gameObject.AddComponent<AborigineRenderControl>();
-            renderObject.Ctrl = contro;
-            renderObject.gameCam = GameCamera;
-            contro.SurfsAbo.Add(aboSurf);
+            if (aboSurf != null)
+            {
+                var renderObject = aboSurf.gameObject.AddComponent<AborigineRenderControl>();
+                renderObject.Ctrl = contro;
+                renderObject.gameCam = GameCamera;
+                contro.SurfsAbo.Add(aboSurf);
+            }
             // Same 1.5 radius sphere collider, raised 1 unit, as the robots.
             SphereCollider coll = abo.AddComponent<SphereCollider>();
             coll.radius = 1.5f;
