@@ -59,7 +59,7 @@ namespace HalfMode
         }
 
         /// <summary>
-        /// The slot is not added to _slots, so UpdateInfo and Clear never reach it.
+        /// The slot is added to _slots by its robot's name, so UpdateInfo and Clear reach it.
         /// </summary>
         public void AddNewWarbot(string name, Warbot warbot)
         {
@@ -69,6 +69,7 @@ namespace HalfMode
             warbotSlot.Banner = NewHangar.WarbotSlotBanner.UnderConstruction;
             warbotSlot.OnClickAction = OnClickWarbotSlot;
             go.name = name;
+            _slots.Add(warbot.Name, warbotSlot);
             _container.repositionNow = true;
         }
 
