@@ -93,7 +93,7 @@ namespace Net.Galreto.Warbots.Model
 				else
 				{
 					array[offset + 9] = 0;
-					Serializator.WriteShort(array, (short) obj.ChasisTypeModulesCount.Count, offset + 10);
+					Serializator.WriteShort(array, (short) Math.Min(obj.ChasisTypeModulesCount.Count, 10), offset + 10);
 					int chasisTypeModulesCountOffset = 3;
 					int chasisTypeModulesCountCounter = 0;
 					foreach(ChasisTypeModulesCount chasisTypeModulesCountIterator in obj.ChasisTypeModulesCount)
@@ -118,7 +118,7 @@ namespace Net.Galreto.Warbots.Model
 				else
 				{
 					array[offset + 108] = 0;
-					Serializator.WriteShort(array, (short) obj.GunTypeModulesCount.Count, offset + 109);
+					Serializator.WriteShort(array, (short) Math.Min(obj.GunTypeModulesCount.Count, 10), offset + 109);
 					int gunTypeModulesCountOffset = 3;
 					int gunTypeModulesCountCounter = 0;
 					foreach(GunTypeModulesCount gunTypeModulesCountIterator in obj.GunTypeModulesCount)
