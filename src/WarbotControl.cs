@@ -400,7 +400,7 @@ public class WarbotControl : BaseControl
         if (WarbotSpeed <= Single.Epsilon) return;
 
         TimeToNextState += Time.deltaTime;
-        PositionWarbots += WarbotDirection * (Time.deltaTime * WarbotSpeed);
+        PositionWarbots = Vector3.MoveTowards(PositionWarbots, PositionToWarbots, Time.deltaTime * WarbotSpeed);
         CashTrans.localPosition = PositionWarbots;
     }
 
