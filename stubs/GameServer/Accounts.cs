@@ -8,8 +8,7 @@ using Net.Galreto.Warbots.Model;
 
 namespace GameServerStandIn
 {
-    // The data file (seed.json beside the server). Unknown keys are ignored, so later issues add
-    // properties here and keys there.
+    // The data file (seed.json beside the server). Unknown keys are ignored.
     public partial class Seed
     {
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions
