@@ -161,7 +161,7 @@ public class RatingMainController : MonoBehaviour {
     }
 
     public void UpdateTopPvEAccounts() {
-        _otherService.XXX2(OnGetTopPvEAccounts);
+        _otherService.GetTopPvP(OnGetTopPvEAccounts);
     }
 
     private void OnGetTopPvEAccounts(List<WarbotAccountPvPInfoDTO> warbotAccountDtos) {

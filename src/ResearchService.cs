@@ -240,9 +240,9 @@ public class ResearchService  : IResponseHandler
         if (_onStartResearchModuleError == null) return;
         // The error string is logged before the callback so it is recorded even if the callback
         // throws.
-        String qwe = sfsObject.GetUtfString("error_type");
-        Debug.Log("Start Research Error := " + qwe);
-         _onStartResearchModuleError(qwe);
+        String errorType = sfsObject.GetUtfString("error_type");
+        Debug.Log("Start Research Error := " + errorType);
+         _onStartResearchModuleError(errorType);
     }
 
     private void StartResearchModuleReceived(ISFSObject sfsObject)

@@ -127,7 +127,7 @@ namespace Net.Galreto.Warbots.Server.Service
             }
             if (cmd.Equals("other.XXX2Resp"))
             {
-                XXX2Resp(param);
+                TopPvPAccounts(param);
             }
             if (cmd.Equals(ProcessGiftCodeDoneResp))
             {
@@ -230,7 +230,7 @@ namespace Net.Galreto.Warbots.Server.Service
         /// The array is read as already ordered by rating. Position is the array index plus one, so
         /// the third entry gets GlobalPvPRatingPosition 3 whatever the DTO held.
         /// </summary>
-        private void XXX2Resp(ISFSObject parms)
+        private void TopPvPAccounts(ISFSObject parms)
         {
             List<WarbotAccountPvPInfoDTO> ret = new List<WarbotAccountPvPInfoDTO>();
 
@@ -249,7 +249,7 @@ namespace Net.Galreto.Warbots.Server.Service
             }
         }
 
-        public void XXX2(Action<List<WarbotAccountPvPInfoDTO>> callback)
+        public void GetTopPvP(Action<List<WarbotAccountPvPInfoDTO>> callback)
         {
             _actionTopPvPAccounts = callback;
             _conn.SendEx("other.GetXXX2");
