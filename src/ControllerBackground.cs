@@ -29,13 +29,13 @@ public class ControllerBackground : MonoBehaviour
 			
 			float texwidth = texture.mainTexture.width;
 			float texheight = texture.mainTexture.height;
-			var xx = texheight;
-			var yy = SizeWidget.y / (xx / 100);
+			var height = texheight;
+			var percent = SizeWidget.y / (height / 100);
 			// Example: a 1024×512 texture at height 600 gives a width of 1200.
-			var k = (texwidth / 100) * yy;
-			xx = SizeWidget.y;
+			var k = (texwidth / 100) * percent;
+			height = SizeWidget.y;
 			
-			transform.localScale = new Vector3 (k, xx, 1);
+			transform.localScale = new Vector3 (k, height, 1);
 		}
 	}
 }

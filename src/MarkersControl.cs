@@ -417,8 +417,8 @@ public class MarkersControl : MonoBehaviour
         int x = r;
         int err = 0 - r;
         // One octant ends where x equals y, at r divided by the square root of two.
-        float qq = Mathf.Ceil(r / Mathf.Sqrt(2));
-        for (int i = 0; i <= qq; i++)
+        float octantEnd = Mathf.Ceil(r / Mathf.Sqrt(2));
+        for (int i = 0; i <= octantEnd; i++)
         {
             Color pix = tex.GetPixel(cx + i, cy + x);
             pix.a *= col.a;

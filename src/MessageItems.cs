@@ -27,12 +27,12 @@ public class MessageItems : MonoBehaviour
     public void Init (List<ChatMessage> messages)
     {
         // clear
-        Transform tt = this.Container.gameObject.transform;
+        Transform containerTransform = this.Container.gameObject.transform;
         // Destroy is deferred to the end of the frame, so childCount stays the same and every
         // child is visited.
-        for (int i = 0; i < tt.childCount; i++)
+        for (int i = 0; i < containerTransform.childCount; i++)
         {
-            var child = tt.GetChild(i);
+            var child = containerTransform.GetChild(i);
             Destroy (child.gameObject);
         }
         _messageItems.Clear();

@@ -136,24 +136,24 @@ public class MovieController : MonoBehaviour
 		
 		var texHeight = Texture.transform.localScale.x;
 	
-		// Example: width 1000 with scale 500×250 gives maxSize 200 and yy 500.
+		// Example: width 1000 with scale 500×250 gives maxSize 200 and pictureHeight 500.
 		var maxSize = SizeWidget.x / (texHeight / 100);
-		var yy = (Texture.transform.localScale.y / 100) * maxSize;
+		var pictureHeight = (Texture.transform.localScale.y / 100) * maxSize;
 				
-		Texture.transform.localScale = new Vector3 (SizeWidget.x, yy, 1);
+		Texture.transform.localScale = new Vector3 (SizeWidget.x, pictureHeight, 1);
 				
 		// Equals (height − picture height) / 2, the strip under a centred picture, with a floor of
 		// MinimalSizeText.
-		var yyy = SizeWidget.y - (SizeWidget.y / 2 + yy / 2);
+		var bandHeight = SizeWidget.y - (SizeWidget.y / 2 + pictureHeight / 2);
 
-		if (yyy < MinimalSizeText) {
-			yyy = MinimalSizeText;
+		if (bandHeight < MinimalSizeText) {
+			bandHeight = MinimalSizeText;
 		}
 
-		var pp = -(SizeWidget.y - yyy);
+		var bandY = -(SizeWidget.y - bandHeight);
 
-		BackgroundText.transform.localPosition = new Vector3 (0, pp, -10);
-		BackgroundText.transform.localScale = new Vector3 (SizeWidget.x, yyy, 1);
+		BackgroundText.transform.localPosition = new Vector3 (0, bandY, -10);
+		BackgroundText.transform.localScale = new Vector3 (SizeWidget.x, bandHeight, 1);
 		
 		MovieSubs.lineWidth = (int)SizeWidget.x;
 	}

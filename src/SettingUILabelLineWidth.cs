@@ -16,13 +16,13 @@ public class SettingUILabelLineWidth : MonoBehaviour
     // Update is called once per frame
     public void Update()
     {
-        var w = this.GetComponentsInChildren<UILabel>(true);
-        foreach (var ww in w)
+        var labels = this.GetComponentsInChildren<UILabel>(true);
+        foreach (var label in labels)
         {
-            if (ww.gameObject.name.Contains(NameTemplate))
+            if (label.gameObject.name.Contains(NameTemplate))
             {
-                ww.lineWidth = LineWidth;
-                ww.maxLineCount = LineCount;
+                label.lineWidth = LineWidth;
+                label.maxLineCount = LineCount;
             }
         }
     }

@@ -15,12 +15,12 @@ public class SettingUILabelValue : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        var w = this.GetComponentsInChildren<UILabel>(true);
-        foreach(var ww in w)
+        var labels = this.GetComponentsInChildren<UILabel>(true);
+        foreach(var label in labels)
         {
-            if(ww.gameObject.name.Contains(NameTemplate))
+            if(label.gameObject.name.Contains(NameTemplate))
             {
-                ww.text = "2.5K";
+                label.text = "2.5K";
             }
         }
     }

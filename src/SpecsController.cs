@@ -20,8 +20,8 @@ public class SpecsController : MonoBehaviour {
         foreach (KeyValuePair<string, string> arg in dict)
 	    {
             GameObject go = NGUITools.AddChild(Container.gameObject, SpecItemPrefab);
-            SpecItemController dd = go.GetComponent<SpecItemController>();
-            dd.Init(arg.Key, arg.Value);
+            SpecItemController specItem = go.GetComponent<SpecItemController>();
+            specItem.Init(arg.Key, arg.Value);
 	    }
 
         Container.repositionNow = true;

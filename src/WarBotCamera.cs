@@ -472,9 +472,9 @@ public class WarBotCamera : MonoBehaviour {
 		{
 			// Each border polygon is used only if its first vertex is within 200 units of the
 			// target. Only its edges with an end within 100 units are tested.
-			foreach(List<Vector3> mm2 in cc.mmm)
+			foreach(List<Vector3> border in cc.mmm)
 			{
-				if((mm2[0] - wanted).sqrMagnitude > 200 * 200)
+				if((border[0] - wanted).sqrMagnitude > 200 * 200)
 					continue;
 				
 				Vector2 pre0;
@@ -484,20 +484,20 @@ public class WarBotCamera : MonoBehaviour {
 				
 				Vector2 position = transform.position.ToVector2();
 				
-				for(int i = 0; i < mm2.Count; i++)
+				for(int i = 0; i < border.Count; i++)
 				{
 					if(i  == 0)
 					{
-						pre0 = mm2[mm2.Count - 1].ToVector2();
-						next0 = mm2[i].ToVector2();
+						pre0 = border[border.Count - 1].ToVector2();
+						next0 = border[i].ToVector2();
 					}
 					else
 					{
-						pre0 = mm2[i - 1].ToVector2();
-						next0 = mm2[i].ToVector2();
+						pre0 = border[i - 1].ToVector2();
+						next0 = border[i].ToVector2();
 					}
-					int iPre = i == 0 ? mm2.Count - 1 : i - 1;
-					if((mm2[iPre] - wanted).sqrMagnitude >= 100 * 100 && (mm2[i] - wanted).sqrMagnitude >= 100 * 100)
+					int iPre = i == 0 ? border.Count - 1 : i - 1;
+					if((border[iPre] - wanted).sqrMagnitude >= 100 * 100 && (border[i] - wanted).sqrMagnitude >= 100 * 100)
 						continue;
 					if(LineIntersection(pre0, next0, position, wanted.ToVector2(), ref positionInterscect2))
 					{

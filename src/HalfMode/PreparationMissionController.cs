@@ -558,11 +558,11 @@ namespace HalfMode
             temp.name = mvButtonImpact[index].name;
             ims.Base.gameObject.SetActive(false);
             ims.OnClickAction = OnClickImpact;
-            DeleteItemFromDelta dfd = ims.transform.gameObject.AddComponent<DeleteItemFromDelta>();
+            DeleteItemFromDelta dragToDelete = ims.transform.gameObject.AddComponent<DeleteItemFromDelta>();
             // Sets the distance the delete gesture needs.
-            dfd.length = 80.0f;
+            dragToDelete.length = 80.0f;
 
-            dfd.OnDeleteAction = OnDeleteImpact;
+            dragToDelete.OnDeleteAction = OnDeleteImpact;
             mvImpact[index] = ims;
         }
         /// <summary>
@@ -670,8 +670,8 @@ namespace HalfMode
             temp.transform.localScale = saveGameObject.transform.localScale;
             temp.name = saveGameObject.name;
             warbotInMission.OnClickAction = OnClickWarBot;
-            DeleteItemFromDelta dfd = warbotInMission.transform.gameObject.AddComponent<DeleteItemFromDelta>();
-            dfd.OnDeleteAction = OnDeleteWarBot;
+            DeleteItemFromDelta dragToDelete = warbotInMission.transform.gameObject.AddComponent<DeleteItemFromDelta>();
+            dragToDelete.OnDeleteAction = OnDeleteWarBot;
             mvPreparationMissionSlot[i] = warbotInMission;
         }
         /// <summary>
@@ -688,8 +688,8 @@ namespace HalfMode
             GameObject goDeleted = mvPreparationMissionSlot[index].transform.gameObject;
             PreparationMissionSlotNew warbotInMission = goDeleted.GetComponent<PreparationMissionSlotNew>();
             warbotInMission.OnClickAction = null;
-            DeleteItemFromDelta dfd = goDeleted.GetComponent<DeleteItemFromDelta>();
-            dfd.OnDeleteAction = null;
+            DeleteItemFromDelta dragToDelete = goDeleted.GetComponent<DeleteItemFromDelta>();
+            dragToDelete.OnDeleteAction = null;
             mvPreparationMissionSlot[index] = null;
             Destroy(goDeleted);
         }
@@ -706,8 +706,8 @@ namespace HalfMode
             GameObject goDeleted = mvImpact[index].transform.gameObject;
             HalfModuleInfo impactMission = goDeleted.GetComponent<HalfModuleInfo>();
             impactMission.OnClickAction = null;
-            DeleteItemFromDelta dfd = goDeleted.GetComponent<DeleteItemFromDelta>();
-            dfd.OnDeleteAction = null;
+            DeleteItemFromDelta dragToDelete = goDeleted.GetComponent<DeleteItemFromDelta>();
+            dragToDelete.OnDeleteAction = null;
             mvImpact[index] = null;
             Destroy(goDeleted);
         }

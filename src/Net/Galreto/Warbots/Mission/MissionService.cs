@@ -754,12 +754,12 @@ namespace Net.Galreto.Warbots.Mission
                         boxData.Modules = new List<string>();
                         for (int j = 0; j < sfsArray.Count; j++)
                         {
-                            var oo = sfsArray.GetSFSObject(j);
-                            if (oo.ContainsKey("moduleId"))
+                            var moduleObject = sfsArray.GetSFSObject(j);
+                            if (moduleObject.ContainsKey("moduleId"))
                             {
-                                boxData.Modules.Add(oo.GetUtfString("moduleId"));
+                                boxData.Modules.Add(moduleObject.GetUtfString("moduleId"));
                             }
-                            if (oo.ContainsKey("instanceId"))
+                            if (moduleObject.ContainsKey("instanceId"))
                             {
                             }
                         }
@@ -1177,12 +1177,12 @@ namespace Net.Galreto.Warbots.Mission
                         boxData.Modules = new List<string>();
                         for (int j = 0; j < sfsArray.Count; j++)
                         {
-                            var oo = sfsArray.GetSFSObject(j);
-                            if (oo.ContainsKey("moduleId"))
+                            var moduleObject = sfsArray.GetSFSObject(j);
+                            if (moduleObject.ContainsKey("moduleId"))
                             {
-                                boxData.Modules.Add(oo.GetUtfString("moduleId"));
+                                boxData.Modules.Add(moduleObject.GetUtfString("moduleId"));
                             }
-                            if (oo.ContainsKey("instanceId"))
+                            if (moduleObject.ContainsKey("instanceId"))
                             {
                             }
                         }
