@@ -77,9 +77,9 @@ public class SchemeSpecsController : MonoBehaviour {
 		}
 
 		AddStat(DetailDialogController.enumModuleStats.HEALTH, index++, moduleInfo.InitHitPoints.ToString());
-		// Rotation speed is stored in radians and shown in degrees: 57.29578 is 180/π, so 0.5
+		// Rotation speed is stored in radians and shown in degrees: Mathf.Rad2Deg is 180/π, so 0.5
 		// becomes about 28.6.
-		AddStat(DetailDialogController.enumModuleStats.ROTATION_BODY, index++, (moduleInfo.BodyRotateSpeed * 57.29578f).ToString());
+		AddStat(DetailDialogController.enumModuleStats.ROTATION_BODY, index++, (moduleInfo.BodyRotateSpeed * Mathf.Rad2Deg).ToString());
 
 		if (moduleInfo.GeneratorPower != 0)
 		{

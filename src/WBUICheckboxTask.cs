@@ -35,7 +35,7 @@ public class WBUICheckboxTask : MonoBehaviour
 	{
 		_trans = transform;
 		// Id is the DangerType value cast to a byte, so values above 255 wrap.
-		Id = (byte)(int)DangerType;
+		Id = (byte)DangerType;
 		mChecked = false;
 		NGUITools.SetActive(CheckSprite, mChecked);
 		SetColor ();
@@ -51,7 +51,7 @@ public class WBUICheckboxTask : MonoBehaviour
 	{
 		_trans = transform;
 		// Id is also set here so that clicks before Init already report the right danger type.
-		Id = (byte)(int) DangerType;
+		Id = (byte)DangerType;
 	}
 
 	void Start ()
