@@ -239,8 +239,7 @@ public class AccountPrefs
     public static int GetoptimizationGraphics()
     {
         // Both graphics values default to 1 when unset.
-        int param = PlayerPrefs.GetInt(OptimizationGraphics, 1);
-        return param;
+        return PlayerPrefs.GetInt(OptimizationGraphics, 1);
     }
 
 	public static void SetGraphicsSetting(int setting){
@@ -248,8 +247,7 @@ public class AccountPrefs
 	}
 
 	public static int GetGraphicsSetting(){
-		int param = PlayerPrefs.GetInt (GraphicsSettings, 1);
-		return param;
+		return PlayerPrefs.GetInt (GraphicsSettings, 1);
 	}
 
     public static void SetTutorialState(int tutorialState)

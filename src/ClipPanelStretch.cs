@@ -61,7 +61,6 @@ public class ClipPanelStretch : MonoBehaviour
 
     public Bounds Calc(Transform t)
     {
-        Bounds bb = NGUIMath.CalculateRelativeWidgetBounds(Camera.transform, t);
-        return bb;
+        return NGUIMath.CalculateRelativeWidgetBounds(Camera.transform, t);
     }
 }

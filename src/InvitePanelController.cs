@@ -78,7 +78,6 @@ public class InvitePanelController : MonoBehaviour
     {
         string template = Localization.Localize(INVITE_TEXT_FORMAT);
         // The template is upper-cased before formatting, so the nickname keeps its own case.
-        string result = string.Format(template.ToUpper(), contact.Nickname);
-        return result;
+        return string.Format(template.ToUpper(), contact.Nickname);
     }
 }

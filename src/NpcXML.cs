@@ -43,8 +43,7 @@ public class NpcXML
         }
 
         // Returns null if there is no texture at that path under UI/Atlass/Portraits.
-        Texture temp = Resources.Load("UI/Atlass/Portraits/" + description.iconAvatar) as Texture;
-        return temp;
+        return Resources.Load("UI/Atlass/Portraits/" + description.iconAvatar) as Texture;
     }
     
     /// <summary>

@@ -11,8 +11,7 @@ public class StatsIconDescriptionsXml
     {
         // Stat ids in the XML are one-based while the enum is zero-based, so enum value 0 matches
         // id 1. Returns null when no entry has that id.
-        StatIconDescriptionXml res = statsIcon.Find(go => go.Id == (int)enumModule + 1);
-        return res;
+        return statsIcon.Find(go => go.Id == (int)enumModule + 1);
     }
 }
 [XmlRoot("stats")]

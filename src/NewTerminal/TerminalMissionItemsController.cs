@@ -37,8 +37,7 @@ namespace NewTerminal {
 		{
 			var str_mission1 = MissionDesctiptions.GetMissionDescription(mission1).Title;
 			var str_mission2 = MissionDesctiptions.GetMissionDescription(mission2).Title;
-			var i = mission1.Rate.CompareTo(mission2.Rate);
-			return i;
+			return mission1.Rate.CompareTo(mission2.Rate);
 		}
 
 		// пользуем для выделния цветом миссий.  

@@ -20,8 +20,7 @@ namespace Utils
 			if (num >= 1000)
 			{
 				// The float division rounds large longs, so very large values lose precision.
-				string str = string.Format("{0:0.#}", value / 1000f) + "K";
-				return str;
+				return string.Format("{0:0.#}", value / 1000f) + "K";
 			}
 		
 			return "err";
@@ -43,8 +42,7 @@ namespace Utils
 			
 			if (num >= 1000)
 			{
-				string str = string.Format("{0:0.#}", value / 1000f) + "K";
-				return str;
+				return string.Format("{0:0.#}", value / 1000f) + "K";
 			}
 			
 			return "err";

@@ -528,8 +528,7 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             DesignObjectInfo info = DesignObjectInformation.GetObject(name);
             if (info != null)
             {
-                GameObject designObject = GetDesignObjectRaw(info.Id, region);
-                return designObject;
+                return GetDesignObjectRaw(info.Id, region);
             }
             return null;
         }

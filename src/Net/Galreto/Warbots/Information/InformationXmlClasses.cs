@@ -48,8 +48,7 @@ public class AboriginesTextureXml
     {
         // Find returns the first entry whose id matches, or null, so duplicate ids after the first
         // are never reached.
-        AborigineTexture abo = aboTexture.Find(delegate(AborigineTexture g){ return g.AboId == id; });
-        return abo;
+        return aboTexture.Find(delegate(AborigineTexture g){ return g.AboId == id; });
     }
 
 }
@@ -797,8 +796,7 @@ namespace Net.Galreto.Warbots.Information
         public static DetailXml GetDetil(string typeDetail, int TypeId, string Type, int id)
         {
             Init();
-            DetailXml d = _InformationXml.GetDetail(typeDetail, TypeId.ToString(), Type, id.ToString());
-            return d;
+            return _InformationXml.GetDetail(typeDetail, TypeId.ToString(), Type, id.ToString());
 
 
         }
@@ -993,8 +991,7 @@ public class CreateStaticObjectXML
             textReader.Close();
         }
 
-        StaticObjectXml soxml = xml.Get(name);
-        return soxml;
+        return xml.Get(name);
     }
 }
 

@@ -84,8 +84,7 @@ namespace Net.Galreto.Warbots.Information
         public TextureInfoXml GetTexureInfo(string moduleId)
         {
             // The match is exact and case-sensitive, and the first match wins when ids repeat.
-            TextureInfoXml desicription = Textures.Find(go => go.Id == moduleId);
-            return desicription;
+            return Textures.Find(go => go.Id == moduleId);
         }
     }
 

@@ -53,8 +53,7 @@ namespace Net.Galreto.Warbots.Information
         public InformationVoiceNiraXml Get(string Id)
         {
             // The first entry with an equal idMessage wins, and the comparison is case-sensitive.
-            InformationVoiceNiraXml desicription = InformationSounds.Find(go => go.idMessage == Id);
-            return desicription;
+            return InformationSounds.Find(go => go.idMessage == Id);
         }
     }
 

@@ -58,8 +58,7 @@ namespace Net.Galreto.Warbots.Information
             var gradeStr = gradeEnum.ToString();
             var weaponInformation = getWeaponInformationByModule(moduleId);
             var ico = weaponInformation.Information.Find(go => go.Id == gradeStr);
-            string res = ico.ImageName;
-            return res;
+            return ico.ImageName;
         }
     }
 }

@@ -22,8 +22,7 @@ namespace Net.Galreto.Warbots.Information
         /// <returns>Weapon description class </returns>
         public GradeInformationXml GetInformationById(string id)
         {
-            GradeInformationXml desicription = this.Information.Find(go => go.Id == id);
-            return desicription;
+            return this.Information.Find(go => go.Id == id);
         }
 
         /// <summary>
@@ -33,8 +32,7 @@ namespace Net.Galreto.Warbots.Information
         /// <returns>Weapon description class </returns>
         public GradeInformationXml GetInformationByModule(string moduleId)
         {
-            GradeInformationXml desicription = Information.Find(go => go.ModuleId == moduleId);
-            return desicription;
+            return Information.Find(go => go.ModuleId == moduleId);
         }
     }
 

@@ -39,8 +39,7 @@ namespace Net.Galreto.Warbots.Logger
             start_index = st.IndexOf('\n',start_index+1);
             int end_index = st.IndexOf(':',start_index);
 
-            string retorno = st.Substring(start_index + 1, end_index - start_index - 1);
-            return retorno;
+            return st.Substring(start_index + 1, end_index - start_index - 1);
         }
         public static void Trace(object mes)
         {

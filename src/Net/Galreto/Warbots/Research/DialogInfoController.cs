@@ -622,8 +622,7 @@ namespace Net.Galreto.Warbots.Research
 
             string text = "[66c8be]" + name + ":";
             string text2 = " [ffffff]" + value;
-            string text3 = AddDotsToText(text, text2, sizeValue);
-            return text3;
+            return AddDotsToText(text, text2, sizeValue);
         }
         /// <summary>
         /// Returns empty when the grade has no change for this stat; each line ends with a newline.

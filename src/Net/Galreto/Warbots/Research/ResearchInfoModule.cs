@@ -255,8 +255,7 @@ namespace Net.Galreto.Warbots.Research
         /// </summary>
         public GradeState ModuleStateArmor()
         {
-            GradeState state = IsResearchingArmorGrade();
-            return state;
+            return IsResearchingArmorGrade();
         }
 
         public bool WeaponIsReady()

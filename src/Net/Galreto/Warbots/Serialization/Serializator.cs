@@ -181,8 +181,7 @@ namespace Net.Galreto.Warbots.Serialization
 		public static int FloatToIntBits (float f)
 		{
 			Byte[] bytes = BitConverter.GetBytes (f);
-			int value = BitConverter.ToInt32 (bytes, 0);
-			return value;
+			return BitConverter.ToInt32 (bytes, 0);
 		}
 
 		public static void WriteFloatObject (byte[] writeBuffer, float? v, int offset)
