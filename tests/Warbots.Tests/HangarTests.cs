@@ -13,11 +13,15 @@ namespace Warbots.Tests
         private const string Dialog = Hangar + "ConfirmNewWarbot/";
         private const string Store = Hangar + "WarehouseHangarNewController/";
 
-        private static string Run(string first, string script, out string nick)
+        // From the header: the farm mission played to its end by the account's robot alone, back on Terminal.
+        private const string Mission = "click TerminalButton\nwait Terminal\nwait 2\nclick _0_A_  000\nwait 1\nclick AcceptSelectedMissionBtn\nwait MissionPreparation\nwait 2\n"
+            + "click 0[1]\nwait 1\nclick prefab(Clone)\nclick InWarehouseButton\nwait 1\nclick StartMissionButton\nwait Battle\nwait MissionResult\nwait 2\nclick ButtonClose\nwait Terminal\nwait 2\n";
+
+        private static string Run(string first, string script, out string nick, int seconds = 120)
         {
             nick = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
             return Player.Run("wait CreateCharacter\ntype Input " + nick + "\nclick CreateButton\nwait Bridge\nwait 2\n"
-                + "click " + first + "Button\nwait " + first + "\nwait 2\n" + script.Replace("{nick}", nick) + "quit\n");
+                + "click " + first + "Button\nwait " + first + "\nwait 2\n" + script.Replace("{nick}", nick) + "quit\n", seconds: seconds);
         }
 
         private static string[] Screens(string log)
@@ -28,6 +32,11 @@ namespace Warbots.Tests
         private static int Nano(string screen)
         {
             return int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "NanoController/NanoCounter: label \"(\\d+) / ").Groups[1].Value);
+        }
+
+        private static int Number(string screen, string prefix)
+        {
+            return int.Parse(System.Text.RegularExpressions.Regex.Match(screen, System.Text.RegularExpressions.Regex.Escape(prefix) + "(\\d+)").Groups[1].Value);
         }
 
         [Fact]
@@ -94,7 +103,9 @@ namespace Warbots.Tests
         {
             const string robot = "click " + Hangar + "WarbotListController/Container/A0\nwait 1\n";
             string log = Run("Hangar", robot + "screen\nclick WarbotInfoController/RepairButton\nwait 2\nscreen\n"
-                + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\n" + robot + "screen\n", out _);
+                + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\n" + robot + "screen\n"
+                + Mission + Mission + "click HangarButton\nwait Hangar\nwait 2\n" + robot + "click WarbotInfoController/RepairButton\nwait 2\nscreen\n"
+                + "click " + Hangar + "RepairWindowController/GasOreButton\nwait 2\nscreen\n", out _, 200);
             string[] s = Screens(log);
             Assert.Contains(Hangar + "WarbotInfoController/RepairButton/Label: label \"Repair : 40\"", s[1]);
             // 40 nanobots go to the repair, while the server grows them at 0.1 a second.
@@ -102,6 +113,16 @@ namespace Warbots.Tests
             Assert.InRange(nano[0], 300, 301);
             Assert.InRange(nano[0] - nano[1], 39, 40);
             Assert.DoesNotContain("RepairButton/Label", s[3]);
+            // Two missions later the repair costs more nanobots than are held: the window offers gas and ore for the rest,
+            // and its gas/ore button repairs the robot and closes it.
+            const string window = Hangar + "RepairWindowController/";
+            Assert.True(Number(s[4], "RepairButton/Label: label \"Repair : ") > Nano(s[4]), "the repair costs more nanobots than are held");
+            int cost = Number(s[4], window + "Gas: label \"");
+            Assert.DoesNotContain(window, s[5]);
+            Assert.DoesNotContain("RepairButton/Label", s[5]);
+            // The server grows the held nanobots meanwhile (0.1 a second), each one 2 gas and 2 ore less.
+            Assert.InRange(Number(s[4], "MainPlayerStatsController/Gas: label \"") - Number(s[5], "MainPlayerStatsController/Gas: label \""), cost - 4, cost);
+            Assert.InRange(Number(s[4], "MainPlayerStatsController/Ore: label \"") - Number(s[5], "MainPlayerStatsController/Ore: label \""), cost - 4, cost);
         }
 
         [Fact]
