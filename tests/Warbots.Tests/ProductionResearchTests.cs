@@ -78,9 +78,10 @@ namespace Warbots.Tests
         {
             string log = Run("click ResearchButton\nwait Research\nwait 2\nscreen\n" + string.Format(Slot, 7) + "screen\nclick ButtonWeapon\nwait 1\n"
                 + "click _ResearchWeaponTree/BaseSprite/PrefabResearchArmorController(Clone)[1]\nwait 1\nclick PrefabResearchGrid(Clone)[4]\nwait 1\nclick 030:/Button\nwait 1\n"
-                + "click PrefabResearchGrid(Clone)[1]\nwait 1\nscreen\nclick 030:/Button\nwait 1\nscreen\n");
+                + "click PrefabResearchGrid(Clone)[1]\nwait 1\nscreen\nclick 030:/Button\nwait 1\nscreen\n"
+                + "click ButtonArmor\nwait 1\nclick PrefabButtonSpecilizationController(Clone)[2]\nwait 1\nscreen\n");
             string[] screens = log.Split("> screen");
-            Assert.Equal(5, screens.Length);
+            Assert.Equal(6, screens.Length);
             Assert.Contains("PrefabResearchArmorController(Clone)[1]/BaseTexture: texture \"blueprint_scanner_t1_basic\"", screens[1]);
             // Three modules of each kind a tier: scanners, hands, bodies, chassis.
             Assert.Contains("PrefabResearchArmorController(Clone)[10]/BaseTexture: texture \"blueprint_chasis_t1_wheels\"", screens[1]);
@@ -96,6 +97,11 @@ namespace Warbots.Tests
             Assert.Contains("PrefabResearchGrid(Clone)[2]/Background: sprite \"frame_for_grade_03\"", screens[3]);
             // Asked while "Range 1" runs, the warning names the running grade.
             Assert.Contains("_ResearchWarningDialog/TextDescription: label \"Machine gun\\n[66c8be]Range 1\"", screens[4]);
+            // Tier 2 has two modules: the tier-1 modules of the slots after them are not left showing.
+            Assert.Contains("PrefabResearchArmorController(Clone)[1]/BaseTexture: texture \"blueprint_body_t2_medium\"", screens[5]);
+            Assert.Contains("PrefabResearchArmorController(Clone)[2]/BaseTexture: texture \"blueprint_chasis_t2_tracks\"", screens[5]);
+            Assert.DoesNotContain("_ResearchWarbot/BaseSprite/PrefabResearchArmorController(Clone)[3]/", screens[5]);
+            Assert.DoesNotContain("blueprint_scanner_t1_long", screens[5]);
         }
 
         [Fact]
