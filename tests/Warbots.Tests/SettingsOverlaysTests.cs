@@ -132,7 +132,8 @@ namespace Warbots.Tests
                 + "slide MusicVolume 0.5\nslide SoundVolume 0.25\nclick SettingSoundPanelController/AcceptBtn\nclick SettingChat\nwait 1\n"
                 + "click StatusBarChatRoomSelector\nwait 1\nclick StatusBarChatRoomSelector/Panel/Item #0\nclick CanInviteUserGroupSelector\nwait 1\n"
                 + "click CanInviteUserGroupSelector/Panel/Item #0\nclick SettingChatPanelController/AcceptBtn\nwait 1\nscreen\n"
-                + "click AllSettingWindow/CloseBtn\nwait 1\nclick SettingButton\nwait 1\nclick SettingChat\nwait 1\nscreen\nquit\n", home);
+                + "click AllSettingWindow/CloseBtn\nwait 1\nclick SettingButton\nwait 1\nclick SettingButton\nwait 1\nscreen\n"
+                + "click SettingButton\nwait 1\nclick SettingChat\nwait 1\nscreen\nquit\n", home);
             string[] screens = Screens(output);
             // Only the chosen panel shows; the main window comes back when it closes.
             Assert.Contains("SettingSoundPanelController/MusicVolume: slider 0.108", screens[1]);
@@ -142,8 +143,11 @@ namespace Warbots.Tests
             Assert.Contains("SettingsPanelController/AllSettingWindow/SettingChat: button", screens[2]);
             Assert.DoesNotContain("SettingChatPanelController", screens[2]);
             Assert.Contains("other.VariableDefined", output);
-            Assert.Contains("StatusBarChatRoomSelector/Label: label \"Language room\"", screens[3]);
-            Assert.Contains("CanInviteUserGroupSelector/Label: label \"FRIENDS\"", screens[3]);
+            // The header's settings button closes the settings it opened, and opens them once more.
+            Assert.DoesNotContain("SettingsPanelController/AllSettingWindow/CloseBtn: button", screens[3]);
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(screens[2] + screens[3], "Loaded level 'Settings'").Count);
+            Assert.Contains("StatusBarChatRoomSelector/Label: label \"Language room\"", screens[4]);
+            Assert.Contains("CanInviteUserGroupSelector/Label: label \"FRIENDS\"", screens[4]);
             // The next start reads the volumes back from the saved prefs.
             output = Player.Run("wait Bridge\nwait 2\nclick SettingButton\nwait 1\nclick SettingSound\nwait 1\nscreen\nquit\n", home);
             Assert.Contains("AudioSource: audio \"menu\" volume 0.5", output);
