@@ -121,7 +121,7 @@ namespace Warbots.Tests
         public void AVisitPointTappedOnTheBigMapIsAcceptedAndTheRobotsReachItInTheFormationSent()
         {
             var lines = new ConcurrentQueue<string>();
-            string log = RunLogging(Start(ToBattleWithScout + "wait 2\nclick FormationButton\nwait 1\nclick ControllerFormation/ButtonAccept\n"
+            string log = RunLogging(Start(ToBattleWithScout + "wait 2\nclick FormationButton\nwait 1\nclick PrefabHex(Clone)[4]\nwait 0.5\nscreen\nclick ControllerFormation/ButtonAccept\n"
                 + "click MiniMap\nwait 1\nclick MiniMapBig\nwait 1\nclick PreVisitPoint\nwait 1\nscreen\nwait 10\nscreen\nquit\n"), lines);
             // The default shape's cells 3 and 4 (Resources/Game/Information/FormationWarbotsXML.xml), two cells of 4 units apart.
             List<Match> places = lines.Select(l => Regex.Match(l, @"mission \d+: (\S+) takes its place \(([-\d.]+), ([-\d.]+)\)")).Where(m => m.Success).ToList();
@@ -129,11 +129,15 @@ namespace Warbots.Tests
             Match second = places.Last(m => m.Groups[1].Value == "Scout");
             Assert.Equal(8, double.Parse(second.Groups[2].Value, CultureInfo.InvariantCulture) - double.Parse(first.Groups[2].Value, CultureInfo.InvariantCulture), 2);
             Assert.Equal(second.Groups[3].Value, first.Groups[3].Value);
+            // The first robot's hex, tapped without a drag, still holds it and the formation sent keeps it in cell 3.
+            Assert.Contains(lines, l => Regex.IsMatch(l, @"formation \S+ \(-12, 0\), Scout \(-4, 0\)$"));
             string[] screens = log.Split("> screen");
-            Assert.Contains("SET PREVISITPOINT ACTIVE", screens[0]);
-            Assert.Contains("MarkersControl/PrefabVisitpoint(Clone): button", screens[1]);
-            Assert.Contains("BattleGuiController/LabelTime", screens[2]);
-            Assert.DoesNotContain("PrefabVisitpoint(Clone)", screens[2]);
+            Assert.Contains("BasePointHex/PrefabHex(Clone)[4]/Number: label \"1\"", screens[1]);
+            Assert.DoesNotContain("PrefabHex(Clone)[11]", screens[1]);
+            Assert.Contains("SET PREVISITPOINT ACTIVE", screens[1]);
+            Assert.Contains("MarkersControl/PrefabVisitpoint(Clone): button", screens[2]);
+            Assert.Contains("BattleGuiController/LabelTime", screens[3]);
+            Assert.DoesNotContain("PrefabVisitpoint(Clone)", screens[3]);
         }
 
         [Fact]
