@@ -61,6 +61,8 @@ public class ConstructorController : MonoBehaviour {
         this._maintenance = c.MaintenanceService;
         this._hangar = c.HangarService;
 
+        // The garage index and robot name are read from TempStorage once; if they are missing the
+        // player is sent back to the hangar.
         try
         {
             this._currentGarageIndex = (int)TempStorage.Get("garageIndex");
@@ -119,23 +121,6 @@ public class ConstructorController : MonoBehaviour {
     private void UpdateWarbot(Warbot warbot, WarbotInfo warbotInfo)
     {
         Log.Debug("update warbot");
-
-        
-        // The garage index and robot name are read from TempStorage once; if they are missing the
-        // player is sent back to the hangar.
-        if (this._warbotName == null)
-        {
-            try
-            {
-              this._currentGarageIndex = (int)TempStorage.Get("garageIndex");
-              this._warbotName = TempStorage.Get_Warbot().Name;
-            } 
-            catch(Exception)
-            {
-                Application.LoadLevel("Hangar");
-                return;
-            }
-        }
 
         Log.Debug("warbot '{0}' in garage '{1}'", this._warbotName, this._currentGarageIndex);
         this.ManPanel.GarageIndex = this._currentGarageIndex;
