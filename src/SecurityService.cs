@@ -277,7 +277,9 @@ public class SecurityService : IResponseHandler
 
     private void CreateNewAccountAction()
     {
-        string passwordHash = SecurityUtils.CalcHash(_newLogin, "123");
+        byte[] password = new byte[16];
+        RandomNumberGenerator.Create().GetBytes(password);
+        string passwordHash = SecurityUtils.CalcHash(_newLogin, Convert.ToBase64String(password));
         CreateAccount(_newLogin, passwordHash);
     }
 
