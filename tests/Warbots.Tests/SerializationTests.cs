@@ -116,6 +116,15 @@ namespace Warbots.Tests
         }
 
         [Fact]
+        public void ResearchSummaryKeepsItsTiersWhenTheFirstIsNull()
+        {
+            var summary = new TotalResearchInfoDTO { TiersInfo = new[] { null, Fill(new TierResearchInfoDTO(), 1), null, null, null, null } };
+            var decoded = RoundTrip(summary, TotalResearchInfoDTOTransformer.ToArray, TotalResearchInfoDTOTransformer.ToObject,
+                TotalResearchInfoDTOTransformer.GetArraySize(), new TotalResearchInfoDTO { TiersInfo = new TierResearchInfoDTO[0] });
+            Assert.Equal(Dump(summary), Dump(decoded));
+        }
+
+        [Fact]
         public void ListDecoderKeepsDistinctValues()
         {
             var path = new Path { Steps = Enumerable.Range(1, 5).Select(i => new FloatCoord { X = i, Y = -10f * i }).ToList() };

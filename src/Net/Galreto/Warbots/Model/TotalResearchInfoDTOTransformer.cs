@@ -3,8 +3,7 @@ using Net.Galreto.Warbots.Serialization;
 namespace Net.Galreto.Warbots.Model
 {
 	/// <summary>
-	/// Layout: object flag, then an array flag that shares its byte with the first tier record's
-	/// own flag.
+	/// Layout: object flag, then an array flag, then six tier records.
 	/// </summary>
 	public class TotalResearchInfoDTOTransformer
 	{
@@ -24,8 +23,6 @@ namespace Net.Galreto.Warbots.Model
 			}
 			var obj = ObjectsPool.Get();
 			
-			// Offset + 1 is both the array null flag and the first tier's null flag, so an array
-			// whose first tier is null reads back as a null array.
 			if( array[offset + 1] == (byte)1 )
 			{
 				obj.TiersInfo = null;
@@ -39,7 +36,7 @@ namespace Net.Galreto.Warbots.Model
 				int i = 0;
 				for ( int j = 0; j < 6 ; j ++ )
 				{
-					var dto = (TierResearchInfoDTOTransformer.ToObject ( array, offset + 1 + i ));
+					var dto = (TierResearchInfoDTOTransformer.ToObject ( array, offset + 2 + i ));
 					obj.TiersInfo[j] = dto;
 					
 					// 58 is TierResearchInfoDTOTransformer.GetArraySize(); both must change
@@ -73,7 +70,7 @@ namespace Net.Galreto.Warbots.Model
 				int j = 0;
 				foreach ( var temp in obj.TiersInfo )
 				{
-					TierResearchInfoDTOTransformer.ToArray ( temp, array, offset + 1 + i );
+					TierResearchInfoDTOTransformer.ToArray ( temp, array, offset + 2 + i );
 					i += 58;
 					j ++;
 					
@@ -86,7 +83,7 @@ namespace Net.Galreto.Warbots.Model
 				
 				for ( ; j < 6 ; j ++ )
 				{
-					System.Array.Clear ( array, offset + 1 + i, 58 );
+					System.Array.Clear ( array, offset + 2 + i, 58 );
 					i += 58;
 				}
 			}
@@ -100,7 +97,7 @@ namespace Net.Galreto.Warbots.Model
 		}
 		
 		/// <summary>
-		/// 350 = 1 flag + 6 x 58 (348) + 1 byte of slack.
+		/// 350 = 2 flags + 6 x 58 (348).
 		/// </summary>
 		public static int GetArraySize()
 		{
