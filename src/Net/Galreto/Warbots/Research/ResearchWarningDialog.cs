@@ -128,8 +128,8 @@ namespace Net.Galreto.Warbots.Research
         public void Update()
         {
             // A null grade always means the dialog has already closed or was never set up, so
-            // Update closes it again.
-            if (_CurentResearchGrade == null)
+            // Update closes it again. A grade that has left RESEARCHING has ended too.
+            if (_CurentResearchGrade == null || _CurentResearchGrade.gradeState != GradeState.RESEARCHING)
             {
                 Exit(true);
             }
@@ -139,8 +139,7 @@ namespace Net.Galreto.Warbots.Research
                 int lastTime = (int)_CurentResearchGrade.GetLastTimeResearch();
 
                 TextTime.text = Localization.Localize("RESEARCH_DIALOG_TIME_TEXT") + " " + DialogInfoController.GetFormatTime(lastTime);
-                // Closes at zero remaining seconds; a grade that leaves RESEARCHING some other way
-                // leaves the dialog open with the last time shown.
+                // Closes at zero remaining seconds.
                 if (lastTime <= 0)
                 {
                     Exit(true);
