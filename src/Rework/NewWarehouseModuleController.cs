@@ -68,6 +68,7 @@ namespace Rework {
             // Category sub-keys, e.g. Chasis maps to four chassis kinds.
             var keys = _keys[_targets[target]];
             Items.OnItemSelect = OnItemSelect;
+            Items.Init(new Dictionary<string, List<string>> { { "НА СКЛАДЕ", keys } });
 
             Modules.Clear();
             Modules.OnModuleSelect = ShowModuleSpecDiffs;
