@@ -57,20 +57,26 @@ public class TerminalMissionInfo : MonoBehaviour {
 	}
 
 	private void GetMissionInfo() {
+		if (_missionsViewerService == null) {
+			return;
+		}
 		_missionsViewerService.GetMissions(50, FillMissionsList);
 	}
 
 	static int SortDelegate(MissionViewInfo a, MissionViewInfo b) {
 
 		if (a.StatusMission == MissionViewInfo.missionCompletedEnum.ONLINE && b.StatusMission != MissionViewInfo.missionCompletedEnum.ONLINE) {
-			return 0;
+			return -1;
+		}
+		if (b.StatusMission == MissionViewInfo.missionCompletedEnum.ONLINE && a.StatusMission != MissionViewInfo.missionCompletedEnum.ONLINE) {
+			return 1;
 		}
 
 		if (a.MissionId > b.MissionId) {
             return 1;
         }
         else {
-            return 0;
+            return a.MissionId < b.MissionId ? -1 : 0;
         }
     }
 
@@ -102,6 +108,7 @@ public class TerminalMissionInfo : MonoBehaviour {
             child = NGUITools.AddChild(WbPanel.gameObject, PrefabMissionInfoController.gameObject);
 			WbPanel.AddChild(child);
 			prefabMissionInfoControllers.Add(child);
+			child.AddComponent<SoundButton>();
 			WbPanel.Reposition();
 		}
 
@@ -126,7 +133,7 @@ public class TerminalMissionInfo : MonoBehaviour {
 			missionController.ButtonText.text = buttonOnLine;
 
             UIEventListener.Get(missionController.gameObject).onClick = ViewMission;
-            missionController.gameObject.AddComponent<SoundButton>().nameSound = "24";
+            missionController.GetComponent<SoundButton>().nameSound = "24";
         }
 		else if (missionViewInfo.StatusMission == MissionViewInfo.missionCompletedEnum.NOT_COMPLETED) {
             missionController.ButtonText.color = Color.white;
@@ -134,7 +141,7 @@ public class TerminalMissionInfo : MonoBehaviour {
 
             // Not-completed rows get no click handler and hide their button.
             UIEventListener.Get(missionController.gameObject).onClick = null;
-            missionController.gameObject.AddComponent<SoundButton>().nameSound = "24";
+            missionController.GetComponent<SoundButton>().nameSound = "24";
             missionController.Button.gameObject.SetActive(false);
         }
 		else if (missionViewInfo.StatusMission == MissionViewInfo.missionCompletedEnum.COMPLETED) {
@@ -142,14 +149,14 @@ public class TerminalMissionInfo : MonoBehaviour {
             missionController.ButtonText.text = buttonComplete;
 
             UIEventListener.Get(missionController.gameObject).onClick = DetailMission;
-            missionController.gameObject.AddComponent<SoundButton>().nameSound = "1";
+            missionController.GetComponent<SoundButton>().nameSound = "1";
 
         } else if (missionViewInfo.StatusMission == MissionViewInfo.missionCompletedEnum.FAIL) {
 			missionController.ButtonText.color = Color.red;
 			missionController.ButtonText.text = buttonFile;
 
             UIEventListener.Get(missionController.gameObject).onClick = DetailMission;
-            missionController.gameObject.AddComponent<SoundButton>().nameSound = "1";
+            missionController.GetComponent<SoundButton>().nameSound = "1";
         }
 
 		// Размер анкор поинта соответствует размеру окна. адаптировать размер фона под него.

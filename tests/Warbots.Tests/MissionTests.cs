@@ -156,12 +156,15 @@ namespace Warbots.Tests
             string evacuated = "wait 2\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TeleportButton\nwait MissionResult\nwait 1\n"
                 + "click ButtonClose\nwait Terminal\nwait 2\nclick _0_A_  000\nwait 1\n";
             string log = Player.Run(Start(ToBattle + evacuated + ToBattle + "wait 3\nclick ControllerExitMenu/Background\nwait 1\nclick BattleGuiController/TerminalButton\nwait Terminal\nwait 2\nscreen\n"
-                + "click PrefabMissionInfoController(Clone)[2]\nwait MissionResult\nwait 2\nscreen\nquit\n"));
+                + "wait 11\nclick PrefabMissionInfoController(Clone)[2]\nwait MissionResult\nwait 2\nscreen\nquit\n"));
             string terminal = log.Substring(log.LastIndexOf("Loaded level 'Terminal'"));
             Assert.Contains("PrefabMissionInfoController(Clone)[1]/CountNameMission: label \"Beetles in the desert\"", terminal);
             Assert.Contains("PrefabMissionInfoController(Clone)[1]/ButtonText: label \"In progress\"", terminal);
             Assert.Contains("PrefabMissionInfoController(Clone)[2]/ButtonText: label \"Failed\"", terminal);
             string result = terminal.Substring(terminal.IndexOf("Loaded level 'MissionResult'"));
+            // After the list's refresh (every 10 s) the row still plays its click sound once.
+            string click = terminal.Substring(terminal.IndexOf("> click PrefabMissionInfoController"));
+            Assert.Single(Regex.Matches(click.Substring(0, click.IndexOf("Loaded level 'MissionResult'")), "Audio: play 'button'"));
             Assert.Contains("MissionResultController/MissionResultTitle: label \"[ff0000]Mission failed[-]\"", result);
         }
 
