@@ -106,7 +106,7 @@ public class WarbotModuleController : MonoBehaviour {
 				else {
 					mvModuleInfo[i].SetState(ModuleInfo.moduleState.Inactive);
 				}
-				break;
+				continue;
 			}
 			mvModuleInfo[i].SetState(ModuleInfo.moduleState.Normal);
 		}
