@@ -377,6 +377,7 @@ namespace NewHangar
             {
                 mRepairCostDto = null;
                 mSaveNameWarbots = warbotInfo.Name;
+                _maintenance.GetRepairCost(RepairCost, RepairCostError, warbotInfo.Name);
                 MainRepairButtonController.Init(0L);
             }
             

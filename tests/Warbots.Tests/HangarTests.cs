@@ -104,7 +104,8 @@ namespace Warbots.Tests
             const string robot = "click " + Hangar + "WarbotListController/Container/A0\nwait 1\n";
             string log = Run("Hangar", robot + "screen\nclick WarbotInfoController/RepairButton\nwait 2\nscreen\n"
                 + "click WarehouseButton\nwait Warehouse\nwait 1\nclick HangarButton\nwait Hangar\nwait 2\n" + robot + "screen\n"
-                + Mission + Mission + "click HangarButton\nwait Hangar\nwait 2\n" + robot + "click WarbotInfoController/RepairButton\nwait 2\nscreen\n"
+                + Mission + Mission + "click HangarButton\nwait Hangar\nwait 2\nclick HangarController/Container/A0\nwait 1\nclick HangarController/MainRepairButtonController\nwait 1\n"
+                + robot + "click WarbotInfoController/RepairButton\nwait 2\nscreen\n"
                 + "click " + Hangar + "RepairWindowController/GasOreButton\nwait 2\nscreen\n", out _, 200);
             string[] s = Screens(log);
             Assert.Contains(Hangar + "WarbotInfoController/RepairButton/Label: label \"Repair : 40\"", s[1]);
@@ -118,6 +119,8 @@ namespace Warbots.Tests
             const string window = Hangar + "RepairWindowController/";
             Assert.True(Number(s[4], "RepairButton/Label: label \"Repair : ") > Nano(s[4]), "the repair costs more nanobots than are held");
             int cost = Number(s[4], window + "Gas: label \"");
+            // The hangar's other robot list asks for the cost too, and its repair button opens its own window.
+            Assert.Contains(Hangar + "HangarController/RepairWindowController/Gas: label", s[4]);
             Assert.DoesNotContain(window, s[5]);
             Assert.DoesNotContain("RepairButton/Label", s[5]);
             // The server grows the held nanobots meanwhile (0.1 a second), each one 2 gas and 2 ore less.
