@@ -685,20 +685,23 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             {
                 modInfo =
                     GetModule(GetModelIdByModuleId(warbot.RightHandModuleInstance.ModuleId), TargetModule.RightHand, isLowPoly || isIcon);
-                rarm = modInfo.Obj.transform;
-                // Arm prefabs come in "_left" and "_right" variants (see GetModule) and mount on
-                // matching joints in the body.
-                rarm.parent = FindChildLowercase(base_warbot, "right_arm_root");
-                rarm.localScale = new Vector3(1, 1, 1);
-                rarm.localPosition = Vector3.zero;
-                rarm.localRotation = Quaternion.identity;
-                _warbotStructureControl.SurfArmRight = modInfo.Surf.gameObject;
-                _warbotStructureControl.ArmRight = modInfo.Obj;
-                modInfo.Surf.gameObject.AddComponent<ModuleCallback>().Own = TargetModule.RightHand;
+                if (modInfo.Obj != null)
+                {
+                    rarm = modInfo.Obj.transform;
+                    // Arm prefabs come in "_left" and "_right" variants (see GetModule) and mount on
+                    // matching joints in the body.
+                    rarm.parent = FindChildLowercase(base_warbot, "right_arm_root");
+                    rarm.localScale = new Vector3(1, 1, 1);
+                    rarm.localPosition = Vector3.zero;
+                    rarm.localRotation = Quaternion.identity;
+                    _warbotStructureControl.SurfArmRight = modInfo.Surf.gameObject;
+                    _warbotStructureControl.ArmRight = modInfo.Obj;
+                    modInfo.Surf.gameObject.AddComponent<ModuleCallback>().Own = TargetModule.RightHand;
+                }
 
                 // The right arm carries guns H, F, D, I, G and E; each one is looked up by the
-                // joint "weapon_<letter>_root" inside the arm. A slot with no gun or no joint
-                // returns an empty ModuleOut and is skipped.
+                // joint "weapon_<letter>_root" inside the arm. A slot with no gun, no joint or no
+                // gun model returns an empty ModuleOut and is skipped.
                 modInfo = AddWeapon("H", warbot.GunH, rarm, wbctrl, isLowPoly || isIcon);
                 if (modInfo.Obj != null)
                 {
@@ -750,15 +753,18 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             {
                 modInfo = GetModule(GetModelIdByModuleId(warbot.LeftHandModuleInstance.ModuleId), TargetModule.LeftHand, isLowPoly || isIcon);
                 
-                larm = modInfo.Obj.transform;
-                larm.parent = FindChildLowercase(base_warbot, "left_arm_root");
-                larm.localScale = new Vector3(1, 1, 1);
-                larm.localPosition = Vector3.zero;
-                larm.localRotation = Quaternion.identity;
+                if (modInfo.Obj != null)
+                {
+                    larm = modInfo.Obj.transform;
+                    larm.parent = FindChildLowercase(base_warbot, "left_arm_root");
+                    larm.localScale = new Vector3(1, 1, 1);
+                    larm.localPosition = Vector3.zero;
+                    larm.localRotation = Quaternion.identity;
 
-                _warbotStructureControl.SurfArmLeft = modInfo.Surf.gameObject;
-                _warbotStructureControl.ArmLeft = modInfo.Obj;
-                modInfo.Surf.gameObject.AddComponent<ModuleCallback>().Own = TargetModule.LeftHand;
+                    _warbotStructureControl.SurfArmLeft = modInfo.Surf.gameObject;
+                    _warbotStructureControl.ArmLeft = modInfo.Obj;
+                    modInfo.Surf.gameObject.AddComponent<ModuleCallback>().Own = TargetModule.LeftHand;
+                }
 
                 // The left arm carries guns O, M, K, P, N and Q on the same joint naming.
                 modInfo = AddWeapon("O", warbot.GunO, larm, wbctrl, isLowPoly || isIcon);
@@ -1106,6 +1112,7 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             }
             var modInfo = GetModule(GetModelIdByModuleId(gun.ModuleId), TargetModule.Guns, isLowPoly);
             var guns = modInfo.Obj;
+            if (guns == null) return new ModuleOut();
             var guns_trans = guns.transform;
 
             guns_trans.parent = joint;
@@ -1131,6 +1138,7 @@ namespace Net.Galreto.Warbots.GameObjectFactory
             // static properties, and HAND maps to LeftHand, so hand icons load the "_left" prefab.
             var modInfo = GetModule(GetModelIdByModuleId(modelId), ConvertMovuleTypeToTargetModule(moduleStaticProperties.ModuleType), false);
             var module = modInfo.Obj;
+            if (module == null) return icon;
             modInfo.Obj.transform.parent = parent;
 
             if (isScheme)
@@ -2527,7 +2535,7 @@ namespace Net.Galreto.Warbots.GameObjectFactory
                 return module.ModelInfo.IconName;
             }
             var impact = StaticPropertiesItem.GetImpact(moduleId);
-            if(impact.ModelInfo != null)
+            if(impact != null && impact.ModelInfo != null)
             {
                 return impact.ModelInfo.IconName;
             }
