@@ -37,22 +37,22 @@ namespace AnimationManager
             
             bool showHidden = action != AnimationTypes.Death.ToString().ToLower();
             
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh10").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh14").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh7").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh11").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh12").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh13").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh15").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh1").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh2").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh3").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh4").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh5").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh6").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh8").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh9").gameObject.SetActive(showHidden);
-            Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(ctrl.transform, "egg_mesh16").gameObject.SetActive(showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh10", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh14", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh7", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh11", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh12", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh13", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh15", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh1", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh2", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh3", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh4", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh5", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh6", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh8", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh9", showHidden);
+            SetActivePart(ctrl.transform, "egg_mesh16", showHidden);
             
             LaunchAnimation(ctrl, action, 1, 0f, null);
         }
@@ -126,6 +126,18 @@ namespace AnimationManager
                 return action;
             }
             return action;
+        }
+
+        /// <summary>
+        /// A part that a hit has already destroyed is skipped.
+        /// </summary>
+        private static void SetActivePart(Transform root, string name, bool active)
+        {
+            Transform part = Net.Galreto.Warbots.GameObjectFactory.GameObjectFactory.FindChildLowercase(root, name);
+            if (part != null)
+            {
+                part.gameObject.SetActive(active);
+            }
         }
 
         AnimationTypes _addCurrentAnimation = AnimationTypes.Idle;
